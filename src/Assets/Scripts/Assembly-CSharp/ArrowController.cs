@@ -1,0 +1,1491 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ArrowController : MonoBehaviour
+{
+	private EArrowControl state;
+
+	public ESkillType arrowType;
+
+	public ESkillType arrowImageType;
+
+	public float force;
+
+	private bool isBaby;
+
+	private Transform parentPlayer;
+
+	private PlayerEvent m_playerEvent;
+
+	private ArrowEvent m_arrowEvent;
+
+	private SkillController m_skillCtrl;
+
+	private BoxCollider boxCollider;
+
+	private Vector3 boxSize;
+
+	private bool playDisable;
+
+	private float currentDistance;
+
+	private float disableTime = 0.1f;
+
+	public float hit;
+
+	public float distance;
+
+	public bool throughWall;
+
+	public int reboundCount;
+
+	public float critRate;
+
+	public float vampireRatio;
+
+	public ESkillType autoType;
+
+	public ESkillType trajectory;
+
+	private ESkillType tempTrajectory;
+
+	public ESkillType scaleType;
+
+	private Transform target;
+
+	private int index;
+
+	private float updateTime = 0.5f;
+
+	private float currentTime;
+
+	private float stayTime;
+
+	private float angleFirst;
+
+	private float trackMaxAngle = 30f;
+
+	private ETrackState trackState;
+
+	private float angleYInit;
+
+	private bool isCrit;
+
+	private Vector3 scaleInit;
+
+	public float arrowScale = 1f;
+
+	public bool m_destroy = true;
+
+	public bool m_wallDestroy = true;
+
+	private EBoomerangState BRState;
+
+	private float createTime;
+
+	public bool isMelee;
+
+	public bool crossStay;
+
+	public ESkillType meleeType;
+
+	private float hittedInterval = 0.2f;
+
+	private float bombSpeedY = 1f;
+
+	public void OnTriggerEnter(Collider other)
+	{
+		if (other == null)
+		{
+			return;
+		}
+		if (other.transform.tag == "BlankGround")
+		{
+			return;
+		}
+		if (other.transform.tag == "Baby")
+		{
+			return;
+		}
+		if (arrowType == ESkillType.Change_Radial)
+		{
+			return;
+		}
+		if (other.transform.tag == "Dun" && other.transform.parent.parent != parentPlayer)
+		{
+			if (arrowType == ESkillType.Change_Boomerang)
+			{
+				parentPlayer.GetComponent<ArrowEvent>().enable();
+			}
+			if (getCanDistroy())
+			{
+				UnityEngine.Object.Destroy(base.gameObject);
+			}
+			return;
+		}
+		if (other.transform.tag == "Background")
+		{
+			return;
+		}
+		if (!parentPlayer)
+		{
+			return;
+		}
+		if (other.transform.tag == "Player")
+		{
+			if (other.transform == parentPlayer)
+			{
+				return;
+			}
+			if (meleeType == ESkillType.Melee_Fire || meleeType == ESkillType.Melee_LightSaber)
+			{
+				return;
+			}
+			handleTrigger(other);
+			if (getCanDistroy())
+			{
+				UnityEngine.Object.Destroy(base.gameObject);
+			}
+		}
+		else if (other.transform.tag == "Wall" || other.transform.tag == "Walls")
+		{
+			if (!m_wallDestroy)
+			{
+				return;
+			}
+			if (isMelee)
+			{
+				return;
+			}
+			if (trajectory == ESkillType.Trajectory_Around)
+			{
+				return;
+			}
+			if (throughWall)
+			{
+				return;
+			}
+			if (arrowType == ESkillType.Change_LaserCannon)
+			{
+				return;
+			}
+			if (arrowType == ESkillType.Change_BigLascon)
+			{
+				return;
+			}
+			if (arrowType == ESkillType.Change_Boomerang)
+			{
+				if (BRState != EBoomerangState.Forward)
+				{
+					return;
+				}
+				base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.localEulerAngles.x, base.transform.localEulerAngles.y - 180f, base.transform.localEulerAngles.z));
+				BRState = EBoomerangState.Backward;
+				return;
+			}
+			if (arrowType == ESkillType.Change_BombCircle || arrowType == ESkillType.Change_Bomb8 || arrowType == ESkillType.Change_BombCross)
+			{
+				currentDistance = distance - 0.01f;
+				return;
+			}
+			if (getCanRebound())
+			{
+				float y = base.transform.localEulerAngles.y;
+				float z = other.transform.localEulerAngles.z;
+				base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.eulerAngles.x, 360f - (y - 2f * z), base.transform.eulerAngles.z));
+				distance *= parentPlayer.GetComponent<SkillController>().m_currentSkillList[ESkillType.Rebound].value1;
+				currentDistance = 0f;
+				return;
+			}
+			if (arrowType == ESkillType.Change_FireBall)
+			{
+				fireballBomb();
+				return;
+			}
+			state = EArrowControl.Stand;
+			base.transform.Translate(new Vector3(0f, 1f, 0f) * 0.2f);
+			Singleton<AudioManager>.Instance.playSound("arrowwall", base.transform, 0.5f);
+			arrowNormalChange();
+			rotateState(false);
+			if ((bool)GetComponent<BoxCollider>())
+			{
+				GetComponent<BoxCollider>().enabled = false;
+			}
+			if ((bool)GetComponent<SphereCollider>())
+			{
+				GetComponent<SphereCollider>().enabled = false;
+			}
+			Invoke("onHitWall", 0.5f);
+		}
+	}
+
+	private void OnTriggerStay(Collider other)
+	{
+		if (arrowType != ESkillType.Change_Radial && meleeType != ESkillType.Melee_LightSaber && meleeType != ESkillType.Melee_Fire && arrowType != ESkillType.Change_Cross)
+		{
+			return;
+		}
+		if (other != null && other.transform.tag == "Background")
+		{
+			return;
+		}
+		if (other != null && other.transform.tag == "Player")
+		{
+			if (other == null)
+			{
+				return;
+			}
+			if (other.transform == parentPlayer)
+			{
+				return;
+			}
+			if (other.transform.GetComponent<PlayerEvent>().getCanHitted())
+			{
+				handleTrigger(other);
+			}
+		}
+	}
+
+	private void OnTriggerExit(Collider other)
+	{
+	}
+
+	private void arrowNormalChange()
+	{
+		if (arrowType == ESkillType.TYPE_END || arrowType == ESkillType.Change_Sniper || arrowType == ESkillType.Change_Track)
+		{
+			Transform transform = base.transform.FindChild("arrow");
+			Transform transform2 = base.transform.FindChild("arrow1");
+			if (transform != null && transform2 != null)
+			{
+				transform.gameObject.SetActive(true);
+				transform2.gameObject.SetActive(false);
+			}
+		}
+	}
+
+	private void handleTrigger(Collider other)
+	{
+		Singleton<PlayerEffect>.Instance.Hitted(other.transform);
+		float num = 0f;
+		if ((bool)parentPlayer)
+		{
+			num = parentPlayer.GetComponent<PlayerEvent>().repel;
+		}
+		if (arrowType == ESkillType.Change_Radial)
+		{
+			num = 0f;
+		}
+		if (arrowType == ESkillType.TYPE_END && arrowImageType == ESkillType.Change_Cross)
+		{
+			num = 0f;
+		}
+		if (arrowType == ESkillType.Change_Boomerang)
+		{
+			num = 0f;
+		}
+		other.transform.GetComponent<PlayerEvent>().Hitted(base.transform.eulerAngles, num);
+		if (Singleton<UserDataManager>.Instance.getIsFirstGame())
+		{
+			other.transform.GetComponent<PlayerEvent>().playFellGround();
+			Singleton<GuideManager>.Instance.shootOver();
+			return;
+		}
+		float defence = other.transform.GetComponent<PlayerEvent>().defence;
+		float num2 = hit - defence;
+		num2 *= other.transform.GetComponent<PlayerEvent>().hitted;
+		if (num2 < 5f)
+		{
+			num2 = 5f;
+		}
+		else if (num2 > 50f)
+		{
+			num2 = 50f;
+		}
+		if (arrowType == ESkillType.Change_Radial)
+		{
+			num2 *= other.transform.GetComponent<PlayerEvent>().nailRatio;
+		}
+		if (m_skillCtrl.level < other.GetComponent<SkillController>().level)
+		{
+			num2 *= m_playerEvent.chanllengeRatio;
+		}
+		other.transform.GetComponent<PlayerEvent>().setLastHitAngle(base.transform.eulerAngles);
+		if (!Singleton<GameValues>.Instance.OnNet)
+		{
+			if (!other.transform.GetComponent<PlayerEvent>().getIsWudi())
+			{
+				bool flag = other.transform.GetComponent<HPController>().reduceHP(num2);
+				if (m_playerEvent.playerType == EPlayerType.ePlayer)
+				{
+					MonsterController component = other.GetComponent<MonsterController>();
+					if (component != null)
+					{
+						component.setAttacked();
+						if (flag && !Singleton<GameValues>.Instance.OnNet)
+						{
+							Singleton<LevelManager>.Instance.addExp(component.getExp());
+						}
+					}
+				}
+				if (flag)
+				{
+					bool flag2 = other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster;
+					if (flag2)
+					{
+						Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getMosterType());
+					}
+					if ((bool)parentPlayer && (bool)m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer)
+					{
+						Singleton<ConditionManager>.Instance.offLineBeatNum++;
+						Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killoffline++;
+						if (other.transform.GetComponent<SkillController>().level > Singleton<LevelManager>.Instance.getLevel())
+						{
+							Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killofflineover++;
+							Singleton<ConditionManager>.Instance.offLineAboveMeBeatNum++;
+						}
+						if (Time.time - Singleton<GameValues>.Instance.enterGameTime < 300f)
+						{
+							Singleton<ConditionManager>.Instance.offNSBeatNum++;
+						}
+						Singleton<LevelManager>.Instance.addExp(10f * (float)other.transform.GetComponent<SkillController>().level);
+					}
+					else if (other.transform.gameObject != Singleton<GameValues>.Instance.player)
+					{
+						int level = other.transform.GetComponent<SkillController>().level;
+						if ((bool)parentPlayer)
+						{
+							parentPlayer.GetComponent<SkillController>().totalCount += level * 100;
+						}
+					}
+				}
+				if ((bool)parentPlayer)
+				{
+					parentPlayer.GetComponent<HPController>().addHP(num2 * vampireRatio);
+				}
+				if ((bool)parentPlayer)
+				{
+					parentPlayer.GetComponent<HPController>().reduceHP(num2 * other.transform.GetComponent<PlayerEvent>().reboundHitRatio);
+				}
+			}
+		}
+		else
+		{
+			if (m_playerEvent.playerType == EPlayerType.eMonster && other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
+			{
+				Singleton<TempNetData>.Instance.myHurt = 0f - num2;
+			}
+			if (parentPlayer == null && other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
+			{
+				if (!m_playerEvent.getIsWudi())
+				{
+					Singleton<TempNetData>.Instance.myHurt = 0f - num2;
+				}
+			}
+			else if (m_playerEvent.playerType == EPlayerType.ePlayer && !other.GetComponent<PlayerEvent>().getIsWudi())
+			{
+				if (other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster)
+				{
+					bool num3 = other.transform.GetComponent<HPController>().reduceHP(num2);
+					MonsterController component2 = other.GetComponent<MonsterController>();
+					if (component2 != null)
+					{
+						component2.setAttacked();
+						if (num3 && !Singleton<GameValues>.Instance.OnNet)
+						{
+							Singleton<LevelManager>.Instance.addExp(component2.getExp());
+						}
+					}
+				}
+				else
+				{
+					Singleton<TempNetData>.Instance.myHurt += (0f - num2) * other.transform.GetComponent<PlayerEvent>().reboundHitRatio + num2 * vampireRatio;
+					float num4 = 0f - num2;
+					Singleton<TempNetData>.Instance.enemyHurt += num4;
+					Singleton<TempNetData>.Instance.enemyId = other.transform.GetComponent<EnemyMove>().entityId;
+				}
+			}
+		}
+		Singleton<UserDataManager>.Instance.SaveArenaData();
+		int num5 = UnityEngine.Random.Range(1, 4);
+		if (m_playerEvent.playerType == EPlayerType.ePlayer)
+		{
+			Singleton<AudioManager>.Instance.playSound("hitother" + num5, other.transform, 5f);
+		}
+		else
+		{
+			Singleton<AudioManager>.Instance.playSound("hitother" + num5, other.transform, 1f);
+		}
+		if (isCrit)
+		{
+			other.transform.GetComponent<PlayerEvent>().CritAnimation();
+		}
+		if (m_playerEvent.playerType == EPlayerType.ePlayer || other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
+		{
+			Singleton<GameValues>.Instance.cameraShakeAni.Play("CamShake");
+		}
+		if (vampireRatio > 0f)
+		{
+			Singleton<PlayerEffect>.Instance.Vampire(parentPlayer);
+		}
+		if (arrowType == ESkillType.Change_FireBall)
+		{
+			fireballBomb();
+		}
+	}
+
+	private bool getCanRebound()
+	{
+		if (arrowType == ESkillType.Change_LaserCannon)
+		{
+			return false;
+		}
+		if (arrowType == ESkillType.Change_BigLascon)
+		{
+			return false;
+		}
+		if (arrowType == ESkillType.Change_Radial)
+		{
+			return false;
+		}
+		if (reboundCount <= 0)
+		{
+			return false;
+		}
+		return true;
+	}
+
+	private bool getCanDistroy()
+	{
+		if (arrowType == ESkillType.Change_LaserCannon)
+		{
+			return false;
+		}
+		if (arrowType == ESkillType.Change_Boomerang)
+		{
+			return false;
+		}
+		if (arrowType == ESkillType.Change_BombCircle)
+		{
+			return false;
+		}
+		if (arrowType == ESkillType.Change_Bomb8)
+		{
+			return false;
+		}
+		if (arrowType == ESkillType.Change_BombCross)
+		{
+			return false;
+		}
+		if (arrowType == ESkillType.Change_Cross)
+		{
+			return false;
+		}
+		if (arrowType == ESkillType.Melee_Sickle)
+		{
+			return false;
+		}
+		if (arrowType == ESkillType.Change_BigLascon)
+		{
+			return false;
+		}
+		if (isMelee)
+		{
+			return false;
+		}
+		if (!m_destroy)
+		{
+			return false;
+		}
+		return true;
+	}
+
+	private void onHitWall()
+	{
+		if (m_playerEvent.arrowType == ESkillType.Change_Boomerang)
+		{
+			parentPlayer.GetComponent<ArrowEvent>().enable();
+		}
+		TweenAlpha tweenAlpha = getTweenAlpha();
+		tweenAlpha.from = 1f;
+		tweenAlpha.to = 0f;
+		tweenAlpha.delay = 0f;
+		tweenAlpha.duration = 1f;
+		tweenAlpha.PlayForward();
+		EventDelegate.Add(tweenAlpha.onFinished, onFinish);
+	}
+
+	private bool isCanShake()
+	{
+		bool result = false;
+		if (arrowType == ESkillType.TYPE_END)
+		{
+			result = true;
+		}
+		if (arrowType == ESkillType.Change_Sniper)
+		{
+			result = true;
+		}
+		if (arrowType == ESkillType.Change_Track)
+		{
+			result = true;
+		}
+		return result;
+	}
+
+	private void playShakeArrow()
+	{
+		state = EArrowControl.Stand;
+		if (ESkillType.Trajectory_Around == trajectory)
+		{
+			base.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
+		}
+		Singleton<AudioManager>.Instance.playSound("arrowground", base.transform, 0.5f);
+		arrowNormalChange();
+		Animation componentInChildren = GetComponentInChildren<Animation>();
+		if ((bool)componentInChildren)
+		{
+			componentInChildren.enabled = true;
+			componentInChildren.Play();
+			Transform transform = componentInChildren.transform.Find("dilie");
+			if ((bool)transform)
+			{
+				transform.gameObject.SetActive(true);
+			}
+			StartCoroutine("arrowFellGround");
+		}
+		Invoke("onFinish", 0.3f);
+	}
+
+	private IEnumerator arrowFellGround()
+	{
+		float y = base.transform.position.y - 0.3f;
+		for (int i = 0; i < 3; i++)
+		{
+			base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * 1f);
+			base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y - y / 3f, base.transform.position.z);
+			yield return new WaitForSeconds(Time.deltaTime);
+		}
+	}
+
+	private void onOverDistance()
+	{
+		if (arrowType == ESkillType.Change_FireBall)
+		{
+			fireballBomb();
+			return;
+		}
+		if (!isCanShake())
+		{
+			TweenAlpha tweenAlpha = getTweenAlpha();
+			tweenAlpha.from = 1f;
+			tweenAlpha.to = 0f;
+			tweenAlpha.delay = 0f;
+			tweenAlpha.duration = 0.2f;
+			tweenAlpha.PlayForward();
+			EventDelegate.Add(tweenAlpha.onFinished, onFinish);
+			Invoke("disable", disableTime);
+		}
+		else
+		{
+			playShakeArrow();
+		}
+	}
+
+	private void fireballBomb()
+	{
+		if (arrowType == ESkillType.Change_FireBall && state == EArrowControl.Move)
+		{
+			GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/firebomb");
+			objectByName.transform.position = new Vector3(base.transform.position.x, 1f, base.transform.position.z);
+			ArrowController component = objectByName.GetComponent<ArrowController>();
+			component.hit = hit * 0.38f;
+			component.m_destroy = false;
+			component.setPlayer(parentPlayer);
+			objectByName.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
+			component.setState(EArrowControl.Stand);
+			UnityEngine.Object.Destroy(base.gameObject);
+		}
+	}
+
+	private TweenAlpha getTweenAlpha()
+	{
+		TweenAlpha tweenAlpha;
+		if (base.transform.Find("arrow") == null)
+		{
+			tweenAlpha = base.gameObject.AddComponent<TweenAlpha>();
+		}
+		else
+		{
+			tweenAlpha = base.transform.Find("arrow").gameObject.AddComponent<TweenAlpha>();
+		}
+		return tweenAlpha;
+	}
+
+	private void onFinish()
+	{
+		UnityEngine.Object.Destroy(base.gameObject);
+	}
+
+	private void disable()
+	{
+		BoxCollider component = GetComponent<BoxCollider>();
+		if ((bool)component)
+		{
+			component.enabled = false;
+		}
+		BoxCollider[] componentsInChildren = GetComponentsInChildren<BoxCollider>();
+		foreach (BoxCollider boxCollider in componentsInChildren)
+		{
+			boxCollider.enabled = false;
+		}
+	}
+
+	private void Start()
+	{
+		createTime = Time.time;
+	}
+
+	private void Update()
+	{
+		bool flag = true;
+		if (state != EArrowControl.Move)
+		{
+			return;
+		}
+		if (meleeType == ESkillType.Melee_Sickle)
+		{
+			index++;
+			if (index < 10)
+			{
+				base.transform.RotateAround(parentPlayer.position, Vector3.up, 18f);
+			}
+			else if (index == 10)
+			{
+				UnityEngine.Object.Destroy(base.gameObject);
+				playDisable = true;
+			}
+			return;
+		}
+		switch (arrowType)
+		{
+		case ESkillType.TYPE_END:
+		case ESkillType.Change_Sputter:
+		case ESkillType.Change_Sniper:
+		case ESkillType.Change_FireBall:
+		case ESkillType.Change_Sickle:
+		case ESkillType.Change_Shuriken:
+		case ESkillType.Change_Wave:
+		case ESkillType.Change_Dumbbell:
+			if (trajectory != ESkillType.Trajectory_Around)
+			{
+				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+			}
+			break;
+		case ESkillType.Change_BigArrow:
+			if (trajectory != ESkillType.Trajectory_Around)
+			{
+				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+			}
+			if (index == 0)
+			{
+				scaleInit = base.transform.localScale;
+			}
+			index++;
+			base.transform.localScale *= 1.05f;
+			float num2 = 2f;
+			if (base.transform.localScale.x / scaleInit.x > num2)
+			{
+				base.transform.localScale = scaleInit * num2;
+			}
+			break;
+		case ESkillType.Change_RotateBall:
+			if (trajectory != ESkillType.Trajectory_Around)
+			{
+				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+			}
+			float num = 6f;
+			if (index < 5)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < 15)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + num, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < 20)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num, base.transform.eulerAngles.z);
+				index++;
+			}
+			else
+			{
+				index = 0;
+			}
+			break;
+		case ESkillType.Change_Radial:
+			index++;
+			currentDistance += Time.deltaTime * force;
+			if (currentDistance > distance)
+			{
+				currentDistance = distance;
+			}
+			flag = false;
+			break;
+		case ESkillType.Change_Track:
+			findAI();
+			if (target != null && Singleton<AIManager>.Instance.isInAllList(target.gameObject))
+			{
+				if (trackState == ETrackState.Yes && Mathf.Abs(base.transform.eulerAngles.y - angleFirst) < trackMaxAngle)
+				{
+					float angle = getAngle(target.position.x - base.transform.position.x, target.position.z - base.transform.position.z);
+					Vector3 to = new Vector3(90f, angle, 0f);
+					base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.Euler(to), 5f * Time.deltaTime);
+				}
+			}
+			if (trajectory != ESkillType.Trajectory_Around)
+			{
+				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+			}
+			break;
+		case ESkillType.Change_LaserCannon:
+		case ESkillType.Change_BigLascon:
+			flag = false;
+			index++;
+			if (trajectory == ESkillType.Trajectory_CurveSmall || trajectory == ESkillType.Trajectory_Fold)
+			{
+				index++;
+				if (boxCollider != null)
+				{
+					boxCollider.size = new Vector3(boxSize.x, boxSize.y * (float)index / 16f, boxSize.z);
+					boxCollider.center = new Vector3(0f, boxCollider.size.y / 2f, 0f);
+				}
+				if (index == 10)
+				{
+					onOverDistance();
+					playDisable = true;
+				}
+			}
+			else if (trajectory == ESkillType.Trajectory_Around)
+			{
+				flag = true;
+			}
+			else if (index == 10)
+			{
+				onOverDistance();
+				playDisable = true;
+			}
+			break;
+		case ESkillType.Change_Boomerang:
+			if (trajectory != ESkillType.Trajectory_Around)
+			{
+				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+			}
+			if (BRState == EBoomerangState.Forward)
+			{
+				currentDistance += Time.deltaTime * force;
+				if (currentDistance >= distance)
+				{
+					base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.localEulerAngles.x, base.transform.localEulerAngles.y - 180f, base.transform.localEulerAngles.z));
+					BRState = EBoomerangState.Backward;
+				}
+			}
+			if (BRState == EBoomerangState.Backward)
+			{
+				currentDistance -= Time.deltaTime * force;
+				if (currentDistance <= 0f)
+				{
+					if (parentPlayer != null)
+					{
+						parentPlayer.GetComponent<ArrowEvent>().enable();
+					}
+					UnityEngine.Object.Destroy(base.gameObject);
+				}
+			}
+			flag = false;
+			break;
+		case ESkillType.Change_BombCircle:
+			if (currentDistance == 0f)
+			{
+				Transform transform2 = base.transform.Find("bomb");
+				if ((bool)transform2)
+				{
+					transform2.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
+				}
+			}
+			if (currentDistance >= distance)
+			{
+				bool flag2 = true;
+				if (flag2)
+				{
+					if (!playDisable)
+					{
+						playDisable = true;
+						Transform transform4 = base.transform.Find("bomb");
+						if (transform4 != null)
+						{
+							transform4.gameObject.SetActive(false);
+						}
+						GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/bombbom");
+						objectByName.transform.parent = base.transform;
+						objectByName.transform.localPosition = Vector3.zero;
+						objectByName.transform.localScale = Vector3.one;
+						AutoDestroy autoDestroy2 = base.gameObject.AddComponent<AutoDestroy>();
+						autoDestroy2.destroyTime = 1.3f;
+					}
+				}
+			}
+			else
+			{
+				createTime = Time.time;
+				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				currentDistance += Time.deltaTime * force;
+				Transform transform3 = base.transform.Find("bomb");
+				if ((bool)transform3)
+				{
+					transform3.Rotate(23f, 0f, 0f);
+				}
+				base.transform.position = new Vector3(base.transform.position.x, Mathf.Max(base.transform.position.y + bombSpeedY, 1f), base.transform.position.z);
+				bombSpeedY -= Time.deltaTime * force / distance * 2.13f;
+			}
+			flag = false;
+			break;
+		case ESkillType.Change_Bomb8:
+			break;
+		case ESkillType.Change_BombCross:
+			if (currentDistance == 0f)
+			{
+				Transform transform = base.transform.Find("bomb");
+				if ((bool)transform)
+				{
+					transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
+				}
+			}
+			if (currentDistance >= distance)
+			{
+				bool flag3 = Time.time - createTime > Singleton<SkillManager>.Instance.m_SkillList[ESkillType.Change_BombCross].value1;
+				if (flag3)
+				{
+					if (!playDisable)
+					{
+						playDisable = true;
+						GameObject gameObject = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/crossbomb");
+						gameObject.transform.parent = base.transform;
+						gameObject.transform.localPosition = Vector3.zero;
+						gameObject.transform.localScale = Vector3.one * 1f;
+						gameObject.transform.name = "bomb_cross";
+						AutoDestroy autoDestroy = base.gameObject.AddComponent<AutoDestroy>();
+						autoDestroy.destroyTime = 1.3f;
+						Transform transform2 = base.transform.Find("bomb");
+						if ((bool)transform2)
+						{
+							transform2.gameObject.SetActive(false);
+						}
+					}
+				}
+			}
+			else
+			{
+				createTime = Time.time;
+				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				currentDistance += Time.deltaTime * force;
+			}
+			flag = false;
+			break;
+		case ESkillType.Change_Cross:
+			if (crossStay)
+			{
+				currentDistance += Time.deltaTime * force;
+				if (currentDistance >= distance)
+				{
+					currentDistance = distance;
+				}
+				if (currentTime == 0f)
+				{
+					currentTime = Time.time;
+				}
+				if (Time.time - currentTime > stayTime && !playDisable)
+				{
+					playDisable = true;
+					onOverDistance();
+				}
+			}
+			else
+			{
+				if (trajectory != ESkillType.Trajectory_Around)
+				{
+					base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				}
+				currentDistance += Time.deltaTime * force;
+				currentTime = Time.time;
+				if (currentDistance >= distance / 2f)
+				{
+					createCrossStay();
+					UnityEngine.Object.Destroy(base.gameObject);
+				}
+			}
+			flag = false;
+			break;
+		default:
+			if (trajectory != ESkillType.Trajectory_Around)
+			{
+				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+			}
+			break;
+		}
+		updateTrajectory();
+		updateScale();
+		if (flag)
+		{
+			currentDistance += Time.deltaTime * force;
+			if (currentDistance >= distance && !playDisable)
+			{
+				onOverDistance();
+				playDisable = true;
+			}
+		}
+	}
+
+	private void createCrossStay()
+	{
+		GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("prefab/arrowImage/arrow_cross");
+		objectByName.transform.position = base.transform.position;
+		objectByName.transform.localScale = scaleInit;
+		objectByName.transform.localRotation = base.transform.localRotation;
+		objectByName.transform.name = "cross_stay";
+		ArrowController component = objectByName.transform.GetComponent<ArrowController>();
+		if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(ESkillType.Stay_Cross))
+		{
+			component.hit = Singleton<SkillManager>.Instance.m_SkillList[ESkillType.Stay_Cross].value3;
+		}
+		else
+		{
+			component.hit = 10f;
+		}
+		component.distance = distance;
+		component.currentDistance = currentDistance;
+		component.crossStay = true;
+		component.setForce(force);
+		component.setPlayer(parentPlayer);
+		objectByName.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
+		component.setArrowType(ESkillType.Change_Cross);
+		component.setTrajectory(ESkillType.TYPE_END);
+		component.setState(EArrowControl.Move);
+	}
+
+	public void setState(EArrowControl _state)
+	{
+		state = _state;
+		angleFirst = base.transform.eulerAngles.y;
+	}
+
+	public void setForce(float _force)
+	{
+		force = _force;
+	}
+
+	public void setDistance(float _distance)
+	{
+		distance = _distance;
+	}
+
+	public void setPlayer(Transform player, bool _isBaby = false)
+	{
+		parentPlayer = player;
+		if (!player)
+		{
+			return;
+		}
+		m_playerEvent = parentPlayer.GetComponent<PlayerEvent>();
+		m_arrowEvent = parentPlayer.GetComponent<ArrowEvent>();
+		m_skillCtrl = parentPlayer.GetComponent<SkillController>();
+		isBaby = _isBaby;
+		scaleInit = base.transform.localScale;
+		if (!isBaby)
+		{
+			scaleType = m_arrowEvent.scaleType;
+			arrowType = m_playerEvent.arrowType;
+			meleeType = m_arrowEvent.meleeType;
+			if (arrowType != ESkillType.Change_BombCircle)
+			{
+				modifyTrajectory(m_arrowEvent.trajectory);
+			}
+			if (arrowType == ESkillType.Change_Cross && Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(ESkillType.Stay_Cross))
+			{
+				stayTime = Singleton<SkillManager>.Instance.m_SkillList[ESkillType.Stay_Cross].value1;
+				updateTime = Singleton<SkillManager>.Instance.m_SkillList[ESkillType.Stay_Cross].value2;
+			}
+		}
+		angleYInit = base.transform.eulerAngles.y;
+		throughWall = m_playerEvent.arrowThroughWall;
+		reboundCount = m_playerEvent.reboundCount;
+		critRate = m_playerEvent.critRate;
+		vampireRatio = m_playerEvent.vampireRatio;
+		arrowScale = m_playerEvent.arrowScale;
+		base.transform.localScale *= arrowScale;
+		index = 0;
+	}
+
+	private void rotateState(bool _state)
+	{
+		if (arrowType == ESkillType.Change_Shuriken || arrowType == ESkillType.Change_Sickle || arrowType == ESkillType.Change_Cross || arrowType == ESkillType.Change_Dumbbell)
+		{
+			Animation componentInChildren = GetComponentInChildren<Animation>();
+			if ((bool)componentInChildren)
+			{
+				if (_state)
+				{
+					componentInChildren.Play();
+				}
+				else
+				{
+					componentInChildren.Stop();
+				}
+			}
+		}
+	}
+
+	private void critAnimation()
+	{
+		SpriteRenderer[] componentsInChildren = GetComponentsInChildren<SpriteRenderer>();
+		foreach (SpriteRenderer spriteRenderer in componentsInChildren)
+		{
+			TweenColor tweenColor = spriteRenderer.gameObject.AddComponent<TweenColor>();
+			tweenColor.animationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+			tweenColor.from = new Color(1f, 1f, 1f, 1f);
+			tweenColor.to = new Color(0.4f, 0f, 0f, 1f);
+			tweenColor.delay = 0f;
+			tweenColor.duration = 0.2f;
+			tweenColor.style = UITweener.Style.Loop;
+			tweenColor.PlayForward();
+		}
+	}
+
+	public void setTrajectory(ESkillType _type)
+	{
+		trajectory = _type;
+		tempTrajectory = _type;
+		modifyTrajectory(_type);
+	}
+
+	private void modifyTrajectory(ESkillType _type)
+	{
+		trajectory = _type;
+		tempTrajectory = trajectory;
+		if (trajectory == ESkillType.Trajectory_Random)
+		{
+			tempTrajectory = (ESkillType)UnityEngine.Random.Range(59, 64);
+		}
+		if (tempTrajectory == ESkillType.Trajectory_Around)
+		{
+			base.transform.parent = parentPlayer;
+			base.transform.Translate(new Vector3(0f, 1f, 0f) * 1.1f);
+			base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + 90f, base.transform.eulerAngles.z);
+		}
+	}
+
+	private void updateTrajectory()
+	{
+		if (!m_playerEvent)
+		{
+			return;
+		}
+		if (m_playerEvent.getType() == ESkillType.Change_Radial)
+		{
+			return;
+		}
+		if (m_playerEvent.getType() == ESkillType.Change_BombCircle)
+		{
+			return;
+		}
+		if (m_playerEvent.getType() == ESkillType.Change_LaserCannon && tempTrajectory != ESkillType.Trajectory_Around)
+		{
+			return;
+		}
+		if (m_playerEvent.getType() == ESkillType.Change_BigLascon && tempTrajectory != ESkillType.Trajectory_Around)
+		{
+			return;
+		}
+		switch (tempTrajectory)
+		{
+		case ESkillType.Trajectory_CurveSmall:
+		{
+			float num3 = 6f;
+			if (index < 5)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num3, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < 15)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + num3, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < 20)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num3, base.transform.eulerAngles.z);
+				index++;
+			}
+			else
+			{
+				index = 0;
+			}
+			break;
+		}
+		case ESkillType.Trajectory_CurveBig:
+		{
+			float num2 = 6f;
+			if (index < 10)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num2, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < 30)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + num2, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < 40)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num2, base.transform.eulerAngles.z);
+				index++;
+			}
+			else
+			{
+				index = 0;
+			}
+			break;
+		}
+		case ESkillType.Trajectory_Fold:
+		{
+			int num4 = 2;
+			if (index < num4 * 1)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit - 45f, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < num4 * 3)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit + 45f, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < num4 * 4)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit - 45f, base.transform.eulerAngles.z);
+				index++;
+			}
+			else
+			{
+				index = 0;
+			}
+			break;
+		}
+		case ESkillType.Trajectory_Around:
+		{
+			float num = force;
+			if (arrowType == ESkillType.Change_Boomerang && BRState == EBoomerangState.Backward)
+			{
+				num = 0f - num;
+			}
+			base.transform.RotateAround(parentPlayer.position, Vector3.up, num * Time.deltaTime * 30f);
+			break;
+		}
+		case ESkillType.Trajectory_RightAngle:
+		{
+			int num = 3;
+			if (index < num * 1)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit + 90f, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < num * 2)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < num * 4)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit - 90f, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < num * 5)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit, base.transform.eulerAngles.z);
+				index++;
+			}
+			else if (index < num * 6)
+			{
+				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit + 90f, base.transform.eulerAngles.z);
+				index++;
+			}
+			else
+			{
+				index = 0;
+			}
+			break;
+		}
+		case ESkillType.Trajectory_Random:
+			break;
+		}
+	}
+
+	private void updateScale()
+	{
+		switch (scaleType)
+		{
+		case ESkillType.Scale_Big2Small:
+		{
+			float num3 = Mathf.Cos(currentDistance / distance * (float)Math.PI / 2f);
+			float num4 = Mathf.Max(3f * num3, 1f);
+			base.transform.localScale = scaleInit * num4;
+			break;
+		}
+		case ESkillType.Scale_Small2Big:
+		{
+			float num2 = Mathf.Sin(currentDistance / distance * (float)Math.PI / 2f);
+			float num5 = Mathf.Max(2f * num2, 1f);
+			base.transform.localScale = scaleInit * num5;
+			break;
+		}
+		case ESkillType.Scale_Random:
+			if (currentDistance < distance / 3f)
+			{
+				float num6 = Mathf.Max(3f * (distance / 3f - currentDistance) / (distance / 3f), 1f);
+				base.transform.localScale = scaleInit * num6;
+			}
+			else if (currentDistance < distance * 2f / 3f)
+			{
+				float num7 = Mathf.Max(2f * (currentDistance - distance / 3f) / (distance / 3f)) + 1f;
+				base.transform.localScale = scaleInit * num7;
+			}
+			else if (currentDistance <= distance)
+			{
+				float num8 = Mathf.Max(3f * (distance - currentDistance) / (distance / 3f), 1f);
+				base.transform.localScale = scaleInit * num8;
+			}
+			break;
+		}
+	}
+
+	public void setArrowType(ESkillType _type)
+	{
+		arrowType = _type;
+		if (arrowType == ESkillType.Change_LaserCannon || arrowType == ESkillType.Change_BigLascon)
+		{
+			base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y * distance / 6f, base.transform.localScale.z);
+		}
+		float num = UnityEngine.Random.Range(0f, 1f);
+		if (num < critRate)
+		{
+			isCrit = true;
+			if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(ESkillType.BeiBao))
+			{
+				hit *= Singleton<SkillManager>.Instance.m_SkillList[ESkillType.BeiBao].value2;
+			}
+		}
+		if (arrowType == ESkillType.Change_LaserCannon || arrowType == ESkillType.Change_BigLascon)
+		{
+			boxCollider = base.transform.GetComponent<BoxCollider>();
+			if (ESkillType.Trajectory_Default == trajectory)
+			{
+				if ((bool)base.transform.Find("arrow").GetComponent<Animator>())
+				{
+					base.transform.Find("arrow").GetComponent<Animator>().Play("jiguang_putong");
+				}
+			}
+			else if (trajectory == ESkillType.Trajectory_Fold)
+			{
+				if ((bool)base.transform.Find("arrow").GetComponent<Animator>())
+				{
+					base.transform.Find("arrow").GetComponent<Animator>().Play("jiguang_fold");
+					if ((bool)boxCollider)
+					{
+						Vector3 size = boxCollider.size;
+						boxCollider.size = new Vector3(0.6f, size.y, size.z);
+						base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y, base.transform.localScale.z);
+						boxSize = boxCollider.size;
+					}
+				}
+			}
+			else if (trajectory == ESkillType.Trajectory_CurveSmall)
+			{
+				if ((bool)base.transform.Find("arrow").GetComponent<Animator>())
+				{
+					base.transform.Find("arrow").GetComponent<Animator>().Play("jiguang_curvesmall");
+					if ((bool)boxCollider)
+					{
+						Vector3 size2 = boxCollider.size;
+						boxCollider.size = new Vector3(0.7f, size2.y, size2.z);
+						base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y, base.transform.localScale.z);
+						boxSize = boxCollider.size;
+					}
+				}
+			}
+			else if (trajectory == ESkillType.Trajectory_Around)
+			{
+				Vector3 localScale = base.transform.Find("arrow").localScale;
+				base.transform.Find("arrow").localScale = new Vector3(localScale.x, localScale.y * 1.5f, localScale.z);
+				Animator component = base.transform.Find("arrow").GetComponent<Animator>();
+				if ((bool)component)
+				{
+					component.enabled = false;
+				}
+				base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y * 0.4f, base.transform.localScale.z);
+				BoxCollider component2 = base.transform.GetComponent<BoxCollider>();
+				if ((bool)component2)
+				{
+					float y = 1.5f;
+					if (arrowType == ESkillType.Change_BigLascon)
+					{
+						y = 3f;
+					}
+					component2.size = new Vector3(component2.size.x, y, component2.size.z);
+					component2.center = new Vector3(component2.center.x, 0f, component2.center.z);
+				}
+				SpriteRenderer component3 = base.transform.Find("arrow").GetComponent<SpriteRenderer>();
+				if ((bool)component3)
+				{
+					Texture2D texture2D = (Texture2D)Resources.Load("player/gong/jiguang_around");
+					Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
+					component3.sprite = sprite;
+				}
+			}
+		}
+		if (arrowType == ESkillType.Change_BombCircle)
+		{
+			force *= 0.3f;
+		}
+		if (arrowType == ESkillType.Change_FireBall)
+		{
+			hit *= 0.65f;
+		}
+		if (arrowType == ESkillType.Change_Boomerang)
+		{
+			force *= 0.5f;
+		}
+		rotateState(true);
+	}
+
+	public void setArrowImageType(ESkillType _type)
+	{
+	}
+
+	private void findAI()
+	{
+		if (target != null)
+		{
+			return;
+		}
+		target = null;
+		float num = 8f;
+		trackState = ETrackState.No;
+		List<GameObject> allObjs = Singleton<AIManager>.Instance.getAllObjs();
+		for (int i = 0; i < allObjs.Count; i++)
+		{
+			GameObject gameObject = allObjs[i];
+			if (!gameObject || !parentPlayer || gameObject.transform == parentPlayer)
+			{
+				continue;
+			}
+			Vector3 position = gameObject.transform.position;
+			float num2 = Vector3.Distance(base.transform.position, position);
+			if (!(num2 < num))
+			{
+				continue;
+			}
+			float angle = getAngle(gameObject.transform.position.x - base.transform.position.x, gameObject.transform.position.z - base.transform.position.z);
+			if (!(Mathf.Abs(base.transform.eulerAngles.y - angle) < trackMaxAngle))
+			{
+				continue;
+			}
+			target = gameObject.transform;
+			angleFirst = base.transform.eulerAngles.y;
+			trackState = ETrackState.Yes;
+			break;
+		}
+	}
+
+	private float getAngle(float x, float y)
+	{
+		float num = Mathf.Atan2(y, x) * 57.29578f;
+		num = ((!(num > 90f) || !(num < 180f)) ? (90f - num) : (450f - num));
+		return num;
+	}
+
+	private Vector3 getTargetPosition()
+	{
+		if (!target)
+		{
+			return Vector3.zero;
+		}
+		return new Vector3(target.transform.position.x, base.transform.position.y, target.transform.position.y);
+	}
+
+	public void onBombCallBack()
+	{
+		Transform transform = base.transform.Find("bomb");
+		if ((bool)transform && (bool)transform.GetComponent<Animator>())
+		{
+			transform.GetComponent<Animator>().speed += 0.5f;
+		}
+	}
+
+	public void onBombCircleCallBack()
+	{
+		UnityEngine.Object.Destroy(base.gameObject);
+	}
+
+	public void onBombCrossCallBack()
+	{
+		UnityEngine.Object.Destroy(base.gameObject);
+	}
+
+	private ESkillType getBombType()
+	{
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.BaobaoConvert))
+		{
+			return ESkillType.Change_Radial;
+		}
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.HollowConvert))
+		{
+			return ESkillType.Change_Track;
+		}
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Boomerang))
+		{
+			return ESkillType.Change_Boomerang;
+		}
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_LaserCannon))
+		{
+			return ESkillType.Change_LaserCannon;
+		}
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_BigLascon))
+		{
+			return ESkillType.Change_BigLascon;
+		}
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Dumbbell))
+		{
+			return ESkillType.Change_Dumbbell;
+		}
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_FireBall))
+		{
+			return ESkillType.Change_FireBall;
+		}
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Shuriken))
+		{
+			return ESkillType.Change_Shuriken;
+		}
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Sickle))
+		{
+			return ESkillType.Change_Sickle;
+		}
+		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Wave))
+		{
+			return ESkillType.Change_Wave;
+		}
+		return ESkillType.TYPE_END;
+	}
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class UISkinReturnBtn : MonoBehaviour
+{
+	
+	// Use this for initialization
+	void Start ()
+    {
+        var scalerX = Screen.width / 1280f;
+        var scalerY = Screen.height / 720f;
+        float scaler = Mathf.Min( scalerX , scalerY);
+
+        transform.localScale = Vector3.one;
+	}
+
+
+	// Update is called once per frame
+	void Update ()
+    {
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class JoinTeamData : TeamBaseData
+{
+    public long updateTime;
+    public int roomType;
+}

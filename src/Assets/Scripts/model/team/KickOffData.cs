@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class KickOffData : TeamBaseData
+{
+    public long updateTime;
+    public int roomType;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class KickOffDataContent : TeamBaseContent
+{
+    public KickOffData data;
+}

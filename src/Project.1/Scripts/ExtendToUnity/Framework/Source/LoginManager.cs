@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public delegate void ButtonCallback(int mode, int button);

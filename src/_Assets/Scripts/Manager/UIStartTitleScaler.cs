@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class UIStartTitleScaler : MonoBehaviour
+{
+
+	void Start ()
+	{
+		float ratioHeight =1;
+		float ratioWidth= Screen.height / 720f;
+
+		float ratio = Mathf.Min(ratioWidth ,ratioHeight);
+
+		transform.localScale = Vector3.one * ratio;
+
+		UIButtonScale buttonScale = GetComponent<UIButtonScale> ();
+		if (buttonScale) {
+			buttonScale.hover = buttonScale.hover * ratio;
+			buttonScale.pressed = buttonScale.pressed * ratio;
+		}
+	}
+
+	// Update is called once per frame
+	void Update ()
+	{
+	
+	}
+}

@@ -1,0 +1,7 @@
+public class ConstData
+{
+    public static string ARENADATA = "ARENADATA";
+    public static string LANGUAGE = "LANGUAGE";
+
+    public static int MAXARENANUMBER = 20;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BeatData
+{
+	public int score;
+	public string ratio;
+}
