@@ -2,14 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public enum EPlayerType
-{
-    eSelf,
-    eEnemy,
-    eMonster,
-    eFriend
-}
-
 public class PlayerEvent : MonoBehaviour
 {
     public const float playerY = 1f;

@@ -156,7 +156,9 @@ public enum EPlayerType
     eEnemy,             //联网的敌人控制的Lisa
     eGuide,             //引导用的Lisa
     eMonster,			//怪物
+    eSelf = ePlayer, Player = ePlayer, eMain = ePlayer,
 }
+public static class PlayerType { public const EPlayerType eHero = EPlayerType.ePlayer; }
 
 enum EQuanTaoState
 {

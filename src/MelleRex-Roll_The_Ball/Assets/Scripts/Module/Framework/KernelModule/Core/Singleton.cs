@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 单例模式
 /// </summary>
-public class SingletonMono<T>:MonoBehaviour where T : MonoBehaviour {
+public class Singleton<T>:MonoBehaviour where T : MonoBehaviour {
 	private static T _instance;
 	
 	private static object _lock = new object();
