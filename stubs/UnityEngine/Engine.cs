@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
         static Dictionary<long, Collider[]> s_Touching = new Dictionary<long, Collider[]>();
         static readonly HashSet<Type> s_GameTypes = new HashSet<Type>();
+        static readonly List<Action> s_Posted = new List<Action>();
         static string s_PendingScene;
         static AsyncOperation s_PendingSceneOp;
 
@@ -44,10 +45,11 @@ namespace UnityEngine
         public static void Reset(string dataPath)
         {
             foreach (GameObject go in s_Objects) { go.m_Destroyed = true; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
-            s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Touching.Clear();
+            s_Objects.Clear(); s_Posted.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Touching.Clear();
             s_PendingScene = null; s_PendingSceneOp = null; SceneName = "";
             s_Frame = 0; s_Keys.Clear(); s_NextKeys.Clear(); QuitRequested = false;
             Random.InitState(0);
+            Resources.Unload();
             ResetStatics();
             Directory.CreateDirectory(dataPath);
             Application.s_DataPath = dataPath;
@@ -57,8 +59,8 @@ namespace UnityEngine
         static void ResetStatics()
         {
             IEnumerable<Type> types = AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => a.GetName().Name == "Assembly-CSharp")
-                .SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters).Concat(s_GameTypes).ToList();
+                .Where(a => a.GetName().Name == "Assembly-CSharp").SelectMany(a => a.GetTypes())
+                .Concat(typeof(Engine).Assembly.GetTypes().Where(t => t.Namespace == null || !t.Namespace.StartsWith("UnityEngine"))).Where(t => !t.ContainsGenericParameters).Concat(s_GameTypes).ToList();
             foreach (Type t in types)
             {
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
@@ -192,6 +194,7 @@ namespace UnityEngine
         {
             s_Frame++;
             s_Keys.Clear(); s_Keys.UnionWith(s_NextKeys); s_NextKeys.Clear();
+            foreach (Action a in s_Posted.ToArray()) { s_Posted.Remove(a); try { a(); } catch (Exception e) { LogException(e); } }
             List<Behaviour> live = LiveBehaviours();
             foreach (Behaviour b in live)
                 if (!b.m_Started && !b.m_Destroyed && b.enabled && b.gameObject.activeInHierarchy) { b.m_Started = true; Call(b, "Start"); }
@@ -204,6 +207,9 @@ namespace UnityEngine
             if (s_PendingScene != null) LoadPendingScene();
             RunDestroys();
         }
+
+        /// <summary>Runs the action at the start of the next frame.</summary>
+        internal static void Post(Action action) { s_Posted.Add(action); }
 
         /// <summary>Runs n frames.</summary>
         public static void Frames(int n) { for (int i = 0; i < n && !QuitRequested; i++) Frame(); }

@@ -51,6 +51,7 @@ namespace UnityEngine
     {
         internal static string s_DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".arrowio");
         public static string persistentDataPath { get { return s_DataPath; } }
+        public static string identifier { get { return "com.DefaultCompany.arrowio"; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static SystemLanguage systemLanguage
@@ -152,6 +153,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+        internal static void Unload() { s_Loaded.Clear(); }
 
         /// <summary>Where the build copies the Resources folders of src.</summary>
         internal static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
@@ -164,8 +166,10 @@ namespace UnityEngine
             string file = null;
             if (Directory.Exists(dir))
                 foreach (string f in Directory.GetFiles(dir, Path.GetFileName(path) + ".*")) { file = f; break; }
-            if (file == null) return null;
-            o = new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file, Encoding.UTF8) };
+            if (file == null) o = new Texture2D();  // missing art: a blank placeholder
+            else if (file.EndsWith(".prefab")) o = Prefabs.Parse(File.ReadAllText(file, Encoding.UTF8), path);
+            else o = new TextAsset { text = File.ReadAllText(file, Encoding.UTF8) };
+            o.name = Path.GetFileName(path);
             return s_Loaded[path] = o;
         }
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Renvoro; 
 public class TipsController : MonoBehaviour {
     public UILabel label;
     public UILabel label1;

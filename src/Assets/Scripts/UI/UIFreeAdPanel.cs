@@ -1,5 +1,4 @@
 using UnityEngine;
-using Renvoro;
 
 public class UIFreeAdPanel : MonoBehaviour {
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using LitJson;
 using System.Collections.Generic;
-using UnityEngine.UI;
-using Pomelo.DotNetClient;
 
 public class JsonObject
 {

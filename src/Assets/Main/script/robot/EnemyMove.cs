@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Exp;
 
 /// <summary>
 /// 单位移动

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Game.UI;
 using System.Collections.Generic;
 
 public class AIController : MonoBehaviour {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Game.UI;
 
 public class AIManager : Singleton<AIManager> {
 	public List < GameObject > m_AIList = new List < GameObject >();	//管理ai角色列表

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.UI;
 
 public class AgeManager : Singleton<AgeManager> {
 	public EArenaType arenaType = EArenaType.eLow;

@@ -1,0 +1,9 @@
+// Stand-in for the Tencent Bugly crash-report SDK (BuglyAgent): its calls are logged, nothing is sent.
+using UnityEngine;
+
+public static class BuglyAgent
+{
+    public static void ConfigDebugMode(bool enable) { Debug.Log("Bugly ConfigDebugMode " + enable); }
+    public static void InitWithAppId(string appId) { Debug.Log("Bugly InitWithAppId " + appId); }
+    public static void EnableExceptionHandler() { Debug.Log("Bugly EnableExceptionHandler"); }
+}
