@@ -195,7 +195,7 @@ public class ArrowController : MonoBehaviour
 				float y = base.transform.localEulerAngles.y;
 				float z = other.transform.localEulerAngles.z;
 				base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.eulerAngles.x, 360f - (y - 2f * z), base.transform.eulerAngles.z));
-				distance *= parentPlayer.GetComponent<SkillController>().m_currentSkillList[ESkillType.Rebound].value1;
+				distance *= parentPlayer.GetComponent<SkillController>().m_currentSkillList[(int)ESkillType.Rebound].value1;
 				currentDistance = 0f;
 				return;
 			}
@@ -867,7 +867,7 @@ public class ArrowController : MonoBehaviour
 			}
 			if (currentDistance >= distance)
 			{
-				bool flag3 = Time.time - createTime > Singleton<SkillManager>.Instance.m_SkillList[ESkillType.Change_BombCross].value1;
+				bool flag3 = Time.time - createTime > Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_BombCross].value1;
 				if (flag3)
 				{
 					if (!playDisable)
@@ -958,9 +958,9 @@ public class ArrowController : MonoBehaviour
 		objectByName.transform.localRotation = base.transform.localRotation;
 		objectByName.transform.name = "cross_stay";
 		ArrowController component = objectByName.transform.GetComponent<ArrowController>();
-		if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(ESkillType.Stay_Cross))
+		if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Stay_Cross))
 		{
-			component.hit = Singleton<SkillManager>.Instance.m_SkillList[ESkillType.Stay_Cross].value3;
+			component.hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Stay_Cross].value3;
 		}
 		else
 		{
@@ -1014,10 +1014,10 @@ public class ArrowController : MonoBehaviour
 			{
 				modifyTrajectory(m_arrowEvent.trajectory);
 			}
-			if (arrowType == ESkillType.Change_Cross && Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(ESkillType.Stay_Cross))
+			if (arrowType == ESkillType.Change_Cross && Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Stay_Cross))
 			{
-				stayTime = Singleton<SkillManager>.Instance.m_SkillList[ESkillType.Stay_Cross].value1;
-				updateTime = Singleton<SkillManager>.Instance.m_SkillList[ESkillType.Stay_Cross].value2;
+				stayTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Stay_Cross].value1;
+				updateTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Stay_Cross].value2;
 			}
 		}
 		angleYInit = base.transform.eulerAngles.y;
@@ -1282,9 +1282,9 @@ public class ArrowController : MonoBehaviour
 		if (num < critRate)
 		{
 			isCrit = true;
-			if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(ESkillType.BeiBao))
+			if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.BeiBao))
 			{
-				hit *= Singleton<SkillManager>.Instance.m_SkillList[ESkillType.BeiBao].value2;
+				hit *= Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.BeiBao].value2;
 			}
 		}
 		if (arrowType == ESkillType.Change_LaserCannon || arrowType == ESkillType.Change_BigLascon)
@@ -1446,43 +1446,43 @@ public class ArrowController : MonoBehaviour
 
 	private ESkillType getBombType()
 	{
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.BaobaoConvert))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.BaobaoConvert))
 		{
 			return ESkillType.Change_Radial;
 		}
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.HollowConvert))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.HollowConvert))
 		{
 			return ESkillType.Change_Track;
 		}
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Boomerang))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.Change_Boomerang))
 		{
 			return ESkillType.Change_Boomerang;
 		}
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_LaserCannon))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.Change_LaserCannon))
 		{
 			return ESkillType.Change_LaserCannon;
 		}
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_BigLascon))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.Change_BigLascon))
 		{
 			return ESkillType.Change_BigLascon;
 		}
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Dumbbell))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.Change_Dumbbell))
 		{
 			return ESkillType.Change_Dumbbell;
 		}
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_FireBall))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.Change_FireBall))
 		{
 			return ESkillType.Change_FireBall;
 		}
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Shuriken))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.Change_Shuriken))
 		{
 			return ESkillType.Change_Shuriken;
 		}
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Sickle))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.Change_Sickle))
 		{
 			return ESkillType.Change_Sickle;
 		}
-		if (m_skillCtrl.m_currentSkillList.ContainsKey(ESkillType.Change_Wave))
+		if (m_skillCtrl.m_currentSkillList.ContainsKey((int)ESkillType.Change_Wave))
 		{
 			return ESkillType.Change_Wave;
 		}

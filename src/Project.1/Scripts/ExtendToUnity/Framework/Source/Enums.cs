@@ -173,6 +173,7 @@ public enum ESkillType
     Exp = -2,   //经验
     HP  = -1,   //血量
     TYPE_END  = 0,
+    None = TYPE_END, Rebound = Special_ReboundWall, Stay_Cross = Change_Cross, BeiBao = Special_Crit, Trajectory_Default = TYPE_END, BaobaoConvert = Change_Radial, HollowConvert = Change_Track, SKILLMAX = Type_Over, // 代码里用到的别名
 
     Arrow_Forward         = 1, // 前  1
     Arrow_Backward        = 2, // 后  2
