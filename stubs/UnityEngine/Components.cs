@@ -93,6 +93,17 @@ namespace UnityEngine
         public string text;
     }
 
+    /// <summary>Sound is not played: a clip is its name, and each one played is logged.</summary>
+    public class AudioClip : Object { }
+
+    public class AudioSource : Behaviour
+    {
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+        {
+            Debug.Log("sound " + (clip != null ? clip.name : "(none)") + " volume " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+        }
+    }
+
     public class AnimationClip : Object
     {
         public float length { get; internal set; }

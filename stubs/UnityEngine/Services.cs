@@ -158,6 +158,14 @@ namespace UnityEngine
         /// <summary>Where the build copies the Resources folders of src.</summary>
         internal static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
+        /// <summary>As Load; missing sound loads as a silent clip.</summary>
+        public static T Load<T>(string path) where T : Object
+        {
+            Object o = Load(path);
+            if (o is T || typeof(T) != typeof(AudioClip)) return o as T;
+            return (T)(s_Loaded[path] = new AudioClip { name = Path.GetFileName(path) });
+        }
+
         public static Object Load(string path)
         {
             Object o;
@@ -166,7 +174,7 @@ namespace UnityEngine
             string file = null;
             if (Directory.Exists(dir))
                 foreach (string f in Directory.GetFiles(dir, Path.GetFileName(path) + ".*")) { file = f; break; }
-            if (file == null) o = new Texture2D();  // missing art: a blank placeholder
+            if (file == null) o = new Texture2D();  // missing art: a blank texture
             else if (file.EndsWith(".prefab")) o = Prefabs.Parse(File.ReadAllText(file, Encoding.UTF8), path);
             else o = new TextAsset { text = File.ReadAllText(file, Encoding.UTF8) };
             o.name = Path.GetFileName(path);

@@ -197,7 +197,7 @@ public class ArrowEvent : MonoBehaviour {
                 xuliObj.transform.localScale = Vector3.one;
                 xuliObj.GetComponentInChildren<XuliController>().setCallBackAndTime(xuliOver, xuliTime);
             }
-            else if (attackType == EAttackType.eAutoAim)
+            else if (attackType == EAttackType.eXuliAuto)
             {
                 if (state == EArrowState.Disable)
                 {
@@ -267,7 +267,7 @@ public class ArrowEvent : MonoBehaviour {
                     m_playerEvent.checkAnimation();
                 }
             }
-            else if (attackType == EAttackType.eAutoAim)
+            else if (attackType == EAttackType.eXuliAuto)
             {
                 if (state == EArrowState.Disable)
                 {

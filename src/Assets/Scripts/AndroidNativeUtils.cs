@@ -122,6 +122,8 @@ public class AndroidNativeUtils : Singleton<AndroidNativeUtils>
     public void onVideoClosed(string str)
     {
         Debug.Log("internal_push onVideoClosed  msg received@@@@@@      isCompleteView:"+bool.Parse(str));
+        UIFreeAdPanel panel = FindObjectOfType(typeof(UIFreeAdPanel)) as UIFreeAdPanel;
+        if (panel) panel.videoComplete(str);
     }
 
     public void onLoadSuccess(string str){

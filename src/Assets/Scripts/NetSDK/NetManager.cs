@@ -618,7 +618,7 @@ public class NetManager : Singleton<NetManager>, SocketListener
             Debugger.Log("data url is null");
             Singleton<TipsManager>.Instance.showTipOnce(Singleton<LanguageManager>.Instance.getLanguageByTID("off_server_again"),
                             new Vector3(0, Screen.height / 10f * 2, 0));
-            if (UIManager.GetStackTopUIType() == UIType.None)
+            if (UIManager.GetStackTopUIType() == UIType.UI_Null)
             {
                 UIManager.CreateUI(UIType.UI_Start);
             }

@@ -15,7 +15,7 @@ public class EnemyMove : MonoBehaviour
     private SkillController skillController;
     private ArrowEvent arrowEvent;
     private HPController hpController;
-    private EDirectionState direction = EDirectionState.Normal;
+    private EDirectionState direction = EDirectionState.Up;
     private Animator animator;
 	public PlayerEvent playerEvent;       //动态挂载 检查目标
 

@@ -24,7 +24,7 @@ public class NetClassData
 				JsonData entityData = entities[entityId];
 				string[]  entityIds = entityId.Split('.');
 				EntityType entityType = (EntityType)(int.Parse(entityIds[0]));
-				if(entityType == EntityType.E_Entity_Player){
+				if(entityType == EntityType.E_Entity_Hero){
 					SocketHeroData hero = getHero(entityData);
 					herosData.Add(hero);
 				}else if(entityType == EntityType.E_Entity_Food){

@@ -239,7 +239,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 				UIManager.showLoading(false);
 				isCanSendMsg = true;
 				//显示开始界面
-				if(UIManager.GetStackTopUIType () == UIType.UI_None){
+				if(UIManager.GetStackTopUIType () == UIType.UI_Null){
 					UIManager.CreateUI(UIType.UI_Start);
 				}
 				Singleton<TipsManager>.Instance.showTipOnce(Singleton<LanguageManager>.Instance.getLanguageByTID ("off_server_again"),new Vector3(0,Screen.height / 10f * 2f,0));
@@ -248,7 +248,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 				UIManager.showLoading(false);
 				isCanSendMsg = true;
 				//显示开始界面
-				if(UIManager.GetStackTopUIType () == UIType.UI_None){
+				if(UIManager.GetStackTopUIType () == UIType.UI_Null){
 					UIManager.CreateUI(UIType.UI_Start);
 				}
 				Singleton<TipsManager>.Instance.showTipOnce(Singleton<LanguageManager>.Instance.getLanguageByTID ("server_tips_number_full"),new Vector3(0,Screen.height / 10f * 2f,0));				
@@ -264,7 +264,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 					}
 				}
 				//显示开始界面
-				if(UIManager.GetStackTopUIType () == UIType.UI_None){
+				if(UIManager.GetStackTopUIType () == UIType.UI_Null){
 					UIManager.CreateUI(UIType.UI_Start);
 				}
 				Singleton<TipsManager>.Instance.showTipOnce(Singleton<LanguageManager>.Instance.getLanguageByTID ("server_tips_number_full"),new Vector3(0,Screen.height / 10f * 2f,0));
@@ -283,7 +283,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 				connectionFailed();
 				UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + 104 + " msg:" + Singleton<TempNetData>.Instance.pairJsonData.ToJson() + "errorcode= " + netData._errorCode);
 				//显示开始界面
-				if(UIManager.GetStackTopUIType () == UIType.UI_None){
+				if(UIManager.GetStackTopUIType () == UIType.UI_Null){
 					UIManager.CreateUI(UIType.UI_Start);
 				}
 			}
@@ -291,7 +291,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 		} else {
 			Singleton<TipsManager>.Instance.showTipOnce(Singleton<LanguageManager>.Instance.getLanguageByTID ("off_server_again"),new Vector3(0,Screen.height / 10f * 2f,0));
 			//显示开始界面
-			if(UIManager.GetStackTopUIType () == UIType.UI_None){
+			if(UIManager.GetStackTopUIType () == UIType.UI_Null){
 				UIManager.CreateUI(UIType.UI_Start);
 			}
 		}

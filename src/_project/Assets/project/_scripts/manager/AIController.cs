@@ -28,7 +28,7 @@ public class AIController : MonoBehaviour {
 	private ArrowEvent m_arrowEvent;
 	private SkillController m_skillController;
 
-	private EDirectionState direction = EDirectionState.eDirFront;
+	private EDirectionState direction = EDirectionState.Up;
 	private float ran1 = 0;	//移动AI随机值
 	private float ran2 = 0;
 	private float ran3 = 0;	//"
@@ -38,7 +38,7 @@ public class AIController : MonoBehaviour {
 
 	private Vector3 escapeDirection = Vector3.zero;//逃跑方向
 	private Transform target;	//打击目标
-	private EAIState state = EAIState.ePatrol;	//AI当前状态
+	private EAIState state = EAIState.Patrol;	//AI当前状态
 	private float findCurrentTime = 0;
 	private Vector3 nextRota = Vector3.zero;	//下一个方向
 	private Transform pp;
