@@ -112,7 +112,7 @@ namespace UnityEngine
     /// <summary>Holds its clips ("name:seconds" each) and the clip played last.</summary>
     public class Animation : Behaviour
     {
-        [SerializeField] string clips = "";
+        public string clips = "";
         public string playing { get; private set; }
         public bool Play() { string[] all = clips.Split(','); return Play(all[0].Split(':')[0]); }
         public bool Play(string animation) { playing = animation; return true; }

@@ -56,18 +56,56 @@ namespace UnityEngine
             PlayerPrefs.Load();
         }
 
+        // the statics of the game's scripts and of the stand-ins outside UnityEngine, as their type initializers left them
+        static Dictionary<FieldInfo, object> s_Initial;
+
         static void ResetStatics()
         {
-            IEnumerable<Type> types = AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => a.GetName().Name == "Assembly-CSharp").SelectMany(a => a.GetTypes())
-                .Concat(typeof(Engine).Assembly.GetTypes().Where(t => t.Namespace == null || !t.Namespace.StartsWith("UnityEngine"))).Where(t => !t.ContainsGenericParameters).Concat(s_GameTypes).ToList();
-            foreach (Type t in types)
+            if (s_Initial == null)
             {
-                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+                s_Initial = new Dictionary<FieldInfo, object>();
+                IEnumerable<Type> types = AppDomain.CurrentDomain.GetAssemblies()
+                    .Where(a => a.GetName().Name == "Assembly-CSharp").SelectMany(a => a.GetTypes())
+                    .Concat(typeof(Engine).Assembly.GetTypes().Where(t => t.Namespace == null || !t.Namespace.StartsWith("UnityEngine")))
+                    .Where(t => !t.ContainsGenericParameters);
+                foreach (Type t in types)
+                {
+                    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo f in Statics(t)) s_Initial[f] = Copy(f.GetValue(null), new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
+                }
             }
+            foreach (KeyValuePair<FieldInfo, object> f in s_Initial) f.Key.SetValue(null, Copy(f.Value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
+            // generic types of the game met at run time (Singleton<T>): their objects and values start empty
+            foreach (Type t in s_GameTypes)
+                foreach (FieldInfo f in Statics(t))
+                    if (f.FieldType.IsValueType || typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+        }
+
+        static IEnumerable<FieldInfo> Statics(Type t)
+        {
+            return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral && !f.IsInitOnly);
+        }
+
+        static object Copy(object o, Dictionary<object, object> seen)
+        {
+            if (o == null || o is string || o is Type || o is Delegate || o is Object || o.GetType().IsPrimitive || o.GetType().IsEnum) return o;
+            object done;
+            if (seen.TryGetValue(o, out done)) return done;
+            Type t = o.GetType();
+            if (t.IsArray)
+            {
+                Array a = (Array)((Array)o).Clone();
+                seen[o] = a;
+                if (!t.GetElementType().IsPrimitive)
+                    for (int i = 0; i < a.Length; i++) a.SetValue(Copy(a.GetValue(i), seen), i);
+                return a;
+            }
+            object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+            seen[o] = c;
+            for (Type b = t; b != null; b = b.BaseType)
+                foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(c, Copy(f.GetValue(o), seen));
+            return c;
         }
 
         // ---- the scene -------------------------------------------------------------------------
