@@ -7,10 +7,24 @@ using UnityEngine;
 /// <summary>Each test starts its own run of the game with its own persistentDataPath.</summary>
 static class Run
 {
+    public static string NewData()
+    {
+        return Path.Combine(Path.GetTempPath(), "arrowio-tests", Guid.NewGuid().ToString("N"));
+    }
+
+    /// <summary>A run of the engine alone, on a new data folder.</summary>
     public static string Fresh()
     {
-        string data = Path.Combine(Path.GetTempPath(), "arrowio-tests", Guid.NewGuid().ToString("N"));
+        string data = NewData();
         Engine.Reset(data);
         return data;
+    }
+
+    /// <summary>The game as the Player starts it: the first scene built, its first frames run.</summary>
+    public static Player Game(string data = null)
+    {
+        Player player = new Player(data ?? NewData());
+        player.Do("frames 30");
+        return player;
     }
 }

@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class DataTests
+{
+    [Fact]
+    public void ArenaDataIsSavedAsJsonAndReadBackAfterARestart()
+    {
+        string data = Run.Fresh();
+        UserDataManager user = Singleton<UserDataManager>.Instance;
+        user.OnStart();
+        Assert.True(user.arenaData.arenaList[1].unlock);
+        user.arenaData.arenaList[2].killoffline = 7;
+        user.arenaData.arenaList[2].maxonlineScore = 12345;
+        user.SaveArenaData();
+
+        Engine.Reset(data);
+        UserArenaData read = Singleton<UserDataManager>.Instance.GetArenaData();
+        Assert.Equal(20, read.arenaList.Length);
+        Assert.Equal(7, read.arenaList[2].killoffline);
+        Assert.Equal(12345, read.arenaList[2].maxonlineScore);
+        Assert.True(read.arenaList[1].unlock);
+    }
+
+    [Fact]
+    public void SkillAndSkinTablesGiveTheirValues()
+    {
+        Run.Fresh();
+        SkillData sniper = LoadSkill.getSkillDictionary()[(int)ESkillType.Change_Sniper];
+        Assert.Equal(ESkillType.Change_Sniper, sniper.type);
+        Assert.Equal(1.6f, sniper.ModiHit);
+        Assert.Equal(0.8f, sniper.value4);
+
+        SkinItemConfig skin = LoadSkill.getSkinConfigList().Single(s => s.id == 2);
+        Assert.Equal(4, skin.hp);
+        Assert.Equal("1", skin.skillIds);
+        Assert.Equal(16, LoadSkill.getSkinConfigList().Count);
+    }
+
+    [Fact]
+    public void LanguageSwitchGivesAnotherText()
+    {
+        Run.Fresh();
+        Singleton<UserDataManager>.Instance.SetLanguage(SystemLanguage.English);
+        LanguageManager language = Singleton<LanguageManager>.Instance;
+        language.OnStart();
+        Assert.Equal("Play Online", language.getLanguageByTID("online_game"));
+        language.setLanguageType(SystemLanguage.Russian);
+        Assert.Equal("Играть онлайн", language.getLanguageByTID("online_game"));
+        Assert.StartsWith("无", language.getLanguageByTID("no_such_key"));
+    }
+
+    [Fact]
+    public void MapTilesAreTakenUntilFreed()
+    {
+        Run.Fresh();
+        Singleton<AgeManager>.Instance.arenaType = EArenaType.eHeigh;
+        Singleton<MapRandomer>.Instance.randomMapId();
+        int id = Singleton<MapRandomer>.Instance.getCurrentMapId();
+        string[] rows = ((TextAsset)Resources.Load("map/map" + id)).text.Split("<data encoding=\"csv\">")[1].Split("</data>")[0].Split('\n');
+        int blocked = rows.Skip(1).Take(rows.Length - 2).Sum(r => r.Split(',').Take(r.Split(',').Length - 1).Count(c => c != "0"));
+
+        TileMapManager tiles = Singleton<TileMapManager>.Instance;
+        HashSet<Vector2> taken = new HashSet<Vector2>();
+        for (int i = 0; i < 40 * 40 - blocked; i++)
+        {
+            Vector2 cell = new Vector2();
+            taken.Add(tiles.randomXY(ref cell));
+        }
+        Assert.Equal(40 * 40 - blocked, taken.Count);
+
+        Vector2 freed = taken.First();
+        tiles.removeXY(freed.x, freed.y);
+        Vector2 again = new Vector2();
+        Assert.Equal(freed, tiles.randomXY(ref again));
+    }
+}
