@@ -24,6 +24,7 @@ static class Run
     public static Player Game(string data = null)
     {
         Player player = new Player(data ?? NewData());
+        if (PlayerPrefs.GetInt(ConstData.LANGUAGE, 0) == 0) PlayerPrefs.SetInt(ConstData.LANGUAGE, (int)SystemLanguage.English);
         player.Do("frames 30");
         return player;
     }

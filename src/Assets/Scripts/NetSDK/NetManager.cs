@@ -169,7 +169,7 @@ public class NetManager : Singleton<NetManager>, SocketListener
 
     void OnApplicationQuit()
     {
-        if (m_thrWs != null) { m_thrWs.Abort(); }
+        if (m_thrWs != null) { m_bExitThread = true; }
         lock (m_gameBrigeLock)
         {
             if (m_NetSdkBridge != null) { m_NetSdkBridge.onApplicationQuit(); }
