@@ -75,4 +75,27 @@ public class RuleTests
         Assert.DoesNotContain("sound button", log.ToString());
         Assert.Contains("sound lagong volume 0.2", log.ToString());
     }
+
+    [Fact]
+    public void WatchedVideosPayTheRewardAndCountDownUntilNoneCanBeShown()
+    {
+        Player game = Run.Game();
+        UIManager.CreateUI(UIType.UI_FreeAd);
+        game.Do("frames 1");
+        Assert.Equal(5, Singleton<AdsManager>.Instance.curVideoNum);
+
+        game.Do("click UIRoot/AdPanel/playBtn");
+        game.Do("frames 2");
+        Assert.Equal(400, Singleton<UserDataManager>.Instance.GetGoldCoinCount());
+        Assert.Equal(4, Singleton<AdsManager>.Instance.curVideoNum);
+        Assert.Equal(4, PlayerPrefs.GetInt("LoginVideoCount", 5));
+
+        game.Do("click UIRoot/AdPanel/playBtn");
+        game.Do("frames 2");
+        game.Do("click UIRoot/AdPanel/playBtn");
+        game.Do("frames 2");
+        Assert.Equal(1200, Singleton<UserDataManager>.Instance.GetGoldCoinCount());
+        Assert.Contains("cannot be clicked", game.Do("click UIRoot/AdPanel/playBtn"));
+        Assert.Contains("disableSp", game.Do("show UIRoot/AdPanel"));
+    }
 }
