@@ -14,9 +14,10 @@ public class ManagerTests
         Engine.Frames(61);
         Assert.Equal(2, umeng.getCurrentGameTime());
 
-        AsyncOperation load = SceneManager.LoadSceneAsync("Main1");
+        GameObject mapObject = new GameObject("tree");
+        SceneManager.LoadSceneAsync("Main1");
         Engine.Frames(1);
-        Assert.True(load.isDone);
+        Assert.False(mapObject);
         Assert.Same(umeng, Singleton<UmengDataManager>.Instance);
         Assert.True(umeng);
     }

@@ -335,11 +335,6 @@ namespace UnityEngine
             s_Invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Any(i => i.owner == (object)owner && i.method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeEntry i in s_Invokes.ToArray())
