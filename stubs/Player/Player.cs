@@ -44,8 +44,11 @@ public class Player
                     break;
                 }
             case "type":
-                Find(arg).GetComponent<UIInput>().value = line.Trim().Substring(line.Trim().IndexOf(arg, StringComparison.Ordinal) + arg.Length).Trim();
-                break;
+                {
+                    string text = line.Trim();
+                    Find(arg).GetComponent<UIInput>().value = text.Substring(text.IndexOf(arg, StringComparison.Ordinal) + arg.Length).Trim();
+                    break;
+                }
             case "key":
                 Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
                 break;

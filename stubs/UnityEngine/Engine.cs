@@ -30,8 +30,6 @@ namespace UnityEngine
 
         /// <summary>Application.Quit was called.</summary>
         public static bool QuitRequested { get; internal set; }
-        /// <summary>Name of the scene loaded last.</summary>
-        public static string SceneName { get; private set; } = "";
         /// <summary>Where Debug and caught exceptions are printed.</summary>
         public static TextWriter Log = Console.Error;
 
@@ -46,7 +44,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in s_Objects) { go.m_Destroyed = true; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
             s_Objects.Clear(); s_Posted.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Touching.Clear();
-            s_PendingScene = null; s_PendingSceneOp = null; SceneName = "";
+            s_PendingScene = null; s_PendingSceneOp = null;
             s_Frame = 0; s_Keys.Clear(); s_NextKeys.Clear(); QuitRequested = false;
             Random.InitState(0);
             Resources.Unload();
@@ -138,8 +136,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void Enable(Behaviour b) { Wake(b); }
-
         internal static void Disable(Behaviour b)
         {
             if (!b.m_EnableSent) return;
@@ -182,7 +178,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the method by name on the component, as Unity sends a message; an exception is printed.</summary>
-        internal static bool Call(Component c, string name, object arg = null, bool withArg = false)
+        internal static bool Call(Component c, string name, object arg = null)
         {
             MethodInfo m = FindMethod(c.GetType(), name);
             if (m == null) return false;
@@ -267,7 +263,7 @@ namespace UnityEngine
         /// <summary>Sends a message with its argument to every script in the scene (OnApplicationPause, OnApplicationQuit).</summary>
         public static void SendToAll(string name, object arg = null)
         {
-            foreach (Behaviour b in LiveBehaviours()) Call(b, name, arg, arg != null);
+            foreach (Behaviour b in LiveBehaviours()) Call(b, name, arg);
         }
 
         // ---- coroutines and Invoke -------------------------------------------------------------
@@ -408,7 +404,6 @@ namespace UnityEngine
         static void LoadPendingScene()
         {
             foreach (GameObject go in Roots()) if (!go.m_DontDestroy) DestroyNow(go);
-            SceneName = s_PendingScene;
             s_PendingScene = null;
             s_PendingSceneOp.m_Done = true;
         }
@@ -451,9 +446,9 @@ namespace UnityEngine
         static void Touch(Collider a, Collider b, string message)
         {
             foreach (Component c in a.gameObject.m_Components.ToArray())
-                if (c is MonoBehaviour && a && b) Call(c, message, b, true);
+                if (c is MonoBehaviour && a && b) Call(c, message, b);
             foreach (Component c in b.gameObject.m_Components.ToArray())
-                if (c is MonoBehaviour && a && b) Call(c, message, a, true);
+                if (c is MonoBehaviour && a && b) Call(c, message, a);
         }
     }
 }

@@ -38,10 +38,10 @@ namespace UnityEngine
             if (go && go.transform.parent == null) go.m_DontDestroy = true;
         }
 
-        public static Object Instantiate(Object original) { return Prefabs.Clone(original, null); }
+        public static Object Instantiate(Object original) { return Prefabs.Clone(original); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object o = Prefabs.Clone(original, null);
+            Object o = Prefabs.Clone(original);
             Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
             if (t != null) { t.position = position; t.rotation = rotation; }
             return o;
@@ -169,7 +169,7 @@ namespace UnityEngine
         {
             bool received = false;
             foreach (Component c in m_Components.ToArray())
-                if (c is MonoBehaviour && Engine.Call(c, methodName, value, true)) received = true;
+                if (c is MonoBehaviour && Engine.Call(c, methodName, value)) received = true;
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -202,7 +202,7 @@ namespace UnityEngine
                 if (m_Enabled == value) return;
                 m_Enabled = value;
                 if (m_GameObject == null || !m_GameObject.m_InScene || !m_GameObject.activeInHierarchy) return;
-                if (value) Engine.Enable(this); else Engine.Disable(this);
+                if (value) Engine.Wake(this); else Engine.Disable(this);
             }
         }
     }
