@@ -100,4 +100,30 @@ public class RoundTests
         string mine = Player.Find("UIRoot/GameUI/rankObject/mine").GetComponent<UILabel>().text;
         Assert.EndsWith("Tester  50", mine);
     }
+
+    [Fact]
+    public void DeathPaysTheRoundsGoldAndPlayAgainStartsANewRound()
+    {
+        Player game = Offline(1);
+        Singleton<LevelManager>.Instance.addExp(50f);
+        Singleton<GameValues>.Instance.player.GetComponent<HPController>().setHP(0);
+        game.Do("frames 60");
+        string panel = game.Do("show UIRoot/GameOverPanel");
+        Assert.Contains("finalscore (150, 50, 0) label=\"500\"", panel);
+        Assert.Contains("reward (60, -90, 0) label=\"+50\"", panel);
+        Assert.Equal(50, Singleton<UserDataManager>.Instance.GetGoldCoinCount());
+        Assert.Equal(1, Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)EArenaType.eLow].gameNumber);
+
+        game.Do("click UIRoot/GameOverPanel/button_again");
+        game.Do("frames 5");
+        Assert.DoesNotContain("GameOverPanel", game.Do("show UIRoot"));
+        Assert.False(Singleton<GameValues>.Instance.m_playerEvent.getIsDead());
+        Assert.Equal(8, Singleton<AIManager>.Instance.m_AIList.Count(ai => ai));
+
+        Singleton<GameValues>.Instance.player.GetComponent<HPController>().setHP(0);
+        game.Do("frames 60");
+        game.Do("click UIRoot/GameOverPanel/button_return");
+        game.Do("frames 2");
+        Assert.Contains("goldLabel (-490, 304, 1) label=\"50\"", game.Do("show UIRoot/LoginPanel"));
+    }
 }

@@ -33,7 +33,7 @@ public class UILabel : UIWidget
     /// <summary>The text without NGUI's colour codes ([ff0000] ... [-]).</summary>
     public static string Plain(string text)
     {
-        return System.Text.RegularExpressions.Regex.Replace(text ?? "", @"\[([0-9a-fA-F]{6}|-)\]", "");
+        return System.Text.RegularExpressions.Regex.Replace(text ?? "", @"\[([0-9a-fA-F]{6}([0-9a-fA-F]{2})?|-)\]", "");
     }
 
     int Measure(string text)

@@ -103,8 +103,10 @@ public class Player
         StringBuilder mine = new StringBuilder();
         foreach (Component c in go.GetComponents<Component>())
         {
+            if (c is Behaviour && !((Behaviour)c).enabled) continue;
             if (c is UILabel) mine.Append(" label=\"").Append(UILabel.Plain(((UILabel)c).text).Replace("\n", "\\n")).Append('"');
             else if (c is UISprite) mine.Append(" sprite=").Append(((UISprite)c).spriteName);
+            else if (c is SpriteRenderer) mine.Append(" sprite=").Append(((SpriteRenderer)c).sprite != null ? ((SpriteRenderer)c).sprite.name : "blank");
             else if (c is UIProgressBar) mine.Append(" value=").Append(((UIProgressBar)c).value.ToString("0.00", CultureInfo.InvariantCulture));
             else if (c is UIInput) mine.Append(" input=\"").Append(((UIInput)c).value).Append("\" default=\"").Append(((UIInput)c).defaultText).Append('"');
             else if (c is UIButton) mine.Append(((UIButton)c).isEnabled ? " [button]" : " [disabled]");

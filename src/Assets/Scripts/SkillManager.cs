@@ -58,7 +58,7 @@ public class SkillManager : Singleton<SkillManager>
 	public void showSkill()
 	{
 		SkillController sc = Singleton<GameValues>.Instance.m_skillController;
-		if (sc == null || SkillObject == null)
+		if (sc == null || SkillObject == null || !Singleton<TempNetData>.Instance.isInGame)
 		{
 			return;
 		}
