@@ -487,7 +487,7 @@ public class NetManager : Singleton<NetManager>, SocketListener
             }
 			if (!bInit)
 			{
-				return;
+				continue;
 			}
             sendWsTask();
             updateWebsocket();

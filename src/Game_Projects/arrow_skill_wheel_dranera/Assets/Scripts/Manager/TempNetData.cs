@@ -57,7 +57,7 @@ public class TempNetData : Singleton<TempNetData> {
 	/// <summary>
 	/// 对手发送的数据
 	/// </summary>
-	public LitJson.JsonData pairJsonData = string.Empty;
+	public LitJson.JsonData pairJsonData = null;
 
 	public int eatObjId = -1;
 
