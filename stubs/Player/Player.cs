@@ -5,12 +5,17 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 
 public class Player
 {
+    Thread m_Ticker;
+    long m_Frames;
+
     public Player(string dataPath, string server = null)
     {
+        if (Engine.Roots().Length > 0 && !Engine.QuitRequested) Engine.SendToAll("OnApplicationQuit"); // the run before ends
         Engine.Reset(dataPath);
         if (server != null)
         {
@@ -22,8 +27,36 @@ public class Player
 
     public bool Quit { get { return Engine.QuitRequested; } }
 
+    /// <summary>Runs the frames in real time, 30 a second, as Unity's player does, so that network replies arrive
+    /// between frames; `frames N` then waits for N of them.</summary>
+    public void RealTime()
+    {
+        m_Ticker = new Thread(() =>
+        {
+            for (DateTime next = DateTime.UtcNow; !Quit; next = next.AddSeconds(Engine.FrameTime))
+            {
+                lock (this) { if (!Quit) Engine.Frame(); Interlocked.Increment(ref m_Frames); }
+                TimeSpan wait = next.AddSeconds(Engine.FrameTime) - DateTime.UtcNow;
+                if (wait > TimeSpan.Zero) Thread.Sleep(wait);
+            }
+        }) { IsBackground = true };
+        m_Ticker.Start();
+    }
+
     /// <summary>Runs one typed command; returns what it prints.</summary>
     public string Do(string line)
+    {
+        string[] parts = line.Trim().Split(' ');
+        if (m_Ticker != null && parts[0] == "frames")
+        {
+            long until = Interlocked.Read(ref m_Frames) + (parts.Length > 1 ? int.Parse(parts[1]) : 1);
+            while (!Quit && Interlocked.Read(ref m_Frames) < until) Thread.Sleep(5);
+            return "";
+        }
+        lock (this) return Command(line);
+    }
+
+    string Command(string line)
     {
         string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return "";

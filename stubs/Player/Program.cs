@@ -15,6 +15,7 @@ static class Program
             else if (args[i] == "--server") server = args[i + 1];
         }
         Player player = new Player(data, server);
+        if (server != null) player.RealTime();
         string line;
         while (!player.Quit && (line = Console.ReadLine()) != null)
         {
