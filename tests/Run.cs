@@ -21,9 +21,9 @@ static class Run
     }
 
     /// <summary>The game as the Player starts it: the first scene built, its first frames run.</summary>
-    public static Player Game(string data = null)
+    public static Player Game(string data = null, string server = null)
     {
-        Player player = new Player(data ?? NewData());
+        Player player = new Player(data ?? NewData(), server);
         if (PlayerPrefs.GetInt(ConstData.LANGUAGE, 0) == 0) PlayerPrefs.SetInt(ConstData.LANGUAGE, (int)SystemLanguage.English);
         player.Do("frames 30");
         return player;
