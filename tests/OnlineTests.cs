@@ -57,11 +57,17 @@ public class OnlineTests
             Player game = Run.Game(null, server.Url);
             PlayerPrefs.SetInt("guide", 1);
             game.RealTime();
-            game.Do("type UIRoot/LoginPanel/Container/nameInput Tester");
-            game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
-            Assert.Contains("Tester (", Until(game, "", "hp=125/125"));
-            Assert.Contains("mine (0, 0, 0) label=\"1. Tester  0\"", Until(game, "UIRoot/GameUI", "Tester  0"));
-            game.Do("quit");
+            string arena, rank;
+            try
+            {
+                game.Do("type UIRoot/LoginPanel/Container/nameInput Tester");
+                game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
+                arena = Until(game, "", "hp=125/125");
+                rank = Until(game, "UIRoot/GameUI", "Tester  0");
+            }
+            finally { game.Do("quit"); }
+            Assert.Contains("Tester (", arena);
+            Assert.Contains("mine (0, 0, 0) label=\"1. Tester  0\"", rank);
             Assert.True(Singleton<UserDataManager>.Instance.getUserId() > 0);
             Assert.Equal(GameState.E_Game_In_Game, Singleton<TempNetData>.Instance.gameState);
             Assert.Equal(NetState.E_Connent_Success, Singleton<NetManager>.Instance.netState);

@@ -10,12 +10,15 @@ using UnityEngine;
 
 public class Player
 {
+    static Player s_Current;
     Thread m_Ticker;
+    volatile bool m_Stopped;
     long m_Frames;
 
     public Player(string dataPath, string server = null)
     {
-        if (Engine.Roots().Length > 0 && !Engine.QuitRequested) Engine.SendToAll("OnApplicationQuit"); // the run before ends
+        if (s_Current != null && s_Current.m_Ticker != null) { s_Current.m_Stopped = true; s_Current.m_Ticker.Join(); } // its frames end
+        s_Current = this;
         Engine.Reset(dataPath);
         if (server != null)
         {
@@ -33,7 +36,7 @@ public class Player
     {
         m_Ticker = new Thread(() =>
         {
-            for (DateTime next = DateTime.UtcNow; !Quit; next = next.AddSeconds(Engine.FrameTime))
+            for (DateTime next = DateTime.UtcNow; !Quit && !m_Stopped; next = next.AddSeconds(Engine.FrameTime))
             {
                 lock (this) { if (!Quit) Engine.Frame(); Interlocked.Increment(ref m_Frames); }
                 TimeSpan wait = next.AddSeconds(Engine.FrameTime) - DateTime.UtcNow;

@@ -36,12 +36,14 @@ namespace UnityEngine
         class InvokeEntry { public MonoBehaviour owner; public string method; public float time; public float repeat; }
 
         /// <summary>
-        /// A new run, as Unity's player starts one: the scene is emptied without messages, the statics of
-        /// the game's scripts are set anew (Unity's domain reload), the clock, Random and keys start over,
-        /// and PlayerPrefs are read from dataPath (Application.persistentDataPath).
+        /// A new run, as Unity's player starts one: the run before ends (OnApplicationQuit, unless it quit),
+        /// the scene is emptied without messages, the statics of the game's scripts are set anew (Unity's
+        /// domain reload), the clock, Random and keys start over, and PlayerPrefs are read from dataPath
+        /// (Application.persistentDataPath).
         /// </summary>
         public static void Reset(string dataPath)
         {
+            if (!QuitRequested) SendToAll("OnApplicationQuit");
             foreach (GameObject go in s_Objects) { go.m_Destroyed = true; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
             s_Objects.Clear(); s_Posted.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Touching.Clear();
             s_PendingScene = null; s_PendingSceneOp = null;
