@@ -18,11 +18,8 @@ public class OnlineTests
 
         public Server()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            Url = "http://127.0.0.1:" + port;
+            Url = FreeUrl();
+            int port = new Uri(Url).Port;
             string dll = typeof(OnlineTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServer").Value;
             m_Process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" --urls " + Url) { RedirectStandardOutput = true });
             m_Process.OutputDataReceived += (s, e) => { };
@@ -35,6 +32,15 @@ public class OnlineTests
         }
 
         public void Dispose() { m_Process.Kill(); m_Process.WaitForExit(); }
+    }
+
+    static string FreeUrl()
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        return url;
     }
 
     /// <summary>Real-time frames until the printout of path holds text (at most 10 s).</summary>
@@ -74,5 +80,31 @@ public class OnlineTests
             Assert.Equal(140, Singleton<GameValues>.Instance.ExpObjects.transform.childCount);
             Assert.DoesNotContain("Play Online", game.Do("show UIRoot"));
         }
+    }
+
+    [Fact]
+    public void OnlineWithNoServerShowsTheTipAndStaysOnTheStartScreen()
+    {
+        Player game = Run.Game(null, FreeUrl());
+        PlayerPrefs.SetInt("guide", 1);
+        game.RealTime();
+        string shown;
+        try
+        {
+            game.Do("type UIRoot/LoginPanel/Container/nameInput Tester");
+            game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
+            shown = Until(game, "UIRoot", "Disconnected from the server");
+        }
+        finally { game.Do("quit"); }
+        Assert.Contains("Play Online", shown);
+        Assert.DoesNotContain("LoadingPanel", shown);
+    }
+
+    [Fact]
+    public void TheBattleSocketAskedForBeforeAnyPairReplyShowsTheTip()
+    {
+        Player game = Run.Game();
+        Singleton<NetManager>.Instance.onConnectSocket();
+        Assert.Contains("Disconnected from the server", game.Do("show UIRoot/UITipsPanel"));
     }
 }
