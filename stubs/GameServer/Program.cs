@@ -94,12 +94,12 @@ static class Server
                     }
                 case "12":
                     {
-                        int uid = int.Parse(user), type = Field(content, "roomType");
+                        int uid = int.Parse(user), type = Field(content, "roomType"), skin = Field(content, "skinId");
                         if (!Names.ContainsKey(uid)) return new { code = -22, message = "unknown user" };
                         Room room = Rooms.FirstOrDefault(r => r.Type == type && r.Heroes.Count < Capacity);
-                        if (room == null) NewRoom(type, new[] { (uid, Field(content, "skinId")) });
-                        else AddHero(room, uid, Field(content, "skinId"));
-                        return PairData(room ?? Rooms.Last(), "ws://" + q.Host);
+                        if (room == null) room = NewRoom(type, new[] { (uid, skin) });
+                        else AddHero(room, uid, skin);
+                        return PairData(room, "ws://" + q.Host);
                     }
                 case "14":
                     return new { data = Now() };
@@ -224,12 +224,15 @@ static class Server
             }
             await ws.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
         }
-        catch (Exception e) when (e is WebSocketException || e is OperationCanceledException) { }
-        lock (Gate)
+        catch (Exception e) when (e is WebSocketException || e is OperationCanceledException || e is InvalidOperationException) { }
+        finally
         {
-            if (hero.Socket != ws) return;
-            room.Heroes.Remove(hero);
-            if (room.Heroes.Count == 0) Rooms.Remove(room);
+            lock (Gate)
+                if (hero.Socket == ws)
+                {
+                    room.Heroes.Remove(hero);
+                    if (room.Heroes.Count == 0) Rooms.Remove(room);
+                }
         }
     }
 
