@@ -27,7 +27,7 @@ public class OnlineTests
             for (int i = 0; ; i++)
             {
                 try { using (new TcpClient("127.0.0.1", port)) return; }
-                catch (SocketException) { if (i == 100) throw; Thread.Sleep(100); }
+                catch (SocketException) { if (i == 100) { Dispose(); throw; } Thread.Sleep(100); }
             }
         }
 
