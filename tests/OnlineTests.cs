@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Text;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -29,6 +30,46 @@ public class OnlineTests
                 try { using (new TcpClient("127.0.0.1", port)) return; }
                 catch (SocketException) { if (i == 100) { Dispose(); throw; } Thread.Sleep(100); }
             }
+        }
+
+        public void Dispose() { m_Process.Kill(); m_Process.WaitForExit(); }
+    }
+
+    /// <summary>A second Player, a process of its own on its own data folder, driven through its standard input.</summary>
+    sealed class OtherPlayer : IDisposable
+    {
+        readonly Process m_Process;
+        readonly StringBuilder m_Out = new StringBuilder();
+
+        public OtherPlayer(string server)
+        {
+            m_Process = Process.Start(new ProcessStartInfo("dotnet", "\"" + typeof(Player).Assembly.Location + "\" --data " + Run.NewData() + " --server " + server)
+            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true });
+            m_Process.OutputDataReceived += (s, e) => { lock (m_Out) m_Out.AppendLine(e.Data); };
+            m_Process.ErrorDataReceived += (s, e) => { };
+            m_Process.BeginOutputReadLine();
+            m_Process.BeginErrorReadLine();
+        }
+
+        /// <summary>Bob opens the team panel from the start screen and joins the team id.</summary>
+        public void Join(string id)
+        {
+            Do("frames 30", "type UIRoot/LoginPanel/Container/nameInput Bob", "click UIRoot/LoginPanel/unlockobj/teamBtn", "frames 15",
+               "type UIRoot/TeamCreatePanel/moveContainer2/teamIDInput " + id, "click UIRoot/TeamCreatePanel/moveContainer2/joinBtn");
+        }
+
+        public void Do(params string[] lines) { foreach (string line in lines) m_Process.StandardInput.WriteLine(line); }
+
+        /// <summary>Shows path until its printout holds text (at most 10 s).</summary>
+        public string Until(string path, string text)
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                Do("show " + path);
+                Thread.Sleep(200);
+                lock (m_Out) if (m_Out.ToString().Contains(text)) return m_Out.ToString();
+            }
+            lock (m_Out) return m_Out.ToString();
         }
 
         public void Dispose() { m_Process.Kill(); m_Process.WaitForExit(); }
@@ -106,5 +147,74 @@ public class OnlineTests
         Player game = Run.Game();
         Singleton<NetManager>.Instance.onConnectSocket();
         Assert.Contains("Disconnected from the server", game.Do("show UIRoot/UITipsPanel"));
+    }
+
+    /// <summary>Alice's team lobby, created from the start screen.</summary>
+    static Player Captain(string server)
+    {
+        Player game = Run.Game(null, server);
+        game.RealTime();
+        game.Do("type UIRoot/LoginPanel/Container/nameInput Alice");
+        game.Do("click UIRoot/LoginPanel/unlockobj/teamBtn");
+        game.Do("frames 15");
+        game.Do("click UIRoot/TeamCreatePanel/moveContainer1/createBtn");
+        Until(game, "UIRoot", "Captain");
+        return game;
+    }
+
+    [Fact]
+    public void ACaptainAndAMemberCreateJoinAndStartATeamBattleInOneRoom()
+    {
+        using (Server server = new Server())
+        using (OtherPlayer bob = new OtherPlayer(server.Url))
+        {
+            Player game = Captain(server.Url);
+            string lobby, arena, bobsArena;
+            try
+            {
+                bob.Join(Singleton<TeamManager>.Instance.TeamId.ToLower());
+                lobby = Until(game, "UIRoot", "label=\"Bob\"");
+                game.Do("click UIRoot/TeamPanel/startBtn");
+                arena = Until(game, "DataManager", "Bob (");
+                bobsArena = bob.Until("DataManager", "Alice (");
+            }
+            finally { game.Do("quit"); }
+            Assert.Contains("kick (-200, -50, 0) sprite=button_kick [button]", lobby);
+            Assert.Contains("Bob (", arena);
+            Assert.Contains("Alice (", bobsArena);
+            Assert.True(Singleton<GameValues>.Instance.TeamBattle);
+            Assert.Equal(GameState.E_Game_In_Game, Singleton<TempNetData>.Instance.gameState);
+        }
+    }
+
+    [Fact]
+    public void AWrongIdAKickAndADissolvedTeamEachShowTheirTip()
+    {
+        using (Server server = new Server())
+        using (OtherPlayer bob = new OtherPlayer(server.Url))
+        {
+            Player game = Captain(server.Url);
+            try
+            {
+                bob.Join("zzzz");
+                Assert.Contains("Wrong team ID", bob.Until("UIRoot", "Wrong team ID"));
+                bob.Do("frames 100", "click UIRoot/TeamCreatePanel/moveContainer2/closeBtn", "frames 20");
+                bob.Join(Singleton<TeamManager>.Instance.TeamId);
+                Until(game, "UIRoot", "label=\"Bob\"");
+                game.Do("click UIRoot/TeamPanel/member1/kick");
+                Assert.Contains("You were kicked from the team", bob.Until("UIRoot", "You were kicked"));
+                Assert.DoesNotContain("label=\"Bob\"", Until(game, "UIRoot/TeamPanel/member1", "char_0"));
+
+                bob.Do("frames 100");
+                bob.Join(Singleton<TeamManager>.Instance.TeamId);
+                Until(game, "UIRoot", "label=\"Bob\"");
+                game.Do("click UIRoot/TeamPanel/backBtn");
+                game.Do("frames 2");
+                game.Do("click UIRoot/TeamTips2/Button_Confirm");
+                Assert.Contains("The team has been dissolved", bob.Until("UIRoot", "dissolved"));
+                Assert.DoesNotContain("TeamPanel", game.Do("show UIRoot"));
+            }
+            finally { game.Do("quit"); }
+        }
     }
 }

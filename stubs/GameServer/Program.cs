@@ -43,6 +43,17 @@ class Hero
 
 class Food { public int Id, X, Y; }
 
+class Member { public int Uid, SkinId, Index; }
+
+class Team
+{
+    public string Id;
+    public int Leader, RoomType, State; // State as TeamBaseData.state: 0 forming, 1 dissolved, 2 begun
+    public long Created, UpdateTime;
+    public List<Member> Members = new List<Member>();
+    public Room Room;                   // the team's latest battle
+}
+
 class Room
 {
     public int Id, Type, Map, NextFood;
@@ -103,9 +114,70 @@ static class Server
                     }
                 case "14":
                     return new { data = Now() };
+                case "15": case "16": case "17":
+                    return TeamOperation(int.Parse(q.Query["key"]), int.Parse(user), JsonDocument.Parse(content).RootElement, "ws://" + q.Host);
             }
         }
         return new { code = -1, message = "unknown key " + q.Query["key"] };
+    }
+
+    static readonly Dictionary<string, Team> Teams = new Dictionary<string, Team>();
+
+    /// <summary>The team keys as TeamManager sends them: create (15); join, kick, quit, dissolve and the team's data
+    /// (16, told apart by "op"); start (17). Codes as TeamManager.ERROR_CODE: 1 no such team, 2 team full.</summary>
+    static object TeamOperation(int key, int uid, JsonElement content, string websocketUrl)
+    {
+        Team team;
+        string op = key == 16 ? content.GetProperty("op").GetString() : null;
+        if (key == 15)
+        {
+            string id;
+            do id = new string(Enumerable.Range(0, 4).Select(i => (char)('A' + Rnd.Next(26))).ToArray()); while (Teams.ContainsKey(id));
+            Teams[id] = team = new Team { Id = id, Leader = uid, RoomType = content.GetProperty("roomType").GetInt32(), Created = Now() };
+            team.Members.Add(new Member { Uid = uid, SkinId = content.GetProperty("skinId").GetInt32() });
+        }
+        else if (!Teams.TryGetValue(content.GetProperty("groupId").GetString(), out team) || team.State == 1 && op != "data")
+            return new { key, code = 1, message = "no such team" };
+        bool captain = uid == team.Leader;
+        switch (op)
+        {
+            case "join":
+                if (team.Members.Any(m => m.Uid == uid)) break;
+                if (team.Members.Count == 5) return new { key, code = 2, message = "team full" };
+                team.Members.Add(new Member { Uid = uid, SkinId = content.GetProperty("skinId").GetInt32(), Index = Enumerable.Range(1, 4).First(i => team.Members.All(m => m.Index != i)) });
+                break;
+            case "kick":
+                if (captain) team.Members.RemoveAll(m => m.Uid == content.GetProperty("userId").GetInt32() && m.Uid != uid);
+                break;
+            case "quit":
+                team.Members.RemoveAll(m => m.Uid == uid && !captain);
+                break;
+            case "dissolve":
+                if (captain) team.State = 1;
+                break;
+        }
+        if (key == 17)
+        {
+            if (!content.GetProperty("again").GetBoolean())
+            {
+                if (!captain) return new { key, code = -1, message = "only the captain starts" };
+                team.Room = NewRoom(team.RoomType, team.Members.Select(m => (m.Uid, m.SkinId)));
+                team.State = 2;
+            }
+            else if (team.Room == null || !Rooms.Contains(team.Room) || team.Room.Heroes.Any(h => h.Uid == uid))
+                team.Room = NewRoom(team.RoomType, new[] { (uid, team.Members.First(m => m.Uid == uid).SkinId) });
+            else AddHero(team.Room, uid, team.Members.First(m => m.Uid == uid).SkinId);
+        }
+        if (op != "data") team.UpdateTime = Now();
+        Dictionary<string, object> data = new Dictionary<string, object>
+        {
+            ["groupId"] = team.Id, ["leaderUserId"] = team.Leader, ["number"] = 0, ["createTime"] = team.Created, ["state"] = team.State,
+            ["updateTime"] = team.UpdateTime, ["roomType"] = team.RoomType,
+            ["members"] = JsonSerializer.Serialize(team.Members.Select(m => new { skinId = m.SkinId, userId = m.Uid, eid = 0, index = m.Index, leader = m.Uid == team.Leader ? 1 : 0, nick = Names.GetValueOrDefault(m.Uid, "") }), Json)
+        };
+        if (team.State == 2 && team.Room != null && team.Room.Heroes.Any(h => h.Uid == uid && h.Hp > 0))
+            foreach (KeyValuePair<string, object> p in RoomData(team.Room, websocketUrl)) data[p.Key] = p.Value;
+        return new { key, code = 0, message = "", data };
     }
 
     static int Field(string content, string name) { return int.Parse(Regex.Match(content, name + ":(-?\\d+)").Groups[1].Value); }
@@ -167,6 +239,11 @@ static class Server
     /// <summary>The pair reply (net.md §A3): the room, its heroes and foods, and where its battle socket is.</summary>
     public static object PairData(Room room, string websocketUrl)
     {
+        return new { code = 0, message = "", data = RoomData(room, websocketUrl) };
+    }
+
+    static Dictionary<string, object> RoomData(Room room, string websocketUrl)
+    {
         Dictionary<string, object> entities = new Dictionary<string, object>();
         foreach (Hero h in room.Heroes.Where(h => h.Hp > 0))
             entities["0." + h.Eid] = new
@@ -175,14 +252,10 @@ static class Server
                 hattr = new { hp = h.Hp, uid = h.Uid, name = Uri.EscapeDataString(h.Name), lev = h.Level, exp = h.Exp, max = h.HpMax, move = h.Moving, etime = h.ETime, skinId = h.SkinId, skills = h.Skills }
             };
         foreach (Food f in room.Foods) entities["1." + f.Id] = new { eid = f.Id, pattr = new { type = 1 }, loc = new { x = f.X, y = f.Y } };
-        return new
+        return new Dictionary<string, object>
         {
-            code = 0, message = "",
-            data = new
-            {
-                websocketUrl, enterRoomTime = Now(), entities,
-                room = new { roomId = room.Id, state = 1, aliveNumber = room.Heroes.Count, level = 0, number = room.Heroes.Count, createTime = room.Created, beginTime = room.Created, roomMap = room.Map }
-            }
+            ["websocketUrl"] = websocketUrl, ["enterRoomTime"] = Now(), ["entities"] = entities,
+            ["room"] = new { roomId = room.Id, state = 1, aliveNumber = room.Heroes.Count, level = 0, number = room.Heroes.Count, createTime = room.Created, beginTime = room.Created, roomMap = room.Map }
         };
     }
 
