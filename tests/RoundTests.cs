@@ -5,7 +5,7 @@ using Xunit;
 
 public class RoundTests
 {
-    static Player Offline(int skinId)
+    internal static Player Offline(int skinId)
     {
         Player game = Run.Game();
         PlayerPrefs.SetInt("guide", 1);

@@ -119,6 +119,7 @@ public class GameValues : Singleton<GameValues>
         {
             foreach (Transform node in monsters.transform) NGUITools.DestroyChildren(node);
         }
+        Singleton<MonsterManager>.Instance.clear();
         Singleton<SkillManager>.Instance.reset();
         Singleton<TempNetData>.Instance.isInGame = false;
         showGameUI(false);

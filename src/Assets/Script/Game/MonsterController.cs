@@ -22,6 +22,7 @@ public class MonsterController : MonoBehaviour
     private bool isAttacking;                        //是否正攻击
     private bool isAttacked;                        //是否主角已被发现
     private EMonsterType type = EMonsterType.eStandShoot;
+    private int strength;                            //怪物强弱，复活时按它找同级怪物
 
     private enum PursuitStatus
     {
@@ -119,6 +120,7 @@ public class MonsterController : MonoBehaviour
     public void setMonsterData(MonsterData data)
     {
         type = data.type;                    //怪物行为编号
+        strength = data.strength;
 
         //--发射武功类型
         if (data.skillType != 0)
@@ -238,6 +240,11 @@ public class MonsterController : MonoBehaviour
     public EMonsterType getMosterType()
     {
         return type;
+    }
+
+    public int getStrength()
+    {
+        return strength;
     }
 
     private void update_standshoot()

@@ -102,9 +102,9 @@ public class MonsterManager : Singleton<MonsterManager>
         }
     }
 
-    public void createNewMonster(EMonsterType type)
+    public void createNewMonster(int strength)
     {
-        StartCoroutine(createNew(type));
+        StartCoroutine(createNew(strength));
     }
 
     /**
@@ -112,14 +112,14 @@ public class MonsterManager : Singleton<MonsterManager>
      * 独享某个点
      * 默认等级1-4级怪物类型配置
      **/
-    IEnumerator createNew(EMonsterType type)
+    IEnumerator createNew(int strength)
     {
         yield return new WaitForSeconds(2);
         var monsterPos = getRandomMonsterNode();
         if (monsterPos == null)
             yield break;
-        var ran = UnityEngine.Random.Range(0, m_monsterDic[(int)type].Count);
-        createMonsterByType(m_monsterDic[(int)type][ran], monsterPos);
+        var ran = UnityEngine.Random.Range(0, m_monsterDic[strength].Count);
+        createMonsterByType(m_monsterDic[strength][ran], monsterPos);
     }
 
     /**
@@ -251,5 +251,14 @@ public class MonsterManager : Singleton<MonsterManager>
     public List<GameObject> getMonsterObjects()
     {
         return m_monsterObjList;
+    }
+
+    /**
+     * 一局结束：清掉怪物点和怪物列表
+     **/
+    public void clear()
+    {
+        monsterList.Clear();
+        m_monsterObjList.Clear();
     }
 }

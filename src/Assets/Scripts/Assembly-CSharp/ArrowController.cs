@@ -335,7 +335,7 @@ public class ArrowController : MonoBehaviour
 					bool flag2 = other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster;
 					if (flag2)
 					{
-						Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getMosterType());
+						Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getStrength());
 					}
 					if ((bool)parentPlayer && (bool)m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer)
 					{

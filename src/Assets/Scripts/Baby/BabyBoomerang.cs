@@ -58,7 +58,7 @@ public class BabyBoomerang : BabyBase {
 			{
 				if(other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster)
 				{
-					Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getMosterType());
+					Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getStrength());
 				}
 				if(parentPlayer  && parentPlayer.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
 				{

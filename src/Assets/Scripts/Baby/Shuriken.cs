@@ -61,7 +61,7 @@ public class Shuriken : MonoBehaviour {
 			{
 				if(other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster)
 				{
-					Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getMosterType());
+					Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getStrength());
 				}
 				if(player.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
 				{
