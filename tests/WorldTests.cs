@@ -1,4 +1,4 @@
-using System.Globalization;
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -41,5 +41,20 @@ public class WorldTests
         Assert.Equal(6, Monsters().Length);
         Assert.Equal(6, Singleton<MonsterManager>.Instance.getMonsterObjects().Count(m => m));
         Assert.Equal(6, Singleton<MonsterManager>.Instance.getMonsterObjects().Count);
+    }
+
+    [Fact]
+    public void EverySkillTheCodeHandlesHasARowATitleAndAPlaceOnTheBoards()
+    {
+        Run.Game();
+        int[] unhandled = { 8, 12, 54, 69, 70, 122, 124, 125, 126, 127, 128, 501 };
+        var offered = Singleton<AgeManager>.Instance.arenaPath.SelectMany(p => LoadSkill.getSkillWeight(p + "skillweight")[1]).ToList();
+        foreach (int id in Enum.GetValues(typeof(ESkillType)).Cast<int>().Where(i => i > 0 && i < (int)ESkillType.SKILLMAX && !unhandled.Contains(i)))
+        {
+            int content = Singleton<SkillManager>.Instance.m_SkillList[id].ContentID;
+            foreach (string key in new[] { "title_", "des_" })
+                Assert.DoesNotContain("无", Singleton<LanguageManager>.Instance.getLanguageByTID("skill_content_" + key + content));
+            if (id != (int)ESkillType.Special_NailShoes) Assert.Contains(id, offered); // the high AIs' own skill
+        }
     }
 }
