@@ -164,9 +164,12 @@ static class Server
                 team.Room = NewRoom(team.RoomType, team.Members.Select(m => (m.Uid, m.SkinId)));
                 team.State = 2;
             }
-            else if (team.Room == null || !Rooms.Contains(team.Room) || team.Room.Heroes.Any(h => h.Uid == uid))
-                team.Room = NewRoom(team.RoomType, new[] { (uid, team.Members.First(m => m.Uid == uid).SkinId) });
-            else AddHero(team.Room, uid, team.Members.First(m => m.Uid == uid).SkinId);
+            else
+            {
+                int skin = team.Members.First(m => m.Uid == uid).SkinId;
+                if (team.Room == null || !Rooms.Contains(team.Room) || team.Room.Heroes.Any(h => h.Uid == uid)) team.Room = NewRoom(team.RoomType, new[] { (uid, skin) });
+                else AddHero(team.Room, uid, skin);
+            }
         }
         if (op != "data") team.UpdateTime = Now();
         Dictionary<string, object> data = new Dictionary<string, object>

@@ -35,7 +35,6 @@ public class TeamManager : Singleton<TeamManager> {
 
 	private TEAM_STATE m_state = TEAM_STATE.TEAM_STATE_None;
 	private Dictionary<int, TeamMemModel> m_mapMembers = new Dictionary<int, TeamMemModel>();
-	private string m_strMembers = string.Empty;
 	private long m_updateTime;
 	private float m_lastUpdate;
 	private bool m_bUpdating = false;
@@ -171,7 +170,6 @@ public class TeamManager : Singleton<TeamManager> {
 	public void reset() {
 		m_state = TEAM_STATE.TEAM_STATE_None;
 		m_mapMembers = new Dictionary<int, TeamMemModel>();
-		m_strMembers = string.Empty;
 		m_updateTime = 0;
 		IsCaptain = false;
 		TeamId = string.Empty;
@@ -207,14 +205,14 @@ public class TeamManager : Singleton<TeamManager> {
 			m_state = TEAM_STATE.TEAM_STATE_Be_KickOff;
 			return;
 		}
-		string members = JsonMapper.ToJson(new List<TeamMemModel>(data.m_mapMembers.Values));
-		if (members != m_strMembers) {
-			m_strMembers = members;
-			m_mapMembers = data.m_mapMembers;
-			DataChanged = true;
+		//大厅按 userId 比较每个位置，只刷新变了的
+		m_mapMembers = data.m_mapMembers;
+		DataChanged = true;
+		if (data.state != STATE_BEGUN) {
+			return;
 		}
 		JsonData reply = JsonMapper.ToObject(netData._data);
-		if (data.state == STATE_BEGUN && ((IDictionary)reply["data"]).Contains("room")) {
+		if (((IDictionary)reply["data"]).Contains("room")) {
 			//房间与配桌回复同样格式
 			Singleton<TempNetData>.Instance.pairJsonData = reply;
 			Singleton<TempNetData>.Instance.gameState = GameState.E_Game_Paring;
