@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Text;
 using System.Linq;
 using System.Net;
@@ -194,6 +195,8 @@ public class OnlineTests
         using (OtherPlayer bob = new OtherPlayer(server.Url))
         {
             Player game = Captain(server.Url);
+            StringWriter log = new StringWriter();
+            Engine.Log = log;
             try
             {
                 bob.Join("zzzz");
@@ -213,8 +216,10 @@ public class OnlineTests
                 game.Do("click UIRoot/TeamTips2/Button_Confirm");
                 Assert.Contains("The team has been dissolved", bob.Until("UIRoot", "dissolved"));
                 Assert.DoesNotContain("TeamPanel", game.Do("show UIRoot"));
+                game.Do("frames 30");
+                Assert.DoesNotContain("Exception:", log.ToString());
             }
-            finally { game.Do("quit"); }
+            finally { Engine.Log = Console.Error; game.Do("quit"); }
         }
     }
 }

@@ -167,11 +167,12 @@ static class Server
             else
             {
                 int skin = team.Members.First(m => m.Uid == uid).SkinId;
-                if (team.Room == null || !Rooms.Contains(team.Room) || team.Room.Heroes.Any(h => h.Uid == uid)) team.Room = NewRoom(team.RoomType, new[] { (uid, skin) });
+                if (team.Room == null || !Rooms.Contains(team.Room) || team.Room.Heroes.Any(h => h.Uid == uid && h.Hp > 0)) team.Room = NewRoom(team.RoomType, new[] { (uid, skin) });
                 else AddHero(team.Room, uid, skin);
             }
         }
         if (op != "data") team.UpdateTime = Now();
+        if (op == "quit" || op == "dissolve") return new { key, code = 0, message = "", data = true };
         Dictionary<string, object> data = new Dictionary<string, object>
         {
             ["groupId"] = team.Id, ["leaderUserId"] = team.Leader, ["number"] = 0, ["createTime"] = team.Created, ["state"] = team.State,
@@ -268,7 +269,7 @@ static class Server
         lock (Gate)
         {
             Room room = Rooms.FirstOrDefault(r => r.Id == roomId);
-            return new { data = room == null ? new object[0] : room.Heroes.OrderByDescending(h => h.Score).Select(h => (object)new { uid = h.Uid, nick = h.Name, score = h.Score }).ToArray() };
+            return new { data = room == null ? new object[0] : room.Heroes.Where(h => h.Hp > 0).OrderByDescending(h => h.Score).Select(h => (object)new { uid = h.Uid, nick = h.Name, score = h.Score }).ToArray() };
         }
     }
 
