@@ -60,6 +60,7 @@ class Room
     public long Created;
     public List<Hero> Heroes = new List<Hero>();
     public List<Food> Foods = new List<Food>();
+    public IEnumerable<Hero> Living { get { return Heroes.Where(h => h.Hp > 0); } } // a hero at 0 hp is dead (the client's death)
 }
 
 static class Server
@@ -167,7 +168,7 @@ static class Server
             else
             {
                 int skin = team.Members.First(m => m.Uid == uid).SkinId;
-                if (team.Room == null || !Rooms.Contains(team.Room) || team.Room.Heroes.Any(h => h.Uid == uid && h.Hp > 0)) team.Room = NewRoom(team.RoomType, new[] { (uid, skin) });
+                if (team.Room == null || !Rooms.Contains(team.Room) || team.Room.Living.Any(h => h.Uid == uid)) team.Room = NewRoom(team.RoomType, new[] { (uid, skin) });
                 else AddHero(team.Room, uid, skin);
             }
         }
@@ -179,7 +180,7 @@ static class Server
             ["updateTime"] = team.UpdateTime, ["roomType"] = team.RoomType,
             ["members"] = JsonSerializer.Serialize(team.Members.Select(m => new { skinId = m.SkinId, userId = m.Uid, eid = 0, index = m.Index, leader = m.Uid == team.Leader ? 1 : 0, nick = Names.GetValueOrDefault(m.Uid, "") }), Json)
         };
-        if (team.State == 2 && team.Room != null && team.Room.Heroes.Any(h => h.Uid == uid && h.Hp > 0))
+        if (team.State == 2 && team.Room != null && team.Room.Living.Any(h => h.Uid == uid))
             foreach (KeyValuePair<string, object> p in RoomData(team.Room, websocketUrl)) data[p.Key] = p.Value;
         return new { key, code = 0, message = "", data };
     }
@@ -249,7 +250,7 @@ static class Server
     static Dictionary<string, object> RoomData(Room room, string websocketUrl)
     {
         Dictionary<string, object> entities = new Dictionary<string, object>();
-        foreach (Hero h in room.Heroes.Where(h => h.Hp > 0))
+        foreach (Hero h in room.Living)
             entities["0." + h.Eid] = new
             {
                 eid = h.Eid, loc = new { x = h.X, y = h.Y },
@@ -269,7 +270,7 @@ static class Server
         lock (Gate)
         {
             Room room = Rooms.FirstOrDefault(r => r.Id == roomId);
-            return new { data = room == null ? new object[0] : room.Heroes.Where(h => h.Hp > 0).OrderByDescending(h => h.Score).Select(h => (object)new { uid = h.Uid, nick = h.Name, score = h.Score }).ToArray() };
+            return new { data = room == null ? new object[0] : room.Living.OrderByDescending(h => h.Score).Select(h => (object)new { uid = h.Uid, nick = h.Name, score = h.Score }).ToArray() };
         }
     }
 
@@ -377,7 +378,7 @@ static class Server
         w.Write(Encoding.ASCII.GetBytes("Da"));
         w.Write((byte)0);
         w.Write(Now());
-        foreach (Hero h in room.Heroes.Where(h => h.Hp > 0))
+        foreach (Hero h in room.Living)
         {
             w.Write(Encoding.ASCII.GetBytes("En"));
             w.Write((byte)0);
