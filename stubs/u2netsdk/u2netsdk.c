@@ -354,7 +354,7 @@ int u2_postWebSocketTask(const char *name, const char *content, int isBinary) {
     return 0;
 }
 
-/* The receive queue's front task (guid "" = any front task), read under the loop's lock by f. */
+/* The receive queue's task of that guid (NULL: its front task), read under the loop's lock by f. */
 static int front(const char *name, const char *guid, int (*f)(Task *, void *, int), void *out, int len) {
     Loop *l = find(name);
     if (!l) return 0;
