@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -37,6 +38,15 @@ public class DataTests
         Assert.Equal(4, skin.hp);
         Assert.Equal("1", skin.skillIds);
         Assert.Equal(16, LoadSkill.getSkinConfigList().Count);
+
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("pt-BR"); // a device whose decimal mark is the comma
+        try
+        {
+            Assert.Equal(1.6f, LoadSkill.getSkillDictionary()[(int)ESkillType.Change_Sniper].ModiHit);
+            Assert.Equal(0.05f, LoadSkill.getMonstersDictionary()[0].unusualPoint);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class LoadSkill
@@ -10,7 +11,7 @@ public class LoadSkill
 
 		//创建TextAsset，把csv文件加载进去
 
-		TextAsset binAsset = Resources.Load("CSV/skill") as TextAsset;
+		TextAsset binAsset = Resources.Load(path) as TextAsset;
 		string strs = binAsset.text;
 		string[] lines = strs.Split('\n');   // 行分割
 
@@ -52,31 +53,31 @@ public class LoadSkill
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIHIT] != string.Empty)
 			{
-				skilldata.ModiHit = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIHIT]);
+				skilldata.ModiHit = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIHIT], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIDEFENCE] != string.Empty)
 			{
-				skilldata.ModiDefence = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIDEFENCE]);
+				skilldata.ModiDefence = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIDEFENCE], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODISPEED] != string.Empty)
 			{
-				skilldata.ModiSpeed = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODISPEED]);
+				skilldata.ModiSpeed = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODISPEED], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIDISTANCE] != string.Empty)
 			{
-				skilldata.ModiDistance = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIDISTANCE]);
+				skilldata.ModiDistance = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIDISTANCE], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIDARROWSPEED] != string.Empty)
 			{
-				skilldata.ModiArrowSpeed = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIDARROWSPEED]);
+				skilldata.ModiArrowSpeed = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIDARROWSPEED], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIHITINTER] != string.Empty)
 			{
-				skilldata.ModiHitInter = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIHITINTER]);
+				skilldata.ModiHitInter = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIHITINTER], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIHP] != string.Empty)
 			{
-				skilldata.ModiHP = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIHP]);
+				skilldata.ModiHP = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MODIHP], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_MAXLEVEL] != string.Empty)
 			{
@@ -84,32 +85,32 @@ public class LoadSkill
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE1] != string.Empty)
 			{
-				skilldata.value1 = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE1]);
+				skilldata.value1 = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE1], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE2] != string.Empty)
 			{
-				skilldata.value2 = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE2]);
+				skilldata.value2 = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE2], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE3] != string.Empty)
 			{
-				skilldata.value3 = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE3]);
+				skilldata.value3 = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE3], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE4] != string.Empty)
 			{
-				skilldata.value4 = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE4]);
+				skilldata.value4 = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_VALUE4], CultureInfo.InvariantCulture);
 			}
 			skilldata.icon = entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_ICON];
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_REPEL] != string.Empty)
 			{
-				skilldata.repel = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_REPEL]);
+				skilldata.repel = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_REPEL], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_ARROWSCALE] != string.Empty)
 			{
-				skilldata.arrowScale = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_ARROWSCALE]);
+				skilldata.arrowScale = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_ARROWSCALE], CultureInfo.InvariantCulture);
 			}
 			if (entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_RATE] != string.Empty)
 			{
-				skilldata.rate = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_RATE]);
+				skilldata.rate = float.Parse(entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_RATE], CultureInfo.InvariantCulture);
 			}
 			skilldata.path = entries[(int)SKILL_BIN_INDEX.SKILL_BIN_INDEX_PATH];
 			if (!getCanUse((int)skilldata.type))
@@ -214,7 +215,7 @@ public class LoadSkill
 	public static Dictionary<int, SkillContent> getSkillContentt(string path="CSV/skillcontent")
 	{
 		Dictionary<int, SkillContent> skillcontentdict = new Dictionary<int, SkillContent>();
-		TextAsset binAsset = Resources.Load("CSV/skillcontent") as TextAsset;
+		TextAsset binAsset = Resources.Load(path) as TextAsset;
 		string strs = binAsset.text;
 		string[] lines = strs.Split('\n');
 		for (int ROW = 4; ROW < lines.Length - 1; ROW++)
@@ -279,7 +280,7 @@ public class LoadSkill
 			}
 			string[] entries = lines[ROW].Split('\t');
 			int index = ROW;
-			float exp = float.Parse(entries[(int)EXP_BIN_INDEX.EXP_BIN_INDEX_EXP]);
+			float exp = float.Parse(entries[(int)EXP_BIN_INDEX.EXP_BIN_INDEX_EXP], CultureInfo.InvariantCulture);
 			expdict.Add(index, exp);
 		}
 		return expdict;
@@ -411,19 +412,19 @@ public class LoadSkill
 			data.shootType = int.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_ARROWTYPE]);
 			data.shootTime = int.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_SHOOTTIME]);
 			data.skillType = int.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_SKILLTYPE]);
-			data.hit = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_HIT]);
-			data.arrowspeed = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_ARROWSEPPD]);
+			data.hit = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_HIT], CultureInfo.InvariantCulture);
+			data.arrowspeed = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_ARROWSEPPD], CultureInfo.InvariantCulture);
 			if (entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_RANGE] != string.Empty)
 			{
-				data.range = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_RANGE]);
+				data.range = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_RANGE], CultureInfo.InvariantCulture);
 			}
 			data.skinId = int.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_SKINID]);
-            data.HP = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_HP]);
-            data.exp = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_EXP]);
-            data.normalPoint = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_NORMAL_POINT]);
-            data.unusualPoint = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_UNUSUAL_POINT]);
+            data.HP = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_HP], CultureInfo.InvariantCulture);
+            data.exp = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_EXP], CultureInfo.InvariantCulture);
+            data.normalPoint = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_NORMAL_POINT], CultureInfo.InvariantCulture);
+            data.unusualPoint = float.Parse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_UNUSUAL_POINT], CultureInfo.InvariantCulture);
             float scale = 0f;
-            float.TryParse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_SCALE], out scale);
+            float.TryParse(entries[(int)EMONSTER_BIN_INDEX.MONSTER_BIN_INDEX_SCALE], NumberStyles.Float, CultureInfo.InvariantCulture, out scale);
             data.scale = scale;
 			monsterList.Add(data);
 		}
