@@ -67,19 +67,21 @@ public class DataTests
     {
         Run.Fresh();
         Singleton<AgeManager>.Instance.arenaType = EArenaType.eHeigh;
-        Singleton<MapRandomer>.Instance.randomMapId();
-        int id = Singleton<MapRandomer>.Instance.getCurrentMapId();
-        string[] rows = ((TextAsset)Resources.Load("map/map" + id)).text.Split("<data encoding=\"csv\">")[1].Split("</data>")[0].Split('\n');
-        int blocked = rows.Skip(1).Take(rows.Length - 2).Sum(r => r.Split(',').Take(r.Split(',').Length - 1).Count(c => c != "0"));
+        do Singleton<MapRandomer>.Instance.randomMapId(); while (Singleton<MapRandomer>.Instance.getCurrentMapId() != 8); // map 8 differs from its mirror about the diagonal
+        string[] rows = ((TextAsset)Resources.Load("map/map8")).text.Split("<data encoding=\"csv\">")[1].Split("</data>")[0].Trim('\n').Split('\n');
+        HashSet<Vector2> free = new HashSet<Vector2>();
+        for (int y = 0; y < 40; y++)
+            for (int x = 0; x < 40; x++)
+                if (rows[y].Split(',')[x] == "0") free.Add(new Vector2(x - 19.5f, 19.5f - y)); // column x, row y from the top
 
         TileMapManager tiles = Singleton<TileMapManager>.Instance;
         HashSet<Vector2> taken = new HashSet<Vector2>();
-        for (int i = 0; i < 40 * 40 - blocked; i++)
+        for (int i = 0; i < free.Count; i++)
         {
             Vector2 cell = new Vector2();
             taken.Add(tiles.randomXY(ref cell));
         }
-        Assert.Equal(40 * 40 - blocked, taken.Count);
+        Assert.True(free.SetEquals(taken));
 
         Vector2 freed = taken.First();
         tiles.removeXY(freed.x, freed.y);

@@ -40,8 +40,8 @@ public class TileMapManager:Singleton<TileMapManager>
 		string[] rows=nodelist.Split ('\n');
 		for (int y = 1; y < rows.Length-1; y++) {
 			string[] rowinfo=rows[y].Split(',');
-			for (int x = 0; x < rowinfo.Length - 1; x++) {
-				tiledata[y-1,x]=int.Parse(rowinfo[x]);
+			for (int x = 0; x < width; x++) {
+				tiledata[x,y-1]=int.Parse(rowinfo[x]);
 			}
 		}
 		tileDic.Add(id,tiledata);
@@ -61,10 +61,10 @@ public class TileMapManager:Singleton<TileMapManager>
 		Vector2 xy;
 		xy=new Vector2();
 		int x=Random.Range(0,width);
-		int y=Random.Range(0,width);
+		int y=Random.Range(0,height);
 		while(tiledata[x,y]!=0){
 			x=Random.Range(0,width);
-			y=Random.Range(0,width);
+			y=Random.Range(0,height);
 		}
 		name.x=x;
 		name.y=y;
@@ -84,7 +84,7 @@ public class TileMapManager:Singleton<TileMapManager>
 		Vector2 xy=getXYByPosition (x,y);
 		int indexX=(int)xy.x;
 		int indexY=(int)xy.y;
-		if(indexY>=0&&indexY<width &&indexX>=0&&indexX<width){
+		if(indexY>=0&&indexY<height &&indexX>=0&&indexX<width){
 			tiledata[indexX,indexY]=0;
 		}
 	}
