@@ -82,6 +82,9 @@ public class RoundTests
         int offered = skills.random(3);
         game.Do("click UIRoot/SkillObject/skill4");
         Assert.Contains((ESkillType)offered, skills.m_learnSkillList);
+
+        skills.switchSkillType((int)ESkillType.Special_Hawkeye1); // the camera draws back: the view sent to the server widens with it
+        Assert.Equal((1600, 900), (Singleton<TempNetData>.Instance.width, Singleton<TempNetData>.Instance.height));
     }
 
     [Fact]

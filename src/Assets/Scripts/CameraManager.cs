@@ -104,14 +104,14 @@ public class CameraManager : MonoBehaviour {
         if (this.number == 1)
         {
             this.state = ECameraState.Change2Sniper;
-            Singleton<TempNetData>.Instance.width = (int)(Screen.width* scale1);
-            Singleton<TempNetData>.Instance.height = (int)(Screen.height* scale1);
+            Singleton<TempNetData>.Instance.width = (int)(Screen.width* scale1 / sizeInit);
+            Singleton<TempNetData>.Instance.height = (int)(Screen.height* scale1 / sizeInit);
         }
         else if (this.number == 2)
         {
             this.state = ECameraState.Change2Sniper2;
-            Singleton<TempNetData>.Instance.width = (int)(Screen.width * scale2);
-            Singleton<TempNetData>.Instance.height = (int)(Screen.height * scale2);
+            Singleton<TempNetData>.Instance.width = (int)(Screen.width * scale2 / sizeInit);
+            Singleton<TempNetData>.Instance.height = (int)(Screen.height * scale2 / sizeInit);
         }
     }
 
