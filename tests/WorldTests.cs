@@ -27,6 +27,9 @@ public class WorldTests
         game.Do("frames 60");
         Assert.Equal(6, Monsters().Length);
         Assert.Equal(new[] { 1, 1, 2, 2, 3, 4 }, Monsters().Select(m => m.getStrength()).OrderBy(s => s));
+
+        SkillController skills = Singleton<GameValues>.Instance.m_skillController; // a monster's drop may be any skill left in the pool
+        Assert.Equal(skills.m_currentSkill.Distinct().OrderBy(s => s), Enumerable.Range(0, 3000).Select(i => skills.getMonsterV1()).Distinct().OrderBy(s => s));
     }
 
     [Fact]

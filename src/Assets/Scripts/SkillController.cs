@@ -835,7 +835,7 @@ public class SkillController : MonoBehaviour {
 	public int getMonsterV1(){
 		int t = Random.Range(0,m_currentSkill.Count);
 		//检查是否可上线
-		while(!getCanUpLoad((ESkillType)t)){
+		while(!getCanUpLoad((ESkillType)m_currentSkill[t])){
 			t = Random.Range(0,m_currentSkill.Count);
 		}
 		return m_currentSkill[t];
