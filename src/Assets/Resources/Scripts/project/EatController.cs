@@ -175,7 +175,13 @@ public class EatController : MonoBehaviour
                 if (Singleton<GameValues>.Instance.isUpdateNetFood)
                 {
                     string foodName = other.gameObject.name;
-                    int foodId = int.Parse(foodName);
+                    int foodId = 0;
+                    bool isIdOk = int.TryParse(foodName, out foodId);
+                    if (!isIdOk)
+                    {
+                        Singleton<TestManager>.Instance.showLog("error-----eatHP ====name ==="+foodName);
+                        return;
+                    }
                     if (Singleton<TempNetData>.Instance.eatObjX == other.transform.position.x && Singleton<TempNetData>.Instance.eatObjY == other.transform.position.z)
                     {
                         return;
