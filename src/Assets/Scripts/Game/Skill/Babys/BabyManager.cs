@@ -99,6 +99,7 @@ public class BabyManager : Singleton<BabyManager> {
     public void removeBaby(string id) {
         if (m_BabyBaseList.ContainsKey(id)) {
             m_BabyBaseList.Remove(id);
+            m_MyBabyList.Remove(id);
         }
     }
 
