@@ -141,8 +141,6 @@ public class BabyBoomerang : BabyBase {
 		{
 			if(state == EBabyBoomerangState.MoveEnd || state == EBabyBoomerangState.None)
 			{
-				m_angleX = direction1.x;
-				m_angleY = direction1.y;
 				m_shootTime = NetUtil.GetTimeStamp() - Singleton<TempNetData>.Instance.enterRoomTime + Singleton<TempNetData>.Instance.herosList.enterRoomTime;
 			}
 		}
@@ -152,7 +150,8 @@ public class BabyBoomerang : BabyBase {
 	{
 		if(state == EBabyBoomerangState.MoveEnd || state == EBabyBoomerangState.None)
 		{
-			direction1 = parentPlayer.GetComponent<ArrowEvent>().getLastMove();
+			if(m_isPlayer || !Singleton<GameValues>.Instance.OnNet)
+				direction1 = parentPlayer.GetComponent<ArrowEvent>().getLastMove();
 			float x = direction1.x;
 			float y = direction1.y;
 			
@@ -183,8 +182,11 @@ public class BabyBoomerang : BabyBase {
 			
 			state = EBabyBoomerangState.Shoot;
 			
-			if(Singleton<GameValues>.Instance.OnNet)
+			if(Singleton<GameValues>.Instance.OnNet && m_isPlayer)
 			{
+				m_angleX = x1;
+				m_angleY = y1;
+				m_angle = Mathf.Atan2(y1, x1) * Mathf.Rad2Deg;
 				m_shootTime = NetUtil.GetTimeStamp() - Singleton<TempNetData>.Instance.enterRoomTime + Singleton<TempNetData>.Instance.herosList.enterRoomTime;	
 			}
 		}
