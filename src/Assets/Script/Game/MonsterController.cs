@@ -423,8 +423,9 @@ public class MonsterController : MonoBehaviour
         //--判断超出半径就往向初始点走
         if (Vector3.Distance(transform.position, startPosition) > range)
         {
-            random_movex = -random_movex;
-            random_movez = -random_movez;
+            Vector3 back = new Vector3(startPosition.x - transform.position.x, 0, startPosition.z - transform.position.z);
+            random_movex = back.x / back.magnitude;
+            random_movez = back.z / back.magnitude;
         }
         float maxRange = Singleton<MapRandomer>.Instance.mapSize / 2 - (0.5f * pp.transform.localScale.x / 2);
         //--防止出界
@@ -519,7 +520,8 @@ public class MonsterController : MonoBehaviour
 
     IEnumerator shootAnimation()
     {
-        oldAniState = aniState;
+        if (aniState != EAnimationState.eShoot)
+            oldAniState = aniState;
         aniState = EAnimationState.eShoot;
         isAttacking = true;
 
