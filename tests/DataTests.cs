@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -50,6 +51,13 @@ public class DataTests
         language.setLanguageType(SystemLanguage.Russian);
         Assert.Equal("Играть онлайн", language.getLanguageByTID("online_game"));
         Assert.StartsWith("无", language.getLanguageByTID("no_such_key"));
+
+        Run.Fresh(); // a first launch on a French device: the table has no French, so English
+        CultureInfo ui = CultureInfo.CurrentUICulture;
+        CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
+        try { Singleton<LanguageManager>.Instance.OnStart(); }
+        finally { CultureInfo.CurrentUICulture = ui; }
+        Assert.Equal("Play Online", Singleton<LanguageManager>.Instance.getLanguageByTID("online_game"));
     }
 
     [Fact]

@@ -42,7 +42,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Chinese = 6, English = 10, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41
+        Chinese = 6, English = 10, French = 14, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -63,6 +63,7 @@ namespace UnityEngine
                 if (c.StartsWith("pt")) return SystemLanguage.Portuguese;
                 if (c.StartsWith("ru")) return SystemLanguage.Russian;
                 if (c.StartsWith("es")) return SystemLanguage.Spanish;
+                if (c.StartsWith("fr")) return SystemLanguage.French;
                 return SystemLanguage.English;
             }
         }

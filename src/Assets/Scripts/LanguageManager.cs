@@ -44,6 +44,12 @@ public class LanguageManager : Singleton<LanguageManager>
             setLanguageType(SystemLanguage.ChineseSimplified);
             Singleton<UserDataManager>.Instance.SetLanguage(SystemLanguage.ChineseSimplified);
         }
+        //表中没有的语言显示为英文
+        else if (!languageMap.ContainsValue(type))
+        {
+            setLanguageType(SystemLanguage.English);
+            Singleton<UserDataManager>.Instance.SetLanguage(SystemLanguage.English);
+        }
 
         LoadData();
     }
