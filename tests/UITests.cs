@@ -17,4 +17,20 @@ public class UITests
         Assert.False(panel);
         Assert.Equal(0, root.transform.childCount);
     }
+
+    [Fact]
+    public void SkinPanelOpensFromTheStartScreenAndTheChosenSkinStaysChosenWhenClickedAgain()
+    {
+        Player game = Run.Game();
+        game.Do("click UIRoot/LoginPanel/SkinButton");
+        game.Do("frames 15");
+        string item = "UIRoot/ChooseSkinPanel/moveContainer/scrollView/grid/1";
+        Assert.Contains("choose_ok", game.Do("show " + item));
+        game.Do("click " + item + "/choose_ok");
+        game.Do("frames 1");
+        string shown = game.Do("show " + item);
+        Assert.Contains("choose_ok", shown);
+        Assert.Contains("blue", shown);
+        Assert.DoesNotContain("choose_select", shown);
+    }
 }

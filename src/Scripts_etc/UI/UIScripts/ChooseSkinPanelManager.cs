@@ -208,6 +208,10 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 			if(skinItemsList[k].name==obj.transform.parent.gameObject.name)//choose skin item
 			{
 				GameObject currentSkinItem=skinItemsList[k];
+				if(currentSkinItem==currentSkinObj)//已是选中的皮肤
+				{
+					return;
+				}
 				string CurrentSkinName=obj.transform.parent.gameObject.name;
 				SkinItemConfig data= getSkinItemConfigByName(CurrentSkinName);
 				if(data.buy==1&&!Singleton<UserDataManager>.Instance.getIsUnlockSkinId(data.id))//点击的是购买按钮
