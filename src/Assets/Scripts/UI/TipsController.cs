@@ -42,11 +42,11 @@ public class TipsController : MonoBehaviour {
         }
 
 
-        label.text = content;
+        label.text = Singleton<LanguageManager>.Instance.getLanguageByTID("skill_content_title_" + ContentID) + ":" + content;
         if (label.width > Screen.width * 0.6f)
         {
             float temp = (label.width / (Screen.width * 0.6f));
-            int index = (int)(content.Length / temp);
+            int index = (int)(label.text.Length / temp) - (label.text.Length - content.Length);
 
             label1 = transform.Find("Label").GetComponent<UILabel>();
             label1.gameObject.SetActive(true);

@@ -10,7 +10,7 @@ public class UISkinReturnBtn : MonoBehaviour
         var scalerY = Screen.height / 720f;
         float scaler = Mathf.Min( scalerX , scalerY);
 
-        transform.localScale = Vector3.one;
+        transform.localScale = Vector3.one * scaler;
 	}
 
 

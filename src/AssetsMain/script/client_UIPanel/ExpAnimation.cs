@@ -14,6 +14,7 @@ public class ExpAnimation : MonoBehaviour
         this.overflow = overflow;
         mUIslider = this.gameObject.GetComponent<UISlider>();
 
+        CancelInvoke(@"OnSecondFunction");
         InvokeRepeating(@"OnSecondFunction", 0, 0.05f);
     }
 

@@ -157,7 +157,7 @@ public class LoginPanelManager : MonoBehaviour {
         Debugger.Log("==========================123 ");
 		Singleton<AudioManager>.Instance.playButton();
 		UIManager.CreateUI(UIType.UI_ChooseSkinPanel);
-        if (obj.name == SkinButton.gameObject.name)
+        if (SkinButton != null && obj.name == SkinButton.gameObject.name)
         {
             Debugger.Log("==========================789");
             if (Singleton<UserDataManager>.Instance.getIsNewSkinUnlock())
