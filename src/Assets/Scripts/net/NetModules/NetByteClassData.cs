@@ -130,13 +130,14 @@ public class NetByteClassData {
 						herosData.Add(sHero);
 						break;
 					case 1:
+                                                Obj obj = getObjNew(ref buffer, ref index);
                                                 if (Singleton<GameValues>.Instance.isUpdateNetFood)
                                                 {
-                                                    Obj obj = getObjNew(ref buffer, ref index);
                                                     objs.Add(obj);
                                                 }
 						break;
 					case 2:
+						spikes.Add(getSpikeNew(ref buffer, ref index));
 						break;
 					}
 				}else if(buffer[index] == 101 && buffer[index+1] == 114){
