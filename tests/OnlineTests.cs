@@ -143,6 +143,48 @@ public class OnlineTests
     }
 
     [Fact]
+    public void APairReplyWithNoCodeOrCode5000WithNoMessageShowsItsTipAndTakesTheLoadingAway()
+    {
+        // a server that registers anyone and answers the rest with reply
+        string url = FreeUrl(), reply = "{\"code\":5000}";
+        HttpListener http = new HttpListener();
+        http.Prefixes.Add(url + "/");
+        http.Start();
+        new Thread(() =>
+        {
+            try
+            {
+                for (; ; )
+                {
+                    HttpListenerContext c = http.GetContext();
+                    byte[] body = Encoding.UTF8.GetBytes(c.Request.QueryString["key"] == "10" ? "{\"data\":5}" : reply);
+                    c.Response.OutputStream.Write(body, 0, body.Length);
+                    c.Response.Close();
+                }
+            }
+            catch (HttpListenerException) { }
+        }) { IsBackground = true }.Start();
+        Player game = Run.Game(null, url);
+        PlayerPrefs.SetInt("guide", 1);
+        game.RealTime();
+        string full, none;
+        try
+        {
+            game.Do("type UIRoot/LoginPanel/Container/nameInput Tester");
+            game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
+            full = Until(game, "UIRoot", "The room is full");
+            reply = "{}";
+            game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
+            none = Until(game, "UIRoot", "Disconnected from the server");
+        }
+        finally { game.Do("quit"); http.Stop(); }
+        Assert.Contains("The room is full", full);
+        Assert.DoesNotContain("LoadingPanel", full);
+        Assert.Contains("Disconnected from the server", none);
+        Assert.DoesNotContain("LoadingPanel", none);
+    }
+
+    [Fact]
     public void TheBattleSocketAskedForBeforeAnyPairReplyShowsTheTip()
     {
         Player game = Run.Game();

@@ -263,6 +263,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 						return;
 					}
 				}
+				connectionFailed();
 				//显示开始界面
 				if(UIManager.GetStackTopUIType () == UIType.UI_Null){
 					UIManager.CreateUI(UIType.UI_Start);
@@ -289,6 +290,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 			}
 			
 		} else {
+			connectionFailed();
 			Singleton<TipsManager>.Instance.showTipOnce(Singleton<LanguageManager>.Instance.getLanguageByTID ("off_server_again"),new Vector3(0,Screen.height / 10f * 2f,0));
 			//显示开始界面
 			if(UIManager.GetStackTopUIType () == UIType.UI_Null){
