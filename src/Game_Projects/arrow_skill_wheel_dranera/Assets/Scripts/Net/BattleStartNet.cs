@@ -336,7 +336,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 		}else if(temp < 350){
 			_netDataBuilder.Append("300 - 350 ");
 		}else if(temp < 400){
-			_netDataBuilder.Append("300 - 400 ");
+			_netDataBuilder.Append("350 - 400 ");
 		}else if(temp < 600){
 			_netDataBuilder.Append("400 - 600 ");
 		}else if(temp < 1000){
