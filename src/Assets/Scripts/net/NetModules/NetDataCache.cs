@@ -35,6 +35,8 @@ public  class NetDataCache : Singleton<NetDataCache>
 	
 	public void clearNetData ()
 	{
-		dataCache.Clear ();
+		lock (_lock) {
+			dataCache.Clear ();
+		}
 	}
 }
