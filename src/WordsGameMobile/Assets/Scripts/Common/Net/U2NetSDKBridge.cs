@@ -557,6 +557,7 @@ public class U2NetSDKBridge
         if (m_CallbackMap.ContainsKey(resp.szReqTaskGuid))
         {
             HttpCallback callback = m_CallbackMap[resp.szReqTaskGuid];
+            _removeHttpCallback(resp.szReqTaskGuid);
             if (null == callback)
             {
                 Debugger.Log("[u2] no http callback, req task guid = " + resp.szReqTaskGuid);
