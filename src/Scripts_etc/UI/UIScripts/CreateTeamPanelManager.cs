@@ -131,6 +131,10 @@ public class CreateTeamPanelManager : MonoBehaviour {
 		{	
 			UIManager.CreateUI(UIType.UI_Team);//显示队伍界面
 			UIManager.PopUI(UIType.UI_CreateTeam);//退出创建队伍以及加入队伍界面
+		}else
+		{
+			UIManager.CreateUI(UIType.UI_TeamEasyTips);
+			UIManager.GetUI(UIType.UI_TeamEasyTips).GetComponent<TeamTipsEasy>().setTips(6);
 		}
 	}
 	protected void onJoinTeamCallback(bool bSuccess,TeamManager.ERROR_CODE errorCode)
