@@ -2,8 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.Json;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -205,6 +207,13 @@ public class OnlineTests
         return game;
     }
 
+    /// <summary>A request to the server as another client sends it; the reply's text.</summary>
+    static string Ask(Server server, int key, int user, string content)
+    {
+        using (HttpClient http = new HttpClient())
+            return http.GetStringAsync(server.Url + "/arrow/operation?key=" + key + "&user=" + user + "&content=" + Uri.EscapeDataString(content)).Result;
+    }
+
     [Fact]
     public void ACaptainAndAMemberCreateJoinAndStartATeamBattleInOneRoom()
     {
@@ -212,9 +221,21 @@ public class OnlineTests
         using (OtherPlayer bob = new OtherPlayer(server.Url))
         {
             Player game = Captain(server.Url);
-            string lobby, arena, bobsArena;
+            string lobby, arena, bobsArena, alone;
             try
             {
+                // Carol joins; between two of the lobby's polls she leaves and Dave takes her place; then he leaves too
+                string team = "\"groupId\":\"" + Singleton<TeamManager>.Instance.TeamId + "\"", join = "{\"op\":\"join\",\"skinId\":1," + team + "}";
+                Func<string, int> register = name => JsonDocument.Parse(Ask(server, 10, 0, "{\"hardid\":\"" + name + "\",\"nickName\":\"" + name + "\",\"icon\":1}")).RootElement.GetProperty("data").GetInt32();
+                int carol = register("Carol"), dave = register("Dave");
+                Ask(server, 16, carol, join);
+                Until(game, "UIRoot/TeamPanel", "label=\"Carol\"");
+                Ask(server, 16, carol, "{\"op\":\"quit\"," + team + "}");
+                Ask(server, 16, dave, join);
+                Until(game, "UIRoot/TeamPanel", "label=\"Dave\"");
+                Ask(server, 16, dave, "{\"op\":\"quit\"," + team + "}");
+                alone = Until(game, "UIRoot/TeamPanel", "member1 (-200, 80, 0)\n    icon (-200, 80, 0) sprite=char_0");
+
                 bob.Join(Singleton<TeamManager>.Instance.TeamId.ToLower());
                 lobby = Until(game, "UIRoot", "label=\"Bob\"");
                 game.Do("click UIRoot/TeamPanel/startBtn");
@@ -222,6 +243,7 @@ public class OnlineTests
                 bobsArena = bob.Until("DataManager", "Alice (");
             }
             finally { game.Do("quit"); }
+            Assert.Contains("startBtn (0, -280, 0) sprite=button_start [disabled]", alone);
             Assert.Contains("kick (-200, -50, 0) sprite=button_kick [button]", lobby);
             Assert.Contains("Bob (", arena);
             Assert.Contains("Alice (", bobsArena);

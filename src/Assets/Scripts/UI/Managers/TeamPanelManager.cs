@@ -269,6 +269,10 @@ public class TeamPanelManager : MonoBehaviour {
 			//根据UID比较，根据不同刷新UI
 			if(netTeamData[i].userId != localTeamData[i].userId) {
 
+				//一名成员直接换成另一名：先减去离开的，refreshUIAtIndex 再加上新来的
+				if(localTeamData[i].userId > 0 && netTeamData[i].userId > 0) {
+					curPlayerNum--;
+				}
 				//refresh localData
 				localTeamData[i].userId = netTeamData[i].userId;
 				localTeamData[i].eid = netTeamData[i].eid;
