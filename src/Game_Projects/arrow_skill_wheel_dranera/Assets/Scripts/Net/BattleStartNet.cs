@@ -263,6 +263,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 						return;
 					}
 				}
+				connectionFailed();
 				//显示开始界面
 				if(UIManager.GetStackTopUIType () == UIType.UI_Null){
 					UIManager.CreateUI(UIType.UI_Start);
@@ -289,6 +290,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 			}
 			
 		} else {
+			connectionFailed();
 			Singleton<TipsManager>.Instance.showTipOnce(Singleton<LanguageManager>.Instance.getLanguageByTID ("off_server_again"),new Vector3(0,Screen.height / 10f * 2f,0));
 			//显示开始界面
 			if(UIManager.GetStackTopUIType () == UIType.UI_Null){
@@ -334,7 +336,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 		}else if(temp < 350){
 			_netDataBuilder.Append("300 - 350 ");
 		}else if(temp < 400){
-			_netDataBuilder.Append("300 - 400 ");
+			_netDataBuilder.Append("350 - 400 ");
 		}else if(temp < 600){
 			_netDataBuilder.Append("400 - 600 ");
 		}else if(temp < 1000){
