@@ -85,6 +85,23 @@ public class RoundTests
     }
 
     [Fact]
+    public void OnlineShieldsAndShurikensStartTheirOrbitAtTheBuffsTime()
+    {
+        Offline(1);
+        PlayerEvent me = Singleton<GameValues>.Instance.m_playerEvent;
+        SkillController skills = Singleton<GameValues>.Instance.m_skillController;
+        // online the skills come with no guards, then the buffs bring them with their start time
+        Singleton<GameValues>.Instance.OnNet = true;
+        skills.switchSkillType((int)ESkillType.Get_Shield, ELearnSkillType.eMonster);
+        skills.switchSkillType((int)ESkillType.Get_Bodyguard, ELearnSkillType.eMonster);
+        me.getShield(1000);
+        me.getShuriken(1000);
+        // with no room entered the time is 0: a start at 1000 is (-1000 % 3600) / 10 = -100 degrees of the turn
+        Assert.Equal(260f, me.rotateDun.localEulerAngles.y, 2);
+        Assert.Equal(100f, me.rotateSh.localEulerAngles.y, 2);
+    }
+
+    [Fact]
     public void OfflineRankingListsThePlayerAndAIsByScore()
     {
         Player game = Offline(1);

@@ -1278,7 +1278,7 @@ public class PlayerEvent : MonoBehaviour
 	
 	public void getShield(long startTime = 0)
     {
-        if (shieldStartTime != 0 && startTime != 0)
+        if (shieldStartTime == 0 && startTime != 0)
             shieldStartTime = startTime;
 
         if (shieldCount >= 2)
@@ -1307,7 +1307,7 @@ public class PlayerEvent : MonoBehaviour
             if (startTime != 0)
             {
                 int angle = getStartAngle(shieldStartTime);
-                rotateDun.localRotation = Quaternion.Euler(rotateSh.eulerAngles.x, angle, rotateSh.eulerAngles.z);
+                rotateDun.localRotation = Quaternion.Euler(rotateDun.eulerAngles.x, angle, rotateDun.eulerAngles.z);
             }
         }
         else if (shieldCount == 1)
@@ -1328,7 +1328,7 @@ public class PlayerEvent : MonoBehaviour
 
     public void getShuriken(long startTime = 0)
     {
-        if (shurikenStartTime != 0 && startTime != 0)
+        if (shurikenStartTime == 0 && startTime != 0)
             shurikenStartTime = startTime;
         int num = 0; 
         if (m_skillController.m_currentSkillList.ContainsKey(34))
@@ -1357,7 +1357,7 @@ public class PlayerEvent : MonoBehaviour
             if (startTime != 0)
             {
                 int angle = getStartAngle(shurikenStartTime);
-                rotateDun.localRotation = Quaternion.Euler(rotateDun.eulerAngles.x, -angle, rotateDun.eulerAngles.z);
+                rotateSh.localRotation = Quaternion.Euler(rotateSh.eulerAngles.x, -angle, rotateSh.eulerAngles.z);
             }
         }
     }
