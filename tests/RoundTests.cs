@@ -85,6 +85,32 @@ public class RoundTests
     }
 
     [Fact]
+    public void RestlessKeepsThePlayerGoingTheWayItLastMovedAndStillAtAWall()
+    {
+        Player game = Offline(1);
+        Singleton<GameValues>.Instance.m_skillController.switchSkillType((int)ESkillType.Special_ADHD, ELearnSkillType.eMonster);
+        Transform me = Singleton<GameValues>.Instance.player.transform;
+        game.Do("joy MoveJoy 0 1");
+        game.Do("frames 6");
+        game.Do("joy MoveJoy 1 0");
+        game.Do("frames 3");
+        game.Do("joyend MoveJoy");
+        Vector3 let = me.localPosition;
+        game.Do("frames 6");
+        Assert.True(me.localPosition.x - let.x > 0.5f);
+        Assert.Equal(let.z, me.localPosition.z, 3);
+
+        // pressed against the map's edge, it stays there when let go
+        me.localPosition = new Vector3(me.localPosition.x, me.localPosition.y, 19f);
+        game.Do("joy MoveJoy 0 1");
+        game.Do("frames 6");
+        game.Do("joyend MoveJoy");
+        let = me.localPosition;
+        game.Do("frames 3");
+        Assert.Equal(let, me.localPosition);
+    }
+
+    [Fact]
     public void OnlineShieldsAndShurikensStartTheirOrbitAtTheBuffsTime()
     {
         Offline(1);

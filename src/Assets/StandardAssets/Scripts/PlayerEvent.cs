@@ -511,6 +511,7 @@ public class PlayerEvent : MonoBehaviour
             joyX = move.joystickAxis.x;
             joyY = move.joystickAxis.y;
             playRunSound();
+            currentPosition = transform.localPosition;
             transform.Translate(new Vector3(move.joystickAxis.x, 0, move.joystickAxis.y) * Time.deltaTime * moveSpeed);
             transform.localPosition = new Vector3(transform.localPosition.x, playerY, transform.localPosition.z);
             modifyPosition();
@@ -534,8 +535,11 @@ public class PlayerEvent : MonoBehaviour
                 }
             }
 
-            lastX = x / Mathf.Sqrt(x * x + z * z);
-            lastY = z / Mathf.Sqrt(x * x + z * z);
+            if (x != 0 || z != 0)
+            {
+                lastX = x / Mathf.Sqrt(x * x + z * z);
+                lastY = z / Mathf.Sqrt(x * x + z * z);
+            }
             babyMove();
         }
     }
