@@ -429,7 +429,7 @@ public class ArrowEvent : MonoBehaviour {
                 Singleton<GameValues>.Instance.moveJoy.GetComponent<EasyJoystick>().speed = new Vector2(speed, speed);
             }
             m_repeat = false;
-            StopCoroutine(updateCreateArrows());
+            StopCoroutine("updateCreateArrows");
         }
         if (Singleton<UserDataManager>.Instance.getIsFirstGame())
         {
@@ -558,8 +558,8 @@ public class ArrowEvent : MonoBehaviour {
         m_repeat = true;
         if (Time.time - currentTime > updateTime)
         {
-            StopCoroutine(updateCreateArrows());
-            StartCoroutine(updateCreateArrows());
+            StopCoroutine("updateCreateArrows");
+            StartCoroutine("updateCreateArrows");
         }
         yield return null;
     }
@@ -1105,7 +1105,7 @@ public class ArrowEvent : MonoBehaviour {
             Transform obj = arrow[i];
             obj.localPosition = Vector3.zero;
 
-            float dis = 20f - backwardCount / 1f;
+            float dis = 20f - upCount / 1f;
             float angle = (upCount - 1) * dis / 2f - dis * (i - index);
 
             obj.localRotation = Quaternion.Euler(0, 0, angle + 90);
@@ -1117,7 +1117,7 @@ public class ArrowEvent : MonoBehaviour {
             Transform obj = arrow[i];
             obj.localPosition = Vector3.zero;
 
-            float dis = 20f - backwardCount / 1f;
+            float dis = 20f - downCount / 1f;
             float angle = (downCount - 1) * dis / 2f - dis * (i - index);
 
             obj.localRotation = Quaternion.Euler(0, 0, angle - 90);
@@ -1261,17 +1261,17 @@ public class ArrowEvent : MonoBehaviour {
 
             for (int i = 0; i < backwardCount; i++)
             {
-                float angle = (forwardCount - 1) * 15f / 2f - 15f * i + 180;
+                float angle = (backwardCount - 1) * 15f / 2f - 15f * i + 180;
                 createBigSickle(angle);
             }
             for (int i = 0; i < upCount; i++)
             {
-                float angle = (forwardCount - 1) * 15f / 2f - 15f * i - 90;
+                float angle = (upCount - 1) * 15f / 2f - 15f * i - 90;
                 createBigSickle(angle);
             }
             for (int i = 0; i < downCount; i++)
             {
-                float angle = (forwardCount - 1) * 15f / 2f - 15f * i + 90;
+                float angle = (downCount - 1) * 15f / 2f - 15f * i + 90;
                 createBigSickle(angle);
             }
 
