@@ -75,6 +75,8 @@ public class ArrowController : MonoBehaviour
 
 	private Vector3 scaleInit;
 
+	private static Sprite aroundSprite;
+
 	public float arrowScale = 1f;
 
 	public bool m_destroy = true;
@@ -197,6 +199,7 @@ public class ArrowController : MonoBehaviour
 				base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.eulerAngles.x, 360f - (y - 2f * z), base.transform.eulerAngles.z));
 				distance *= parentPlayer.GetComponent<SkillController>().m_currentSkillList[(int)ESkillType.Rebound].value1;
 				currentDistance = 0f;
+				reboundCount--;
 				return;
 			}
 			if (arrowType == ESkillType.Change_FireBall)
@@ -379,7 +382,7 @@ public class ArrowController : MonoBehaviour
 			}
 			if (parentPlayer == null && other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
 			{
-				if (!m_playerEvent.getIsWudi())
+				if (!other.GetComponent<PlayerEvent>().getIsWudi())
 				{
 					Singleton<TempNetData>.Instance.myHurt = 0f - num2;
 				}
@@ -954,7 +957,7 @@ public class ArrowController : MonoBehaviour
 	{
 		GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("prefab/arrowImage/arrow_cross");
 		objectByName.transform.position = base.transform.position;
-		objectByName.transform.localScale = scaleInit;
+		objectByName.transform.localScale = scaleInit / arrowScale;
 		objectByName.transform.localRotation = base.transform.localRotation;
 		objectByName.transform.name = "cross_stay";
 		ArrowController component = objectByName.transform.GetComponent<ArrowController>();
@@ -1027,6 +1030,7 @@ public class ArrowController : MonoBehaviour
 		vampireRatio = m_playerEvent.vampireRatio;
 		arrowScale = m_playerEvent.arrowScale;
 		base.transform.localScale *= arrowScale;
+		scaleInit *= arrowScale;
 		index = 0;
 	}
 
@@ -1349,9 +1353,12 @@ public class ArrowController : MonoBehaviour
 				SpriteRenderer component3 = base.transform.Find("arrow").GetComponent<SpriteRenderer>();
 				if ((bool)component3)
 				{
-					Texture2D texture2D = (Texture2D)Resources.Load("player/gong/jiguang_around");
-					Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
-					component3.sprite = sprite;
+					if (aroundSprite == null)
+					{
+						Texture2D texture2D = (Texture2D)Resources.Load("player/gong/jiguang_around");
+						aroundSprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
+					}
+					component3.sprite = aroundSprite;
 				}
 			}
 		}
