@@ -366,6 +366,7 @@ public class PlayerEvent : MonoBehaviour
         }
 
         playerCurrentScale = scale;
+        m_arrowEvent.setScaleRatio(scale);
 
         if (pp != null)
         {
@@ -384,7 +385,6 @@ public class PlayerEvent : MonoBehaviour
         {
             namee.localPosition = new Vector3(namee.localPosition.x, nameStartY * m_arrowEvent.scaleRatio, namee.localPosition.z);
         }
-        m_arrowEvent.setScaleRatio(scale);
         GetComponent<BoxCollider>().size = boxSize * scale;
         transform.Find("box_blankground").GetComponent<BoxCollider>().size = box1Size * scale;
         transform.Find("box_obstacle").GetComponent<BoxCollider>().size = box1Size * scale;
@@ -561,12 +561,12 @@ public class PlayerEvent : MonoBehaviour
         {
             canPlayRunSound = false;
             int num = Random.Range(1, 5);
-            float volumn = 1;
+            float volumn = 0.5f;
             if (playerType != EPlayerType.eSelf)
             {
                 volumn = 0.3f;
             }
-            Singleton<AudioManager>.Instance.playSound("run" + num.ToString(), transform, 0.5f);
+            Singleton<AudioManager>.Instance.playSound("run" + num.ToString(), transform, volumn);
             Invoke("playRunSoundOver", 0.3f);
         }
     }
