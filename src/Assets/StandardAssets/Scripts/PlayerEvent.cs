@@ -366,6 +366,7 @@ public class PlayerEvent : MonoBehaviour
         }
 
         playerCurrentScale = scale;
+        m_arrowEvent.setScaleRatio(scale);
 
         if (pp != null)
         {
@@ -384,7 +385,6 @@ public class PlayerEvent : MonoBehaviour
         {
             namee.localPosition = new Vector3(namee.localPosition.x, nameStartY * m_arrowEvent.scaleRatio, namee.localPosition.z);
         }
-        m_arrowEvent.setScaleRatio(scale);
         GetComponent<BoxCollider>().size = boxSize * scale;
         transform.Find("box_blankground").GetComponent<BoxCollider>().size = box1Size * scale;
         transform.Find("box_obstacle").GetComponent<BoxCollider>().size = box1Size * scale;
@@ -511,6 +511,7 @@ public class PlayerEvent : MonoBehaviour
             joyX = move.joystickAxis.x;
             joyY = move.joystickAxis.y;
             playRunSound();
+            currentPosition = transform.localPosition;
             transform.Translate(new Vector3(move.joystickAxis.x, 0, move.joystickAxis.y) * Time.deltaTime * moveSpeed);
             transform.localPosition = new Vector3(transform.localPosition.x, playerY, transform.localPosition.z);
             modifyPosition();
@@ -534,8 +535,11 @@ public class PlayerEvent : MonoBehaviour
                 }
             }
 
-            lastX = x / Mathf.Sqrt(x * x + z * z);
-            lastY = z / Mathf.Sqrt(x * x + z * z);
+            if (x != 0 || z != 0)
+            {
+                lastX = x / Mathf.Sqrt(x * x + z * z);
+                lastY = z / Mathf.Sqrt(x * x + z * z);
+            }
             babyMove();
         }
     }
@@ -557,12 +561,12 @@ public class PlayerEvent : MonoBehaviour
         {
             canPlayRunSound = false;
             int num = Random.Range(1, 5);
-            float volumn = 1;
+            float volumn = 0.5f;
             if (playerType != EPlayerType.eSelf)
             {
                 volumn = 0.3f;
             }
-            Singleton<AudioManager>.Instance.playSound("run" + num.ToString(), transform, 0.5f);
+            Singleton<AudioManager>.Instance.playSound("run" + num.ToString(), transform, volumn);
             Invoke("playRunSoundOver", 0.3f);
         }
     }
@@ -1278,7 +1282,7 @@ public class PlayerEvent : MonoBehaviour
 	
 	public void getShield(long startTime = 0)
     {
-        if (shieldStartTime != 0 && startTime != 0)
+        if (shieldStartTime == 0 && startTime != 0)
             shieldStartTime = startTime;
 
         if (shieldCount >= 2)
@@ -1307,7 +1311,7 @@ public class PlayerEvent : MonoBehaviour
             if (startTime != 0)
             {
                 int angle = getStartAngle(shieldStartTime);
-                rotateDun.localRotation = Quaternion.Euler(rotateSh.eulerAngles.x, angle, rotateSh.eulerAngles.z);
+                rotateDun.localRotation = Quaternion.Euler(rotateDun.eulerAngles.x, angle, rotateDun.eulerAngles.z);
             }
         }
         else if (shieldCount == 1)
@@ -1328,7 +1332,7 @@ public class PlayerEvent : MonoBehaviour
 
     public void getShuriken(long startTime = 0)
     {
-        if (shurikenStartTime != 0 && startTime != 0)
+        if (shurikenStartTime == 0 && startTime != 0)
             shurikenStartTime = startTime;
         int num = 0; 
         if (m_skillController.m_currentSkillList.ContainsKey(34))
@@ -1357,7 +1361,7 @@ public class PlayerEvent : MonoBehaviour
             if (startTime != 0)
             {
                 int angle = getStartAngle(shurikenStartTime);
-                rotateDun.localRotation = Quaternion.Euler(rotateDun.eulerAngles.x, -angle, rotateDun.eulerAngles.z);
+                rotateSh.localRotation = Quaternion.Euler(rotateSh.eulerAngles.x, -angle, rotateSh.eulerAngles.z);
             }
         }
     }
