@@ -99,19 +99,26 @@ public class OnlineTests
         return shown;
     }
 
+    /// <summary>Tester past the guide, "Play Online" clicked, with real-time frames.</summary>
+    static Player PlayOnline(string server)
+    {
+        Player game = Run.Game(null, server);
+        PlayerPrefs.SetInt("guide", 1);
+        game.RealTime();
+        game.Do("type UIRoot/LoginPanel/Container/nameInput Tester");
+        game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
+        return game;
+    }
+
     [Fact]
     public void OnlineRegistersPairsOpensTheBattleSocketAndShowsTheArenaWithFoodsAndRanking()
     {
         using (Server server = new Server())
         {
-            Player game = Run.Game(null, server.Url);
-            PlayerPrefs.SetInt("guide", 1);
-            game.RealTime();
+            Player game = PlayOnline(server.Url);
             string arena, rank;
             try
             {
-                game.Do("type UIRoot/LoginPanel/Container/nameInput Tester");
-                game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
                 arena = Until(game, "", "hp=125/125");
                 rank = Until(game, "UIRoot/GameUI", "Tester  0");
             }
@@ -129,14 +136,10 @@ public class OnlineTests
     [Fact]
     public void OnlineWithNoServerShowsTheTipAndStaysOnTheStartScreen()
     {
-        Player game = Run.Game(null, FreeUrl());
-        PlayerPrefs.SetInt("guide", 1);
-        game.RealTime();
+        Player game = PlayOnline(FreeUrl());
         string shown;
         try
         {
-            game.Do("type UIRoot/LoginPanel/Container/nameInput Tester");
-            game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
             shown = Until(game, "UIRoot", "Disconnected from the server");
         }
         finally { game.Do("quit"); }
@@ -166,14 +169,10 @@ public class OnlineTests
             }
             catch (HttpListenerException) { }
         }) { IsBackground = true }.Start();
-        Player game = Run.Game(null, url);
-        PlayerPrefs.SetInt("guide", 1);
-        game.RealTime();
+        Player game = PlayOnline(url);
         string full, none;
         try
         {
-            game.Do("type UIRoot/LoginPanel/Container/nameInput Tester");
-            game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
             full = Until(game, "UIRoot", "The room is full");
             reply = "{}";
             game.Do("click UIRoot/LoginPanel/unlockobj/startButton");
