@@ -152,6 +152,8 @@ public class RoundTests
     {
         Player game = Offline(1);
         Singleton<LevelManager>.Instance.addExp(50f);
+        Singleton<GameValues>.Instance.m_skillController.switchSkillType((int)ESkillType.Special_Hawkeye1); // the camera draws back for this round only
+        game.Do("frames 10");
         Singleton<GameValues>.Instance.player.GetComponent<HPController>().setHP(0);
         game.Do("frames 60");
         string panel = game.Do("show UIRoot/GameOverPanel");
@@ -165,6 +167,7 @@ public class RoundTests
         Assert.DoesNotContain("GameOverPanel", game.Do("show UIRoot"));
         Assert.False(Singleton<GameValues>.Instance.m_playerEvent.getIsDead());
         Assert.Equal(8, Singleton<AIManager>.Instance.m_AIList.Count(ai => ai));
+        Assert.Equal(5f, Singleton<GameValues>.Instance.camera.GetComponent<Camera>().orthographicSize);
 
         Singleton<GameValues>.Instance.player.GetComponent<HPController>().setHP(0);
         game.Do("frames 60");

@@ -97,6 +97,7 @@ public class GameValues : Singleton<GameValues>
         enterGameTime = Time.time;
         Singleton<LevelManager>.Instance.reset();
         Singleton<ConditionManager>.Instance.resetBeatNum();
+        camera.transform.parent.GetComponent<CameraManager>().resetCamera();
     }
 
     /// <summary>
