@@ -13,12 +13,12 @@ public class BabyBombCircle : BabyBase {
 
     void Start()
     {
-        shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[95].value1;
+        shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BombCircle].value1;
         shootCurrentTime = Random.Range(0, shootUpdateTime);
 
-        distance = Singleton<SkillManager>.Instance.m_SkillList[95].value2;
-        hit = Singleton<SkillManager>.Instance.m_SkillList[95].value3;
-        scale = Singleton<SkillManager>.Instance.m_SkillList[95].value4;
+        distance = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BombCircle].value2;
+        hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BombCircle].value3;
+        scale = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BombCircle].value4;
     }
     void OnDestroy()
     {

@@ -107,9 +107,9 @@ public class BabyBoomerang : BabyBase {
 		}
 	}
 	void Start () {
-        distance = Singleton<SkillManager>.Instance.m_SkillList[47].value1;
-        hit = Singleton<SkillManager>.Instance.m_SkillList[47].value2;
-		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[47].value3;
+        distance = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BoomerangBaby].value1;
+        hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BoomerangBaby].value2;
+		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Pet_BoomerangBaby].value3;
 		boomUpdateTime = shootUpdateTime;
 
 		x = UnityEngine.Random.Range(-1f,1f);

@@ -16,10 +16,10 @@ public class BabySickle : BabyBase
 	// Use this for initialization
 	void Start ()
 	{
-		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList [46].value1;
-		distance = Singleton<SkillManager>.Instance.m_SkillList [46].value2;
-		hit = Singleton<SkillManager>.Instance.m_SkillList [46].value3;
-		scale = Singleton<SkillManager>.Instance.m_SkillList [46].value4;
+		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList [(int)ESkillType.Pet_SickleBaby].value1;
+		distance = Singleton<SkillManager>.Instance.m_SkillList [(int)ESkillType.Pet_SickleBaby].value2;
+		hit = Singleton<SkillManager>.Instance.m_SkillList [(int)ESkillType.Pet_SickleBaby].value3;
+		scale = Singleton<SkillManager>.Instance.m_SkillList [(int)ESkillType.Pet_SickleBaby].value4;
 	}
 
 	void OnDestroy()

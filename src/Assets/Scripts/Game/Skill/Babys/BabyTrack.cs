@@ -16,10 +16,10 @@ public class BabyTrack : BabyBase
 	// Use this for initialization
 	void Start ()
 	{
-		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList [42].value1;
-		distance = Singleton<SkillManager>.Instance.m_SkillList [42].value2;
-		hit = Singleton<SkillManager>.Instance.m_SkillList [42].value3;
-		scale = Singleton<SkillManager>.Instance.m_SkillList [42].value4;
+		shootUpdateTime = Singleton<SkillManager>.Instance.m_SkillList [(int)ESkillType.Pet_TrackBaby].value1;
+		distance = Singleton<SkillManager>.Instance.m_SkillList [(int)ESkillType.Pet_TrackBaby].value2;
+		hit = Singleton<SkillManager>.Instance.m_SkillList [(int)ESkillType.Pet_TrackBaby].value3;
+		scale = Singleton<SkillManager>.Instance.m_SkillList [(int)ESkillType.Pet_TrackBaby].value4;
 	}
 
 	void OnDestroy()
