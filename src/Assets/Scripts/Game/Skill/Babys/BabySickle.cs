@@ -90,8 +90,8 @@ public class BabySickle : BabyBase
 
 				if (Singleton<GameValues>.Instance.OnNet) {
 					m_angle = angle;
-					m_angleX = Mathf.Cos (m_angle * 3.1415927f / 180);
-					m_angleY = Mathf.Sin (m_angle * 3.1415927f / 180);
+					m_angleX = Mathf.Cos (m_angle * Mathf.PI / 180);
+					m_angleY = Mathf.Sin (m_angle * Mathf.PI / 180);
 					m_shootTime = NetUtil.GetTimeStamp() - Singleton<TempNetData>.Instance.enterRoomTime + Singleton<TempNetData>.Instance.herosList.enterRoomTime;
 				}
 				
