@@ -167,7 +167,7 @@ public class AIController : MonoBehaviour {
         modifyPosition();
 		
 		//人类玩家每帧向技能马赛克更新数据
-		if(m_playerEvent != null && m_playerEvent.playerType == EPlayerType.eMain) Singleton<SkillManager>.Instance.SkillFirstClick(null);
+		if(m_playerEvent != null && m_playerEvent.playerType == EPlayerType.ePlayer) Singleton<SkillManager>.Instance.SkillFirstClick(null);
 	}
 	
 	/**
