@@ -118,7 +118,7 @@ public class SkillController : MonoBehaviour {
 	/// </summary>
 	/// <param name="index">Index.</param>
 	public void switchSkillType(int index,ELearnSkillType type = ELearnSkillType.eLevel){
-		if (index <= 0 || index >= 604) {
+		if (index <= 0 || index >= (int)ESkillType.Type_Over) {
 			return;
 		}
 		if (!SkillManager.Instance.m_SkillList.ContainsKey (index)) {
@@ -897,20 +897,20 @@ public class SkillController : MonoBehaviour {
 			m_playerEvent.hitSpeed *= item.Value.ModiArrowSpeed;
 			m_playerEvent.moveSpeed *= item.Value.ModiSpeed;
 		}
-		if (m_currentSkillList.ContainsKey(72)) {
-			m_playerEvent.hitted *= m_currentSkillList[72].value1;
+		if (m_currentSkillList.ContainsKey((int)ESkillType.Special_NoBurden)) {
+			m_playerEvent.hitted *= m_currentSkillList[(int)ESkillType.Special_NoBurden].value1;
 		}
-		if (m_currentSkillList.ContainsKey(502)) {
-			m_playerEvent.hitted *= m_currentSkillList[502].value1;
+		if (m_currentSkillList.ContainsKey((int)ESkillType.ArenaLow_Garment)) {
+			m_playerEvent.hitted *= m_currentSkillList[(int)ESkillType.ArenaLow_Garment].value1;
 		}
-		if (m_currentSkillList.ContainsKey(503)) {
-			m_playerEvent.hitted *= m_currentSkillList[503].value1;
+		if (m_currentSkillList.ContainsKey((int)ESkillType.ArenaLow_Garment1)) {
+			m_playerEvent.hitted *= m_currentSkillList[(int)ESkillType.ArenaLow_Garment1].value1;
 		}
-		if (m_currentSkillList.ContainsKey(121)) {
-			m_playerEvent.hitted *= m_currentSkillList[121].value1;
+		if (m_currentSkillList.ContainsKey((int)ESkillType.Ability_Armor)) {
+			m_playerEvent.hitted *= m_currentSkillList[(int)ESkillType.Ability_Armor].value1;
 		}
-		if (m_currentSkillList.ContainsKey(129)) {
-			m_playerEvent.hitted *= m_currentSkillList[129].value1;
+		if (m_currentSkillList.ContainsKey((int)ESkillType.Ability_Crazy)) {
+			m_playerEvent.hitted *= m_currentSkillList[(int)ESkillType.Ability_Crazy].value1;
 		}
 		if (m_playerEvent.moveSpeed > 7.5f) {
 			m_playerEvent.moveSpeed = 7.5f;

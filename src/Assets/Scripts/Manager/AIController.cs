@@ -110,7 +110,7 @@ public class AIController : MonoBehaviour {
 				hitD = 1.5f;
 				hittedD = 0.75f;
 				
-				m_skillController.switchSkillType(133 , ELearnSkillType.eLevel);
+				m_skillController.switchSkillType((int)ESkillType.Special_NailShoes , ELearnSkillType.eLevel);
 				ignoreCount = 1;
 			}
 		}
