@@ -36,7 +36,7 @@ public abstract class BabyBase : MonoBehaviour {
 	protected float ran1, ran2, ran3;
 
 	public string babyid;
-	public long eneityid;
+	public long entityId;
 	
 	protected float randomx;
 	protected float randomz;
@@ -80,7 +80,7 @@ public abstract class BabyBase : MonoBehaviour {
 		m_jsonData["vy"] = (int)(m_angleY*100);
 		m_jsonData["angle"] = m_angle;
 		m_jsonData["time"] = m_shootTime;
-		m_jsonData["entityId"] = eneityid;
+		m_jsonData["entityId"] = entityId;
 	}
 	
 	public LitJson.JsonData getJsonData()

@@ -77,7 +77,7 @@ public class BabyManager : Singleton<BabyManager> {
         }
         BabyBase babyBase = baby.GetComponent<BabyBase>();
         babyBase.babyid = babyId;
-        babyBase.eneityid = id;
+        babyBase.entityId = id;
         m_BabyBaseList.Add(babyId, babyBase);
         m_babyId.Add(babyId);
         if (localPlayer) {
