@@ -32,7 +32,7 @@ public class SkillManager : Singleton<SkillManager>
 	{
 		m_SkillList = LoadSkill.getSkillDictionary();
 		m_SkillMask = LoadSkill.getSkillMask();
-		m_skillContent = LoadSkill.getSkillContentt();
+		m_skillContent = LoadSkill.getSkillContent();
 		updateWeightCSV();
 	}
 

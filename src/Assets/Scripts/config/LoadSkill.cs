@@ -212,7 +212,7 @@ public class LoadSkill
 		return dictData;
 	}
 	
-	public static Dictionary<int, SkillContent> getSkillContentt(string path="CSV/skillcontent")
+	public static Dictionary<int, SkillContent> getSkillContent(string path="CSV/skillcontent")
 	{
 		Dictionary<int, SkillContent> skillcontentdict = new Dictionary<int, SkillContent>();
 		TextAsset binAsset = Resources.Load(path) as TextAsset;
