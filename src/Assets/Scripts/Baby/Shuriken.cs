@@ -85,7 +85,7 @@ public class Shuriken : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		size = GetComponent<BoxCollider>().size;
-		player = transform.parent.parent as Transform;
+		player = transform.parent.parent;
 		m_playerEvent = player.GetComponent<PlayerEvent>();
 		m_isPlayer = m_playerEvent.playerType == EPlayerType.ePlayer;
 	}
