@@ -361,10 +361,10 @@ public class MonsterController : MonoBehaviour
                     }
                     else
                     {
-                        Vector3 position = transform.position;
+                        Vector3 lastPosition = transform.position;
                         transform.Translate(movePos * Time.deltaTime * moveSpeed);
-                        Vector3 position2 = transform.position;
-                        moveDistance -= Vector3.Distance(position, position2);
+                        Vector3 newPosition = transform.position;
+                        moveDistance -= Vector3.Distance(lastPosition, newPosition);
                     }
                     break;
                 }

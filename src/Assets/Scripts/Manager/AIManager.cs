@@ -118,9 +118,9 @@ public class AIManager : Singleton<AIManager> {
 	}
 	
 	private int getRandomSkin(){
-		int[] length = {1, 2, 3, 4, 5, 6, 7, 8, 10, 13};
+		int[] skinIds = {1, 2, 3, 4, 5, 6, 7, 8, 10, 13};
 		int index = Random.Range(0, 10);
-		return length[index];
+		return skinIds[index];
 	}
 	
 	public void clear(){
