@@ -259,12 +259,12 @@ public class ArrowController : MonoBehaviour
 	{
 		if (arrowType == ESkillType.TYPE_END || arrowType == ESkillType.Change_Sniper || arrowType == ESkillType.Change_Track)
 		{
-			Transform transform = base.transform.FindChild("arrow");
-			Transform transform2 = base.transform.FindChild("arrow1");
-			if (transform != null && transform2 != null)
+			Transform arrow = base.transform.FindChild("arrow");
+			Transform arrow1 = base.transform.FindChild("arrow1");
+			if (arrow != null && arrow1 != null)
 			{
-				transform.gameObject.SetActive(true);
-				transform2.gameObject.SetActive(false);
+				arrow.gameObject.SetActive(true);
+				arrow1.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -552,10 +552,10 @@ public class ArrowController : MonoBehaviour
 		{
 			componentInChildren.enabled = true;
 			componentInChildren.Play();
-			Transform transform = componentInChildren.transform.Find("dilie");
-			if ((bool)transform)
+			Transform dilie = componentInChildren.transform.Find("dilie");
+			if ((bool)dilie)
 			{
-				transform.gameObject.SetActive(true);
+				dilie.gameObject.SetActive(true);
 			}
 			StartCoroutine("arrowFellGround");
 		}
@@ -814,10 +814,10 @@ public class ArrowController : MonoBehaviour
 		case ESkillType.Change_BombCircle:
 			if (currentDistance == 0f)
 			{
-				Transform transform2 = base.transform.Find("bomb");
-				if ((bool)transform2)
+				Transform bomb = base.transform.Find("bomb");
+				if ((bool)bomb)
 				{
-					transform2.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
+					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
 				}
 			}
 			if (currentDistance >= distance)
@@ -828,17 +828,17 @@ public class ArrowController : MonoBehaviour
 					if (!playDisable)
 					{
 						playDisable = true;
-						Transform transform4 = base.transform.Find("bomb");
-						if (transform4 != null)
+						Transform bomb = base.transform.Find("bomb");
+						if (bomb != null)
 						{
-							transform4.gameObject.SetActive(false);
+							bomb.gameObject.SetActive(false);
 						}
 						GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/bombbom");
 						objectByName.transform.parent = base.transform;
 						objectByName.transform.localPosition = Vector3.zero;
 						objectByName.transform.localScale = Vector3.one;
-						AutoDestroy autoDestroy2 = base.gameObject.AddComponent<AutoDestroy>();
-						autoDestroy2.destroyTime = 1.3f;
+						AutoDestroy autoDestroy = base.gameObject.AddComponent<AutoDestroy>();
+						autoDestroy.destroyTime = 1.3f;
 					}
 				}
 			}
@@ -847,10 +847,10 @@ public class ArrowController : MonoBehaviour
 				createTime = Time.time;
 				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 				currentDistance += Time.deltaTime * force;
-				Transform transform3 = base.transform.Find("bomb");
-				if ((bool)transform3)
+				Transform bomb = base.transform.Find("bomb");
+				if ((bool)bomb)
 				{
-					transform3.Rotate(23f, 0f, 0f);
+					bomb.Rotate(23f, 0f, 0f);
 				}
 				base.transform.position = new Vector3(base.transform.position.x, Mathf.Max(base.transform.position.y + bombSpeedY, 1f), base.transform.position.z);
 				bombSpeedY -= Time.deltaTime * force / distance * 2.13f;
@@ -862,10 +862,10 @@ public class ArrowController : MonoBehaviour
 		case ESkillType.Change_BombCross:
 			if (currentDistance == 0f)
 			{
-				Transform transform = base.transform.Find("bomb");
-				if ((bool)transform)
+				Transform bomb = base.transform.Find("bomb");
+				if ((bool)bomb)
 				{
-					transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
+					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
 				}
 			}
 			if (currentDistance >= distance)
@@ -876,17 +876,17 @@ public class ArrowController : MonoBehaviour
 					if (!playDisable)
 					{
 						playDisable = true;
-						GameObject gameObject = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/crossbomb");
-						gameObject.transform.parent = base.transform;
-						gameObject.transform.localPosition = Vector3.zero;
-						gameObject.transform.localScale = Vector3.one * 1f;
-						gameObject.transform.name = "bomb_cross";
+						GameObject crossBomb = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/crossbomb");
+						crossBomb.transform.parent = base.transform;
+						crossBomb.transform.localPosition = Vector3.zero;
+						crossBomb.transform.localScale = Vector3.one * 1f;
+						crossBomb.transform.name = "bomb_cross";
 						AutoDestroy autoDestroy = base.gameObject.AddComponent<AutoDestroy>();
 						autoDestroy.destroyTime = 1.3f;
-						Transform transform2 = base.transform.Find("bomb");
-						if ((bool)transform2)
+						Transform bomb = base.transform.Find("bomb");
+						if ((bool)bomb)
 						{
-							transform2.gameObject.SetActive(false);
+							bomb.gameObject.SetActive(false);
 						}
 					}
 				}
@@ -1393,23 +1393,23 @@ public class ArrowController : MonoBehaviour
 		List<GameObject> allObjs = Singleton<AIManager>.Instance.getAllObjs();
 		for (int i = 0; i < allObjs.Count; i++)
 		{
-			GameObject gameObject = allObjs[i];
-			if (!gameObject || !parentPlayer || gameObject.transform == parentPlayer)
+			GameObject obj = allObjs[i];
+			if (!obj || !parentPlayer || obj.transform == parentPlayer)
 			{
 				continue;
 			}
-			Vector3 position = gameObject.transform.position;
+			Vector3 position = obj.transform.position;
 			float num2 = Vector3.Distance(base.transform.position, position);
 			if (!(num2 < num))
 			{
 				continue;
 			}
-			float angle = getAngle(gameObject.transform.position.x - base.transform.position.x, gameObject.transform.position.z - base.transform.position.z);
+			float angle = getAngle(obj.transform.position.x - base.transform.position.x, obj.transform.position.z - base.transform.position.z);
 			if (!(Mathf.Abs(base.transform.eulerAngles.y - angle) < trackMaxAngle))
 			{
 				continue;
 			}
-			target = gameObject.transform;
+			target = obj.transform;
 			angleFirst = base.transform.eulerAngles.y;
 			trackState = ETrackState.Yes;
 			break;
@@ -1434,10 +1434,10 @@ public class ArrowController : MonoBehaviour
 
 	public void onBombCallBack()
 	{
-		Transform transform = base.transform.Find("bomb");
-		if ((bool)transform && (bool)transform.GetComponent<Animator>())
+		Transform bomb = base.transform.Find("bomb");
+		if ((bool)bomb && (bool)bomb.GetComponent<Animator>())
 		{
-			transform.GetComponent<Animator>().speed += 0.5f;
+			bomb.GetComponent<Animator>().speed += 0.5f;
 		}
 	}
 
