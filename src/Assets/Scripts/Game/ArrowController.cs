@@ -123,7 +123,7 @@ public class ArrowController : MonoBehaviour
 			}
 			if (getCanDistroy())
 			{
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 			}
 			return;
 		}
@@ -148,7 +148,7 @@ public class ArrowController : MonoBehaviour
 			handleTrigger(other);
 			if (getCanDistroy())
 			{
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 			}
 		}
 		else if (other.transform.tag == "Wall" || other.transform.tag == "Walls")
@@ -183,7 +183,7 @@ public class ArrowController : MonoBehaviour
 				{
 					return;
 				}
-				base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.localEulerAngles.x, base.transform.localEulerAngles.y - 180f, base.transform.localEulerAngles.z));
+				transform.localRotation = Quaternion.Euler(new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y - 180f, transform.localEulerAngles.z));
 				BRState = EBoomerangState.Backward;
 				return;
 			}
@@ -194,9 +194,9 @@ public class ArrowController : MonoBehaviour
 			}
 			if (getCanRebound())
 			{
-				float y = base.transform.localEulerAngles.y;
+				float y = transform.localEulerAngles.y;
 				float z = other.transform.localEulerAngles.z;
-				base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.eulerAngles.x, 360f - (y - 2f * z), base.transform.eulerAngles.z));
+				transform.localRotation = Quaternion.Euler(new Vector3(transform.eulerAngles.x, 360f - (y - 2f * z), transform.eulerAngles.z));
 				distance *= parentPlayer.GetComponent<SkillController>().m_currentSkillList[(int)ESkillType.Rebound].value1;
 				currentDistance = 0f;
 				reboundCount--;
@@ -208,8 +208,8 @@ public class ArrowController : MonoBehaviour
 				return;
 			}
 			state = EArrowControl.Stand;
-			base.transform.Translate(new Vector3(0f, 1f, 0f) * 0.2f);
-			Singleton<AudioManager>.Instance.playSound("arrowwall", base.transform, 0.5f);
+			transform.Translate(new Vector3(0f, 1f, 0f) * 0.2f);
+			Singleton<AudioManager>.Instance.playSound("arrowwall", transform, 0.5f);
 			arrowNormalChange();
 			rotateState(false);
 			if ((bool)GetComponent<BoxCollider>())
@@ -259,8 +259,8 @@ public class ArrowController : MonoBehaviour
 	{
 		if (arrowType == ESkillType.TYPE_END || arrowType == ESkillType.Change_Sniper || arrowType == ESkillType.Change_Track)
 		{
-			Transform arrow = base.transform.FindChild("arrow");
-			Transform arrow1 = base.transform.FindChild("arrow1");
+			Transform arrow = transform.FindChild("arrow");
+			Transform arrow1 = transform.FindChild("arrow1");
 			if (arrow != null && arrow1 != null)
 			{
 				arrow.gameObject.SetActive(true);
@@ -289,7 +289,7 @@ public class ArrowController : MonoBehaviour
 		{
 			num = 0f;
 		}
-		other.transform.GetComponent<PlayerEvent>().Hitted(base.transform.eulerAngles, num);
+		other.transform.GetComponent<PlayerEvent>().Hitted(transform.eulerAngles, num);
 		if (Singleton<UserDataManager>.Instance.getIsFirstGame())
 		{
 			other.transform.GetComponent<PlayerEvent>().playFellGround();
@@ -315,7 +315,7 @@ public class ArrowController : MonoBehaviour
 		{
 			num2 *= m_playerEvent.chanllengeRatio;
 		}
-		other.transform.GetComponent<PlayerEvent>().setLastHitAngle(base.transform.eulerAngles);
+		other.transform.GetComponent<PlayerEvent>().setLastHitAngle(transform.eulerAngles);
 		if (!Singleton<GameValues>.Instance.OnNet)
 		{
 			if (!other.transform.GetComponent<PlayerEvent>().getIsWudi())
@@ -543,9 +543,9 @@ public class ArrowController : MonoBehaviour
 		state = EArrowControl.Stand;
 		if (ESkillType.Trajectory_Around == trajectory)
 		{
-			base.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
+			transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
 		}
-		Singleton<AudioManager>.Instance.playSound("arrowground", base.transform, 0.5f);
+		Singleton<AudioManager>.Instance.playSound("arrowground", transform, 0.5f);
 		arrowNormalChange();
 		Animation componentInChildren = GetComponentInChildren<Animation>();
 		if ((bool)componentInChildren)
@@ -564,11 +564,11 @@ public class ArrowController : MonoBehaviour
 
 	private IEnumerator arrowFellGround()
 	{
-		float y = base.transform.position.y - 0.3f;
+		float y = transform.position.y - 0.3f;
 		for (int i = 0; i < 3; i++)
 		{
-			base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * 1f);
-			base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y - y / 3f, base.transform.position.z);
+			transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * 1f);
+			transform.position = new Vector3(transform.position.x, transform.position.y - y / 3f, transform.position.z);
 			yield return new WaitForSeconds(Time.deltaTime);
 		}
 	}
@@ -602,34 +602,34 @@ public class ArrowController : MonoBehaviour
 		if (arrowType == ESkillType.Change_FireBall && state == EArrowControl.Move)
 		{
 			GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/firebomb");
-			objectByName.transform.position = new Vector3(base.transform.position.x, 1f, base.transform.position.z);
+			objectByName.transform.position = new Vector3(transform.position.x, 1f, transform.position.z);
 			ArrowController component = objectByName.GetComponent<ArrowController>();
 			component.hit = hit * 0.38f;
 			component.m_destroy = false;
 			component.setPlayer(parentPlayer);
 			objectByName.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
 			component.setState(EArrowControl.Stand);
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
 	private TweenAlpha getTweenAlpha()
 	{
 		TweenAlpha tweenAlpha;
-		if (base.transform.Find("arrow") == null)
+		if (transform.Find("arrow") == null)
 		{
-			tweenAlpha = base.gameObject.AddComponent<TweenAlpha>();
+			tweenAlpha = gameObject.AddComponent<TweenAlpha>();
 		}
 		else
 		{
-			tweenAlpha = base.transform.Find("arrow").gameObject.AddComponent<TweenAlpha>();
+			tweenAlpha = transform.Find("arrow").gameObject.AddComponent<TweenAlpha>();
 		}
 		return tweenAlpha;
 	}
 
 	private void onFinish()
 	{
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	private void disable()
@@ -663,11 +663,11 @@ public class ArrowController : MonoBehaviour
 			index++;
 			if (index < 10)
 			{
-				base.transform.RotateAround(parentPlayer.position, Vector3.up, 18f);
+				transform.RotateAround(parentPlayer.position, Vector3.up, 18f);
 			}
 			else if (index == 10)
 			{
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 				playDisable = true;
 			}
 			return;
@@ -684,45 +684,45 @@ public class ArrowController : MonoBehaviour
 		case ESkillType.Change_Dumbbell:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			break;
 		case ESkillType.Change_BigArrow:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			if (index == 0)
 			{
-				scaleInit = base.transform.localScale;
+				scaleInit = transform.localScale;
 			}
 			index++;
-			base.transform.localScale *= 1.05f;
+			transform.localScale *= 1.05f;
 			float num2 = 2f;
-			if (base.transform.localScale.x / scaleInit.x > num2)
+			if (transform.localScale.x / scaleInit.x > num2)
 			{
-				base.transform.localScale = scaleInit * num2;
+				transform.localScale = scaleInit * num2;
 			}
 			break;
 		case ESkillType.Change_RotateBall:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			float num = 6f;
 			if (index < 5)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 15)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + num, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + num, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 20)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -743,16 +743,16 @@ public class ArrowController : MonoBehaviour
 			findAI();
 			if (target != null && Singleton<AIManager>.Instance.isInAllList(target.gameObject))
 			{
-				if (trackState == ETrackState.Yes && Mathf.Abs(base.transform.eulerAngles.y - angleFirst) < trackMaxAngle)
+				if (trackState == ETrackState.Yes && Mathf.Abs(transform.eulerAngles.y - angleFirst) < trackMaxAngle)
 				{
-					float angle = getAngle(target.position.x - base.transform.position.x, target.position.z - base.transform.position.z);
+					float angle = getAngle(target.position.x - transform.position.x, target.position.z - transform.position.z);
 					Vector3 to = new Vector3(90f, angle, 0f);
-					base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.Euler(to), 5f * Time.deltaTime);
+					transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(to), 5f * Time.deltaTime);
 				}
 			}
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			break;
 		case ESkillType.Change_LaserCannon:
@@ -786,14 +786,14 @@ public class ArrowController : MonoBehaviour
 		case ESkillType.Change_Boomerang:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			if (BRState == EBoomerangState.Forward)
 			{
 				currentDistance += Time.deltaTime * force;
 				if (currentDistance >= distance)
 				{
-					base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.localEulerAngles.x, base.transform.localEulerAngles.y - 180f, base.transform.localEulerAngles.z));
+					transform.localRotation = Quaternion.Euler(new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y - 180f, transform.localEulerAngles.z));
 					BRState = EBoomerangState.Backward;
 				}
 			}
@@ -806,7 +806,7 @@ public class ArrowController : MonoBehaviour
 					{
 						parentPlayer.GetComponent<ArrowEvent>().enable();
 					}
-					UnityEngine.Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				}
 			}
 			flag = false;
@@ -814,10 +814,10 @@ public class ArrowController : MonoBehaviour
 		case ESkillType.Change_BombCircle:
 			if (currentDistance == 0f)
 			{
-				Transform bomb = base.transform.Find("bomb");
+				Transform bomb = transform.Find("bomb");
 				if ((bool)bomb)
 				{
-					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
+					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, transform.eulerAngles.y));
 				}
 			}
 			if (currentDistance >= distance)
@@ -828,16 +828,16 @@ public class ArrowController : MonoBehaviour
 					if (!playDisable)
 					{
 						playDisable = true;
-						Transform bomb = base.transform.Find("bomb");
+						Transform bomb = transform.Find("bomb");
 						if (bomb != null)
 						{
 							bomb.gameObject.SetActive(false);
 						}
 						GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/bombbom");
-						objectByName.transform.parent = base.transform;
+						objectByName.transform.parent = transform;
 						objectByName.transform.localPosition = Vector3.zero;
 						objectByName.transform.localScale = Vector3.one;
-						AutoDestroy autoDestroy = base.gameObject.AddComponent<AutoDestroy>();
+						AutoDestroy autoDestroy = gameObject.AddComponent<AutoDestroy>();
 						autoDestroy.destroyTime = 1.3f;
 					}
 				}
@@ -845,14 +845,14 @@ public class ArrowController : MonoBehaviour
 			else
 			{
 				createTime = Time.time;
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 				currentDistance += Time.deltaTime * force;
-				Transform bomb = base.transform.Find("bomb");
+				Transform bomb = transform.Find("bomb");
 				if ((bool)bomb)
 				{
 					bomb.Rotate(23f, 0f, 0f);
 				}
-				base.transform.position = new Vector3(base.transform.position.x, Mathf.Max(base.transform.position.y + bombSpeedY, 1f), base.transform.position.z);
+				transform.position = new Vector3(transform.position.x, Mathf.Max(transform.position.y + bombSpeedY, 1f), transform.position.z);
 				bombSpeedY -= Time.deltaTime * force / distance * 2.13f;
 			}
 			flag = false;
@@ -862,10 +862,10 @@ public class ArrowController : MonoBehaviour
 		case ESkillType.Change_BombCross:
 			if (currentDistance == 0f)
 			{
-				Transform bomb = base.transform.Find("bomb");
+				Transform bomb = transform.Find("bomb");
 				if ((bool)bomb)
 				{
-					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
+					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, transform.eulerAngles.y));
 				}
 			}
 			if (currentDistance >= distance)
@@ -877,13 +877,13 @@ public class ArrowController : MonoBehaviour
 					{
 						playDisable = true;
 						GameObject crossBomb = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/crossbomb");
-						crossBomb.transform.parent = base.transform;
+						crossBomb.transform.parent = transform;
 						crossBomb.transform.localPosition = Vector3.zero;
 						crossBomb.transform.localScale = Vector3.one * 1f;
 						crossBomb.transform.name = "bomb_cross";
-						AutoDestroy autoDestroy = base.gameObject.AddComponent<AutoDestroy>();
+						AutoDestroy autoDestroy = gameObject.AddComponent<AutoDestroy>();
 						autoDestroy.destroyTime = 1.3f;
-						Transform bomb = base.transform.Find("bomb");
+						Transform bomb = transform.Find("bomb");
 						if ((bool)bomb)
 						{
 							bomb.gameObject.SetActive(false);
@@ -894,7 +894,7 @@ public class ArrowController : MonoBehaviour
 			else
 			{
 				createTime = Time.time;
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 				currentDistance += Time.deltaTime * force;
 			}
 			flag = false;
@@ -921,14 +921,14 @@ public class ArrowController : MonoBehaviour
 			{
 				if (trajectory != ESkillType.Trajectory_Around)
 				{
-					base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+					transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 				}
 				currentDistance += Time.deltaTime * force;
 				currentTime = Time.time;
 				if (currentDistance >= distance / 2f)
 				{
 					createCrossStay();
-					UnityEngine.Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				}
 			}
 			flag = false;
@@ -936,7 +936,7 @@ public class ArrowController : MonoBehaviour
 		default:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			break;
 		}
@@ -956,9 +956,9 @@ public class ArrowController : MonoBehaviour
 	private void createCrossStay()
 	{
 		GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("prefab/arrowImage/arrow_cross");
-		objectByName.transform.position = base.transform.position;
+		objectByName.transform.position = transform.position;
 		objectByName.transform.localScale = scaleInit / arrowScale;
-		objectByName.transform.localRotation = base.transform.localRotation;
+		objectByName.transform.localRotation = transform.localRotation;
 		objectByName.transform.name = "cross_stay";
 		ArrowController component = objectByName.transform.GetComponent<ArrowController>();
 		if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Stay_Cross))
@@ -983,7 +983,7 @@ public class ArrowController : MonoBehaviour
 	public void setState(EArrowControl _state)
 	{
 		state = _state;
-		angleFirst = base.transform.eulerAngles.y;
+		angleFirst = transform.eulerAngles.y;
 	}
 
 	public void setForce(float _force)
@@ -1007,7 +1007,7 @@ public class ArrowController : MonoBehaviour
 		m_arrowEvent = parentPlayer.GetComponent<ArrowEvent>();
 		m_skillCtrl = parentPlayer.GetComponent<SkillController>();
 		isBaby = _isBaby;
-		scaleInit = base.transform.localScale;
+		scaleInit = transform.localScale;
 		if (!isBaby)
 		{
 			scaleType = m_arrowEvent.scaleType;
@@ -1023,13 +1023,13 @@ public class ArrowController : MonoBehaviour
 				updateTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Stay_Cross].value2;
 			}
 		}
-		angleYInit = base.transform.eulerAngles.y;
+		angleYInit = transform.eulerAngles.y;
 		throughWall = m_playerEvent.arrowThroughWall;
 		reboundCount = m_playerEvent.reboundCount;
 		critRate = m_playerEvent.critRate;
 		vampireRatio = m_playerEvent.vampireRatio;
 		arrowScale = m_playerEvent.arrowScale;
-		base.transform.localScale *= arrowScale;
+		transform.localScale *= arrowScale;
 		scaleInit *= arrowScale;
 		index = 0;
 	}
@@ -1086,9 +1086,9 @@ public class ArrowController : MonoBehaviour
 		}
 		if (tempTrajectory == ESkillType.Trajectory_Around)
 		{
-			base.transform.parent = parentPlayer;
-			base.transform.Translate(new Vector3(0f, 1f, 0f) * 1.1f);
-			base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + 90f, base.transform.eulerAngles.z);
+			transform.parent = parentPlayer;
+			transform.Translate(new Vector3(0f, 1f, 0f) * 1.1f);
+			transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + 90f, transform.eulerAngles.z);
 		}
 	}
 
@@ -1121,17 +1121,17 @@ public class ArrowController : MonoBehaviour
 			float num3 = 6f;
 			if (index < 5)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num3, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num3, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 15)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + num3, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + num3, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 20)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num3, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num3, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1145,17 +1145,17 @@ public class ArrowController : MonoBehaviour
 			float num2 = 6f;
 			if (index < 10)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num2, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num2, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 30)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + num2, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + num2, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 40)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num2, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num2, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1169,17 +1169,17 @@ public class ArrowController : MonoBehaviour
 			int num4 = 2;
 			if (index < num4 * 1)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit - 45f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit - 45f, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < num4 * 3)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit + 45f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit + 45f, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < num4 * 4)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit - 45f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit - 45f, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1195,7 +1195,7 @@ public class ArrowController : MonoBehaviour
 			{
 				num = 0f - num;
 			}
-			base.transform.RotateAround(parentPlayer.position, Vector3.up, num * Time.deltaTime * 30f);
+			transform.RotateAround(parentPlayer.position, Vector3.up, num * Time.deltaTime * 30f);
 			break;
 		}
 		case ESkillType.Trajectory_RightAngle:
@@ -1203,27 +1203,27 @@ public class ArrowController : MonoBehaviour
 			int num = 3;
 			if (index < num * 1)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit + 90f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit + 90f, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < num * 2)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < num * 4)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit - 90f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit - 90f, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < num * 5)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < num * 6)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit + 90f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit + 90f, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1245,31 +1245,31 @@ public class ArrowController : MonoBehaviour
 		{
 			float num3 = Mathf.Cos(currentDistance / distance * (float)Math.PI / 2f);
 			float num4 = Mathf.Max(3f * num3, 1f);
-			base.transform.localScale = scaleInit * num4;
+			transform.localScale = scaleInit * num4;
 			break;
 		}
 		case ESkillType.Scale_Small2Big:
 		{
 			float num2 = Mathf.Sin(currentDistance / distance * (float)Math.PI / 2f);
 			float num5 = Mathf.Max(2f * num2, 1f);
-			base.transform.localScale = scaleInit * num5;
+			transform.localScale = scaleInit * num5;
 			break;
 		}
 		case ESkillType.Scale_Random:
 			if (currentDistance < distance / 3f)
 			{
 				float num6 = Mathf.Max(3f * (distance / 3f - currentDistance) / (distance / 3f), 1f);
-				base.transform.localScale = scaleInit * num6;
+				transform.localScale = scaleInit * num6;
 			}
 			else if (currentDistance < distance * 2f / 3f)
 			{
 				float num7 = Mathf.Max(2f * (currentDistance - distance / 3f) / (distance / 3f)) + 1f;
-				base.transform.localScale = scaleInit * num7;
+				transform.localScale = scaleInit * num7;
 			}
 			else if (currentDistance <= distance)
 			{
 				float num8 = Mathf.Max(3f * (distance - currentDistance) / (distance / 3f), 1f);
-				base.transform.localScale = scaleInit * num8;
+				transform.localScale = scaleInit * num8;
 			}
 			break;
 		}
@@ -1280,7 +1280,7 @@ public class ArrowController : MonoBehaviour
 		arrowType = _type;
 		if (arrowType == ESkillType.Change_LaserCannon || arrowType == ESkillType.Change_BigLascon)
 		{
-			base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y * distance / 6f, base.transform.localScale.z);
+			transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y * distance / 6f, transform.localScale.z);
 		}
 		float num = UnityEngine.Random.Range(0f, 1f);
 		if (num < critRate)
@@ -1293,53 +1293,53 @@ public class ArrowController : MonoBehaviour
 		}
 		if (arrowType == ESkillType.Change_LaserCannon || arrowType == ESkillType.Change_BigLascon)
 		{
-			boxCollider = base.transform.GetComponent<BoxCollider>();
+			boxCollider = transform.GetComponent<BoxCollider>();
 			if (ESkillType.Trajectory_Default == trajectory)
 			{
-				if ((bool)base.transform.Find("arrow").GetComponent<Animator>())
+				if ((bool)transform.Find("arrow").GetComponent<Animator>())
 				{
-					base.transform.Find("arrow").GetComponent<Animator>().Play("jiguang_putong");
+					transform.Find("arrow").GetComponent<Animator>().Play("jiguang_putong");
 				}
 			}
 			else if (trajectory == ESkillType.Trajectory_Fold)
 			{
-				if ((bool)base.transform.Find("arrow").GetComponent<Animator>())
+				if ((bool)transform.Find("arrow").GetComponent<Animator>())
 				{
-					base.transform.Find("arrow").GetComponent<Animator>().Play("jiguang_fold");
+					transform.Find("arrow").GetComponent<Animator>().Play("jiguang_fold");
 					if ((bool)boxCollider)
 					{
 						Vector3 size = boxCollider.size;
 						boxCollider.size = new Vector3(0.6f, size.y, size.z);
-						base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y, base.transform.localScale.z);
+						transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z);
 						boxSize = boxCollider.size;
 					}
 				}
 			}
 			else if (trajectory == ESkillType.Trajectory_CurveSmall)
 			{
-				if ((bool)base.transform.Find("arrow").GetComponent<Animator>())
+				if ((bool)transform.Find("arrow").GetComponent<Animator>())
 				{
-					base.transform.Find("arrow").GetComponent<Animator>().Play("jiguang_curvesmall");
+					transform.Find("arrow").GetComponent<Animator>().Play("jiguang_curvesmall");
 					if ((bool)boxCollider)
 					{
 						Vector3 size2 = boxCollider.size;
 						boxCollider.size = new Vector3(0.7f, size2.y, size2.z);
-						base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y, base.transform.localScale.z);
+						transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z);
 						boxSize = boxCollider.size;
 					}
 				}
 			}
 			else if (trajectory == ESkillType.Trajectory_Around)
 			{
-				Vector3 localScale = base.transform.Find("arrow").localScale;
-				base.transform.Find("arrow").localScale = new Vector3(localScale.x, localScale.y * 1.5f, localScale.z);
-				Animator component = base.transform.Find("arrow").GetComponent<Animator>();
+				Vector3 localScale = transform.Find("arrow").localScale;
+				transform.Find("arrow").localScale = new Vector3(localScale.x, localScale.y * 1.5f, localScale.z);
+				Animator component = transform.Find("arrow").GetComponent<Animator>();
 				if ((bool)component)
 				{
 					component.enabled = false;
 				}
-				base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y * 0.4f, base.transform.localScale.z);
-				BoxCollider component2 = base.transform.GetComponent<BoxCollider>();
+				transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y * 0.4f, transform.localScale.z);
+				BoxCollider component2 = transform.GetComponent<BoxCollider>();
 				if ((bool)component2)
 				{
 					float y = 1.5f;
@@ -1350,7 +1350,7 @@ public class ArrowController : MonoBehaviour
 					component2.size = new Vector3(component2.size.x, y, component2.size.z);
 					component2.center = new Vector3(component2.center.x, 0f, component2.center.z);
 				}
-				SpriteRenderer component3 = base.transform.Find("arrow").GetComponent<SpriteRenderer>();
+				SpriteRenderer component3 = transform.Find("arrow").GetComponent<SpriteRenderer>();
 				if ((bool)component3)
 				{
 					if (aroundSprite == null)
@@ -1399,18 +1399,18 @@ public class ArrowController : MonoBehaviour
 				continue;
 			}
 			Vector3 position = obj.transform.position;
-			float num2 = Vector3.Distance(base.transform.position, position);
+			float num2 = Vector3.Distance(transform.position, position);
 			if (!(num2 < num))
 			{
 				continue;
 			}
-			float angle = getAngle(obj.transform.position.x - base.transform.position.x, obj.transform.position.z - base.transform.position.z);
-			if (!(Mathf.Abs(base.transform.eulerAngles.y - angle) < trackMaxAngle))
+			float angle = getAngle(obj.transform.position.x - transform.position.x, obj.transform.position.z - transform.position.z);
+			if (!(Mathf.Abs(transform.eulerAngles.y - angle) < trackMaxAngle))
 			{
 				continue;
 			}
 			target = obj.transform;
-			angleFirst = base.transform.eulerAngles.y;
+			angleFirst = transform.eulerAngles.y;
 			trackState = ETrackState.Yes;
 			break;
 		}
@@ -1429,12 +1429,12 @@ public class ArrowController : MonoBehaviour
 		{
 			return Vector3.zero;
 		}
-		return new Vector3(target.transform.position.x, base.transform.position.y, target.transform.position.y);
+		return new Vector3(target.transform.position.x, transform.position.y, target.transform.position.y);
 	}
 
 	public void onBombCallBack()
 	{
-		Transform bomb = base.transform.Find("bomb");
+		Transform bomb = transform.Find("bomb");
 		if ((bool)bomb && (bool)bomb.GetComponent<Animator>())
 		{
 			bomb.GetComponent<Animator>().speed += 0.5f;
@@ -1443,12 +1443,12 @@ public class ArrowController : MonoBehaviour
 
 	public void onBombCircleCallBack()
 	{
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	public void onBombCrossCallBack()
 	{
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	private ESkillType getBombType()
