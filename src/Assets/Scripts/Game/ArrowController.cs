@@ -212,11 +212,11 @@ public class ArrowController : MonoBehaviour
 			Singleton<AudioManager>.Instance.playSound("arrowwall", transform, 0.5f);
 			arrowNormalChange();
 			rotateState(false);
-			if ((bool)GetComponent<BoxCollider>())
+			if (GetComponent<BoxCollider>())
 			{
 				GetComponent<BoxCollider>().enabled = false;
 			}
-			if ((bool)GetComponent<SphereCollider>())
+			if (GetComponent<SphereCollider>())
 			{
 				GetComponent<SphereCollider>().enabled = false;
 			}
@@ -273,7 +273,7 @@ public class ArrowController : MonoBehaviour
 	{
 		Singleton<PlayerEffect>.Instance.Hitted(other.transform);
 		float num = 0f;
-		if ((bool)parentPlayer)
+		if (parentPlayer)
 		{
 			num = parentPlayer.GetComponent<PlayerEvent>().repel;
 		}
@@ -340,7 +340,7 @@ public class ArrowController : MonoBehaviour
 					{
 						Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getStrength());
 					}
-					if ((bool)parentPlayer && (bool)m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer)
+					if (parentPlayer && m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer)
 					{
 						Singleton<ConditionManager>.Instance.offLineBeatNum++;
 						Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killoffline++;
@@ -358,17 +358,17 @@ public class ArrowController : MonoBehaviour
 					else if (other.transform.gameObject != Singleton<GameValues>.Instance.player)
 					{
 						int level = other.transform.GetComponent<SkillController>().level;
-						if ((bool)parentPlayer)
+						if (parentPlayer)
 						{
 							parentPlayer.GetComponent<SkillController>().totalCount += level * 100;
 						}
 					}
 				}
-				if ((bool)parentPlayer)
+				if (parentPlayer)
 				{
 					parentPlayer.GetComponent<HPController>().addHP(num2 * vampireRatio);
 				}
-				if ((bool)parentPlayer)
+				if (parentPlayer)
 				{
 					parentPlayer.GetComponent<HPController>().reduceHP(num2 * other.transform.GetComponent<PlayerEvent>().reboundHitRatio);
 				}
@@ -548,12 +548,12 @@ public class ArrowController : MonoBehaviour
 		Singleton<AudioManager>.Instance.playSound("arrowground", transform, 0.5f);
 		arrowNormalChange();
 		Animation componentInChildren = GetComponentInChildren<Animation>();
-		if ((bool)componentInChildren)
+		if (componentInChildren)
 		{
 			componentInChildren.enabled = true;
 			componentInChildren.Play();
 			Transform dilie = componentInChildren.transform.Find("dilie");
-			if ((bool)dilie)
+			if (dilie)
 			{
 				dilie.gameObject.SetActive(true);
 			}
@@ -635,7 +635,7 @@ public class ArrowController : MonoBehaviour
 	private void disable()
 	{
 		BoxCollider component = GetComponent<BoxCollider>();
-		if ((bool)component)
+		if (component)
 		{
 			component.enabled = false;
 		}
@@ -815,7 +815,7 @@ public class ArrowController : MonoBehaviour
 			if (currentDistance == 0f)
 			{
 				Transform bomb = transform.Find("bomb");
-				if ((bool)bomb)
+				if (bomb)
 				{
 					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, transform.eulerAngles.y));
 				}
@@ -848,7 +848,7 @@ public class ArrowController : MonoBehaviour
 				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 				currentDistance += Time.deltaTime * force;
 				Transform bomb = transform.Find("bomb");
-				if ((bool)bomb)
+				if (bomb)
 				{
 					bomb.Rotate(23f, 0f, 0f);
 				}
@@ -863,7 +863,7 @@ public class ArrowController : MonoBehaviour
 			if (currentDistance == 0f)
 			{
 				Transform bomb = transform.Find("bomb");
-				if ((bool)bomb)
+				if (bomb)
 				{
 					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, transform.eulerAngles.y));
 				}
@@ -884,7 +884,7 @@ public class ArrowController : MonoBehaviour
 						AutoDestroy autoDestroy = gameObject.AddComponent<AutoDestroy>();
 						autoDestroy.destroyTime = 1.3f;
 						Transform bomb = transform.Find("bomb");
-						if ((bool)bomb)
+						if (bomb)
 						{
 							bomb.gameObject.SetActive(false);
 						}
@@ -1039,7 +1039,7 @@ public class ArrowController : MonoBehaviour
 		if (arrowType == ESkillType.Change_Shuriken || arrowType == ESkillType.Change_Sickle || arrowType == ESkillType.Change_Cross || arrowType == ESkillType.Change_Dumbbell)
 		{
 			Animation componentInChildren = GetComponentInChildren<Animation>();
-			if ((bool)componentInChildren)
+			if (componentInChildren)
 			{
 				if (_state)
 				{
@@ -1296,17 +1296,17 @@ public class ArrowController : MonoBehaviour
 			boxCollider = transform.GetComponent<BoxCollider>();
 			if (ESkillType.Trajectory_Default == trajectory)
 			{
-				if ((bool)transform.Find("arrow").GetComponent<Animator>())
+				if (transform.Find("arrow").GetComponent<Animator>())
 				{
 					transform.Find("arrow").GetComponent<Animator>().Play("jiguang_putong");
 				}
 			}
 			else if (trajectory == ESkillType.Trajectory_Fold)
 			{
-				if ((bool)transform.Find("arrow").GetComponent<Animator>())
+				if (transform.Find("arrow").GetComponent<Animator>())
 				{
 					transform.Find("arrow").GetComponent<Animator>().Play("jiguang_fold");
-					if ((bool)boxCollider)
+					if (boxCollider)
 					{
 						Vector3 size = boxCollider.size;
 						boxCollider.size = new Vector3(0.6f, size.y, size.z);
@@ -1317,10 +1317,10 @@ public class ArrowController : MonoBehaviour
 			}
 			else if (trajectory == ESkillType.Trajectory_CurveSmall)
 			{
-				if ((bool)transform.Find("arrow").GetComponent<Animator>())
+				if (transform.Find("arrow").GetComponent<Animator>())
 				{
 					transform.Find("arrow").GetComponent<Animator>().Play("jiguang_curvesmall");
-					if ((bool)boxCollider)
+					if (boxCollider)
 					{
 						Vector3 size2 = boxCollider.size;
 						boxCollider.size = new Vector3(0.7f, size2.y, size2.z);
@@ -1334,13 +1334,13 @@ public class ArrowController : MonoBehaviour
 				Vector3 localScale = transform.Find("arrow").localScale;
 				transform.Find("arrow").localScale = new Vector3(localScale.x, localScale.y * 1.5f, localScale.z);
 				Animator component = transform.Find("arrow").GetComponent<Animator>();
-				if ((bool)component)
+				if (component)
 				{
 					component.enabled = false;
 				}
 				transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y * 0.4f, transform.localScale.z);
 				BoxCollider component2 = transform.GetComponent<BoxCollider>();
-				if ((bool)component2)
+				if (component2)
 				{
 					float y = 1.5f;
 					if (arrowType == ESkillType.Change_BigLascon)
@@ -1351,7 +1351,7 @@ public class ArrowController : MonoBehaviour
 					component2.center = new Vector3(component2.center.x, 0f, component2.center.z);
 				}
 				SpriteRenderer component3 = transform.Find("arrow").GetComponent<SpriteRenderer>();
-				if ((bool)component3)
+				if (component3)
 				{
 					if (aroundSprite == null)
 					{
@@ -1435,7 +1435,7 @@ public class ArrowController : MonoBehaviour
 	public void onBombCallBack()
 	{
 		Transform bomb = transform.Find("bomb");
-		if ((bool)bomb && (bool)bomb.GetComponent<Animator>())
+		if (bomb && bomb.GetComponent<Animator>())
 		{
 			bomb.GetComponent<Animator>().speed += 0.5f;
 		}
