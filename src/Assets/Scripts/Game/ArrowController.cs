@@ -272,24 +272,24 @@ public class ArrowController : MonoBehaviour
 	private void handleTrigger(Collider other)
 	{
 		Singleton<PlayerEffect>.Instance.Hitted(other.transform);
-		float num = 0f;
+		float repel = 0f;
 		if (parentPlayer)
 		{
-			num = parentPlayer.GetComponent<PlayerEvent>().repel;
+			repel = parentPlayer.GetComponent<PlayerEvent>().repel;
 		}
 		if (arrowType == ESkillType.Change_Radial)
 		{
-			num = 0f;
+			repel = 0f;
 		}
 		if (arrowType == ESkillType.TYPE_END && arrowImageType == ESkillType.Change_Cross)
 		{
-			num = 0f;
+			repel = 0f;
 		}
 		if (arrowType == ESkillType.Change_Boomerang)
 		{
-			num = 0f;
+			repel = 0f;
 		}
-		other.transform.GetComponent<PlayerEvent>().Hitted(transform.eulerAngles, num);
+		other.transform.GetComponent<PlayerEvent>().Hitted(transform.eulerAngles, repel);
 		if (Singleton<UserDataManager>.Instance.getIsFirstGame())
 		{
 			other.transform.GetComponent<PlayerEvent>().playFellGround();
@@ -297,46 +297,45 @@ public class ArrowController : MonoBehaviour
 			return;
 		}
 		float defence = other.transform.GetComponent<PlayerEvent>().defence;
-		float num2 = hit - defence;
-		num2 *= other.transform.GetComponent<PlayerEvent>().hitted;
-		if (num2 < 5f)
+		float damage = hit - defence;
+		damage *= other.transform.GetComponent<PlayerEvent>().hitted;
+		if (damage < 5f)
 		{
-			num2 = 5f;
+			damage = 5f;
 		}
-		else if (num2 > 50f)
+		else if (damage > 50f)
 		{
-			num2 = 50f;
+			damage = 50f;
 		}
 		if (arrowType == ESkillType.Change_Radial)
 		{
-			num2 *= other.transform.GetComponent<PlayerEvent>().nailRatio;
+			damage *= other.transform.GetComponent<PlayerEvent>().nailRatio;
 		}
 		if (m_skillCtrl.level < other.GetComponent<SkillController>().level)
 		{
-			num2 *= m_playerEvent.chanllengeRatio;
+			damage *= m_playerEvent.chanllengeRatio;
 		}
 		other.transform.GetComponent<PlayerEvent>().setLastHitAngle(transform.eulerAngles);
 		if (!Singleton<GameValues>.Instance.OnNet)
 		{
 			if (!other.transform.GetComponent<PlayerEvent>().getIsWudi())
 			{
-				bool flag = other.transform.GetComponent<HPController>().reduceHP(num2);
+				bool killed = other.transform.GetComponent<HPController>().reduceHP(damage);
 				if (m_playerEvent.playerType == EPlayerType.ePlayer)
 				{
-					MonsterController component = other.GetComponent<MonsterController>();
-					if (component != null)
+					MonsterController monster = other.GetComponent<MonsterController>();
+					if (monster != null)
 					{
-						component.setAttacked();
-						if (flag && !Singleton<GameValues>.Instance.OnNet)
+						monster.setAttacked();
+						if (killed && !Singleton<GameValues>.Instance.OnNet)
 						{
-							Singleton<LevelManager>.Instance.addExp(component.getExp());
+							Singleton<LevelManager>.Instance.addExp(monster.getExp());
 						}
 					}
 				}
-				if (flag)
+				if (killed)
 				{
-					bool flag2 = other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster;
-					if (flag2)
+					if (other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster)
 					{
 						Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getStrength());
 					}
@@ -366,11 +365,11 @@ public class ArrowController : MonoBehaviour
 				}
 				if (parentPlayer)
 				{
-					parentPlayer.GetComponent<HPController>().addHP(num2 * vampireRatio);
+					parentPlayer.GetComponent<HPController>().addHP(damage * vampireRatio);
 				}
 				if (parentPlayer)
 				{
-					parentPlayer.GetComponent<HPController>().reduceHP(num2 * other.transform.GetComponent<PlayerEvent>().reboundHitRatio);
+					parentPlayer.GetComponent<HPController>().reduceHP(damage * other.transform.GetComponent<PlayerEvent>().reboundHitRatio);
 				}
 			}
 		}
@@ -378,48 +377,47 @@ public class ArrowController : MonoBehaviour
 		{
 			if (m_playerEvent.playerType == EPlayerType.eMonster && other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
 			{
-				Singleton<TempNetData>.Instance.myHurt = 0f - num2;
+				Singleton<TempNetData>.Instance.myHurt = -damage;
 			}
 			if (parentPlayer == null && other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
 			{
 				if (!other.GetComponent<PlayerEvent>().getIsWudi())
 				{
-					Singleton<TempNetData>.Instance.myHurt = 0f - num2;
+					Singleton<TempNetData>.Instance.myHurt = -damage;
 				}
 			}
 			else if (m_playerEvent.playerType == EPlayerType.ePlayer && !other.GetComponent<PlayerEvent>().getIsWudi())
 			{
 				if (other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster)
 				{
-					bool num3 = other.transform.GetComponent<HPController>().reduceHP(num2);
-					MonsterController component2 = other.GetComponent<MonsterController>();
-					if (component2 != null)
+					bool killed = other.transform.GetComponent<HPController>().reduceHP(damage);
+					MonsterController monster = other.GetComponent<MonsterController>();
+					if (monster != null)
 					{
-						component2.setAttacked();
-						if (num3 && !Singleton<GameValues>.Instance.OnNet)
+						monster.setAttacked();
+						if (killed && !Singleton<GameValues>.Instance.OnNet)
 						{
-							Singleton<LevelManager>.Instance.addExp(component2.getExp());
+							Singleton<LevelManager>.Instance.addExp(monster.getExp());
 						}
 					}
 				}
 				else
 				{
-					Singleton<TempNetData>.Instance.myHurt += (0f - num2) * other.transform.GetComponent<PlayerEvent>().reboundHitRatio + num2 * vampireRatio;
-					float num4 = 0f - num2;
-					Singleton<TempNetData>.Instance.enemyHurt += num4;
+					Singleton<TempNetData>.Instance.myHurt += -damage * other.transform.GetComponent<PlayerEvent>().reboundHitRatio + damage * vampireRatio;
+					Singleton<TempNetData>.Instance.enemyHurt -= damage;
 					Singleton<TempNetData>.Instance.enemyId = other.transform.GetComponent<EnemyMove>().entityId;
 				}
 			}
 		}
 		Singleton<UserDataManager>.Instance.SaveArenaData();
-		int num5 = UnityEngine.Random.Range(1, 4);
+		int soundIndex = UnityEngine.Random.Range(1, 4);
 		if (m_playerEvent.playerType == EPlayerType.ePlayer)
 		{
-			Singleton<AudioManager>.Instance.playSound("hitother" + num5, other.transform, 5f);
+			Singleton<AudioManager>.Instance.playSound("hitother" + soundIndex, other.transform, 5f);
 		}
 		else
 		{
-			Singleton<AudioManager>.Instance.playSound("hitother" + num5, other.transform, 1f);
+			Singleton<AudioManager>.Instance.playSound("hitother" + soundIndex, other.transform, 1f);
 		}
 		if (isCrit)
 		{
