@@ -651,7 +651,7 @@ public class ArrowController : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = true;
+		bool advanceDistance = true;
 		if (state != EArrowControl.Move)
 		{
 			return;
@@ -696,10 +696,10 @@ public class ArrowController : MonoBehaviour
 			}
 			index++;
 			transform.localScale *= 1.05f;
-			float num2 = 2f;
-			if (transform.localScale.x / scaleInit.x > num2)
+			float maxScale = 2f;
+			if (transform.localScale.x / scaleInit.x > maxScale)
 			{
-				transform.localScale = scaleInit * num2;
+				transform.localScale = scaleInit * maxScale;
 			}
 			break;
 		case ESkillType.Change_RotateBall:
@@ -707,20 +707,20 @@ public class ArrowController : MonoBehaviour
 			{
 				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
-			float num = 6f;
+			float angleStep = 6f;
 			if (index < 5)
 			{
-				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num, transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 15)
 			{
-				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + num, transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 20)
 			{
-				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num, transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -735,7 +735,7 @@ public class ArrowController : MonoBehaviour
 			{
 				currentDistance = distance;
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		case ESkillType.Change_Track:
 			findAI();
@@ -755,7 +755,7 @@ public class ArrowController : MonoBehaviour
 			break;
 		case ESkillType.Change_LaserCannon:
 		case ESkillType.Change_BigLascon:
-			flag = false;
+			advanceDistance = false;
 			index++;
 			if (trajectory == ESkillType.Trajectory_CurveSmall || trajectory == ESkillType.Trajectory_Fold)
 			{
@@ -773,7 +773,7 @@ public class ArrowController : MonoBehaviour
 			}
 			else if (trajectory == ESkillType.Trajectory_Around)
 			{
-				flag = true;
+				advanceDistance = true;
 			}
 			else if (index == 10)
 			{
@@ -807,7 +807,7 @@ public class ArrowController : MonoBehaviour
 					Destroy(gameObject);
 				}
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		case ESkillType.Change_BombCircle:
 			if (currentDistance == 0f)
@@ -853,7 +853,7 @@ public class ArrowController : MonoBehaviour
 				transform.position = new Vector3(transform.position.x, Mathf.Max(transform.position.y + bombSpeedY, 1f), transform.position.z);
 				bombSpeedY -= Time.deltaTime * force / distance * 2.13f;
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		case ESkillType.Change_Bomb8:
 			break;
@@ -868,8 +868,7 @@ public class ArrowController : MonoBehaviour
 			}
 			if (currentDistance >= distance)
 			{
-				bool flag3 = Time.time - createTime > Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_BombCross].value1;
-				if (flag3)
+				if (Time.time - createTime > Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_BombCross].value1)
 				{
 					if (!playDisable)
 					{
@@ -895,7 +894,7 @@ public class ArrowController : MonoBehaviour
 				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 				currentDistance += Time.deltaTime * force;
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		case ESkillType.Change_Cross:
 			if (crossStay)
@@ -929,7 +928,7 @@ public class ArrowController : MonoBehaviour
 					Destroy(gameObject);
 				}
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		default:
 			if (trajectory != ESkillType.Trajectory_Around)
@@ -940,7 +939,7 @@ public class ArrowController : MonoBehaviour
 		}
 		updateTrajectory();
 		updateScale();
-		if (flag)
+		if (advanceDistance)
 		{
 			currentDistance += Time.deltaTime * force;
 			if (currentDistance >= distance && !playDisable)
@@ -1116,20 +1115,20 @@ public class ArrowController : MonoBehaviour
 		{
 		case ESkillType.Trajectory_CurveSmall:
 		{
-			float num3 = 6f;
+			float angleStep = 6f;
 			if (index < 5)
 			{
-				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num3, transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 15)
 			{
-				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + num3, transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 20)
 			{
-				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num3, transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1140,20 +1139,20 @@ public class ArrowController : MonoBehaviour
 		}
 		case ESkillType.Trajectory_CurveBig:
 		{
-			float num2 = 6f;
+			float angleStep = 6f;
 			if (index < 10)
 			{
-				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num2, transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 30)
 			{
-				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + num2, transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 40)
 			{
-				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - num2, transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1164,18 +1163,18 @@ public class ArrowController : MonoBehaviour
 		}
 		case ESkillType.Trajectory_Fold:
 		{
-			int num4 = 2;
-			if (index < num4 * 1)
+			int frames = 2;
+			if (index < frames * 1)
 			{
 				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit - 45f, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num4 * 3)
+			else if (index < frames * 3)
 			{
 				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit + 45f, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num4 * 4)
+			else if (index < frames * 4)
 			{
 				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit - 45f, transform.eulerAngles.z);
 				index++;
@@ -1188,38 +1187,38 @@ public class ArrowController : MonoBehaviour
 		}
 		case ESkillType.Trajectory_Around:
 		{
-			float num = force;
+			float speed = force;
 			if (arrowType == ESkillType.Change_Boomerang && BRState == EBoomerangState.Backward)
 			{
-				num = 0f - num;
+				speed = -speed;
 			}
-			transform.RotateAround(parentPlayer.position, Vector3.up, num * Time.deltaTime * 30f);
+			transform.RotateAround(parentPlayer.position, Vector3.up, speed * Time.deltaTime * 30f);
 			break;
 		}
 		case ESkillType.Trajectory_RightAngle:
 		{
-			int num = 3;
-			if (index < num * 1)
+			int frames = 3;
+			if (index < frames * 1)
 			{
 				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit + 90f, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num * 2)
+			else if (index < frames * 2)
 			{
 				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num * 4)
+			else if (index < frames * 4)
 			{
 				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit - 90f, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num * 5)
+			else if (index < frames * 5)
 			{
 				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num * 6)
+			else if (index < frames * 6)
 			{
 				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit + 90f, transform.eulerAngles.z);
 				index++;
@@ -1241,33 +1240,33 @@ public class ArrowController : MonoBehaviour
 		{
 		case ESkillType.Scale_Big2Small:
 		{
-			float num3 = Mathf.Cos(currentDistance / distance * (float)Math.PI / 2f);
-			float num4 = Mathf.Max(3f * num3, 1f);
-			transform.localScale = scaleInit * num4;
+			float ratio = Mathf.Cos(currentDistance / distance * (float)Math.PI / 2f);
+			float scale = Mathf.Max(3f * ratio, 1f);
+			transform.localScale = scaleInit * scale;
 			break;
 		}
 		case ESkillType.Scale_Small2Big:
 		{
-			float num2 = Mathf.Sin(currentDistance / distance * (float)Math.PI / 2f);
-			float num5 = Mathf.Max(2f * num2, 1f);
-			transform.localScale = scaleInit * num5;
+			float ratio = Mathf.Sin(currentDistance / distance * (float)Math.PI / 2f);
+			float scale = Mathf.Max(2f * ratio, 1f);
+			transform.localScale = scaleInit * scale;
 			break;
 		}
 		case ESkillType.Scale_Random:
 			if (currentDistance < distance / 3f)
 			{
-				float num6 = Mathf.Max(3f * (distance / 3f - currentDistance) / (distance / 3f), 1f);
-				transform.localScale = scaleInit * num6;
+				float scale = Mathf.Max(3f * (distance / 3f - currentDistance) / (distance / 3f), 1f);
+				transform.localScale = scaleInit * scale;
 			}
 			else if (currentDistance < distance * 2f / 3f)
 			{
-				float num7 = Mathf.Max(2f * (currentDistance - distance / 3f) / (distance / 3f)) + 1f;
-				transform.localScale = scaleInit * num7;
+				float scale = Mathf.Max(2f * (currentDistance - distance / 3f) / (distance / 3f)) + 1f;
+				transform.localScale = scaleInit * scale;
 			}
 			else if (currentDistance <= distance)
 			{
-				float num8 = Mathf.Max(3f * (distance - currentDistance) / (distance / 3f), 1f);
-				transform.localScale = scaleInit * num8;
+				float scale = Mathf.Max(3f * (distance - currentDistance) / (distance / 3f), 1f);
+				transform.localScale = scaleInit * scale;
 			}
 			break;
 		}
