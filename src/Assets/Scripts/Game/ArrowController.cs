@@ -1279,8 +1279,7 @@ public class ArrowController : MonoBehaviour
 		{
 			transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y * distance / 6f, transform.localScale.z);
 		}
-		float num = UnityEngine.Random.Range(0f, 1f);
-		if (num < critRate)
+		if (UnityEngine.Random.Range(0f, 1f) < critRate)
 		{
 			isCrit = true;
 			if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.BeiBao))
@@ -1330,32 +1329,32 @@ public class ArrowController : MonoBehaviour
 			{
 				Vector3 localScale = transform.Find("arrow").localScale;
 				transform.Find("arrow").localScale = new Vector3(localScale.x, localScale.y * 1.5f, localScale.z);
-				Animator component = transform.Find("arrow").GetComponent<Animator>();
-				if (component)
+				Animator animator = transform.Find("arrow").GetComponent<Animator>();
+				if (animator)
 				{
-					component.enabled = false;
+					animator.enabled = false;
 				}
 				transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y * 0.4f, transform.localScale.z);
-				BoxCollider component2 = transform.GetComponent<BoxCollider>();
-				if (component2)
+				BoxCollider box = transform.GetComponent<BoxCollider>();
+				if (box)
 				{
 					float y = 1.5f;
 					if (arrowType == ESkillType.Change_BigLascon)
 					{
 						y = 3f;
 					}
-					component2.size = new Vector3(component2.size.x, y, component2.size.z);
-					component2.center = new Vector3(component2.center.x, 0f, component2.center.z);
+					box.size = new Vector3(box.size.x, y, box.size.z);
+					box.center = new Vector3(box.center.x, 0f, box.center.z);
 				}
-				SpriteRenderer component3 = transform.Find("arrow").GetComponent<SpriteRenderer>();
-				if (component3)
+				SpriteRenderer spriteRenderer = transform.Find("arrow").GetComponent<SpriteRenderer>();
+				if (spriteRenderer)
 				{
 					if (aroundSprite == null)
 					{
 						Texture2D texture2D = (Texture2D)Resources.Load("player/gong/jiguang_around");
 						aroundSprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 					}
-					component3.sprite = aroundSprite;
+					spriteRenderer.sprite = aroundSprite;
 				}
 			}
 		}
@@ -1385,7 +1384,7 @@ public class ArrowController : MonoBehaviour
 			return;
 		}
 		target = null;
-		float num = 8f;
+		float trackRange = 8f;
 		trackState = ETrackState.No;
 		List<GameObject> allObjs = Singleton<AIManager>.Instance.getAllObjs();
 		for (int i = 0; i < allObjs.Count; i++)
@@ -1396,8 +1395,8 @@ public class ArrowController : MonoBehaviour
 				continue;
 			}
 			Vector3 position = obj.transform.position;
-			float num2 = Vector3.Distance(transform.position, position);
-			if (!(num2 < num))
+			float targetDistance = Vector3.Distance(transform.position, position);
+			if (!(targetDistance < trackRange))
 			{
 				continue;
 			}
@@ -1415,9 +1414,9 @@ public class ArrowController : MonoBehaviour
 
 	private float getAngle(float x, float y)
 	{
-		float num = Mathf.Atan2(y, x) * 57.29578f;
-		num = ((!(num > 90f) || !(num < 180f)) ? (90f - num) : (450f - num));
-		return num;
+		float angle = Mathf.Atan2(y, x) * 57.29578f;
+		angle = ((!(angle > 90f) || !(angle < 180f)) ? (90f - angle) : (450f - angle));
+		return angle;
 	}
 
 	private Vector3 getTargetPosition()
