@@ -1079,7 +1079,7 @@ public class ArrowController : MonoBehaviour
 		tempTrajectory = trajectory;
 		if (trajectory == ESkillType.Trajectory_Random)
 		{
-			tempTrajectory = (ESkillType)UnityEngine.Random.Range(59, 64);
+			tempTrajectory = (ESkillType)UnityEngine.Random.Range((int)ESkillType.Trajectory_CurveSmall, (int)ESkillType.Trajectory_Random);
 		}
 		if (tempTrajectory == ESkillType.Trajectory_Around)
 		{
@@ -1414,7 +1414,7 @@ public class ArrowController : MonoBehaviour
 
 	private float getAngle(float x, float y)
 	{
-		float angle = Mathf.Atan2(y, x) * 57.29578f;
+		float angle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
 		angle = ((!(angle > 90f) || !(angle < 180f)) ? (90f - angle) : (450f - angle));
 		return angle;
 	}

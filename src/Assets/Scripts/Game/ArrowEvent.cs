@@ -237,7 +237,7 @@ public class ArrowEvent : MonoBehaviour {
             {
                 if (autoType == ESkillType.Barrage_Gatlin)
                 {
-                    float speed = Singleton<GameValues>.Instance.m_playerEvent.moveSpeed * Singleton<SkillManager>.Instance.m_SkillList[58].value2;
+                    float speed = Singleton<GameValues>.Instance.m_playerEvent.moveSpeed * Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Barrage_Gatlin].value2;
                     Singleton<GameValues>.Instance.moveJoy.GetComponent<EasyJoystick>().speed = new Vector2(speed, speed);
                 }
                 StopCoroutine(gatlinStart(move));
@@ -877,9 +877,9 @@ public class ArrowEvent : MonoBehaviour {
 
             //径向箭存活时间
             AutoDestroy ad = obj.AddComponent<AutoDestroy>();
-            if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(13))
+            if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Change_Radial))
             {
-                ad.destroyTime = Singleton<SkillManager>.Instance.m_SkillList[13].value1;
+                ad.destroyTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_Radial].value1;
             }
             else
             {
@@ -894,7 +894,7 @@ public class ArrowEvent : MonoBehaviour {
 
         float hit_hp = 1f;
         //技能计算公式
-        if (m_skillController.m_currentSkillList.ContainsKey(21))
+        if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Special_HPLessHitAdd))
         {
             arrowControlStaticObject.hit = m_playerEvent.hit * (maxhp + maxhp - hp) / maxhp;
         }
@@ -943,7 +943,7 @@ public class ArrowEvent : MonoBehaviour {
 
         float hit_hp = 1f;
         //技能计算公式
-        if (m_skillController.m_currentSkillList.ContainsKey(21))
+        if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Special_HPLessHitAdd))
         {
             hit_0 = m_playerEvent.hit * (maxhp + maxhp - hp) / maxhp;
         }
