@@ -545,12 +545,12 @@ public class ArrowController : MonoBehaviour
 		}
 		Singleton<AudioManager>.Instance.playSound("arrowground", transform, 0.5f);
 		arrowNormalChange();
-		Animation componentInChildren = GetComponentInChildren<Animation>();
-		if (componentInChildren)
+		Animation anim = GetComponentInChildren<Animation>();
+		if (anim)
 		{
-			componentInChildren.enabled = true;
-			componentInChildren.Play();
-			Transform dilie = componentInChildren.transform.Find("dilie");
+			anim.enabled = true;
+			anim.Play();
+			Transform dilie = anim.transform.Find("dilie");
 			if (dilie)
 			{
 				dilie.gameObject.SetActive(true);
@@ -599,14 +599,14 @@ public class ArrowController : MonoBehaviour
 	{
 		if (arrowType == ESkillType.Change_FireBall && state == EArrowControl.Move)
 		{
-			GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/firebomb");
-			objectByName.transform.position = new Vector3(transform.position.x, 1f, transform.position.z);
-			ArrowController component = objectByName.GetComponent<ArrowController>();
-			component.hit = hit * 0.38f;
-			component.m_destroy = false;
-			component.setPlayer(parentPlayer);
-			objectByName.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
-			component.setState(EArrowControl.Stand);
+			GameObject fireBomb = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/firebomb");
+			fireBomb.transform.position = new Vector3(transform.position.x, 1f, transform.position.z);
+			ArrowController bombArrow = fireBomb.GetComponent<ArrowController>();
+			bombArrow.hit = hit * 0.38f;
+			bombArrow.m_destroy = false;
+			bombArrow.setPlayer(parentPlayer);
+			fireBomb.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
+			bombArrow.setState(EArrowControl.Stand);
 			Destroy(gameObject);
 		}
 	}
@@ -632,10 +632,10 @@ public class ArrowController : MonoBehaviour
 
 	private void disable()
 	{
-		BoxCollider component = GetComponent<BoxCollider>();
-		if (component)
+		BoxCollider box = GetComponent<BoxCollider>();
+		if (box)
 		{
-			component.enabled = false;
+			box.enabled = false;
 		}
 		BoxCollider[] componentsInChildren = GetComponentsInChildren<BoxCollider>();
 		foreach (BoxCollider boxCollider in componentsInChildren)
@@ -831,10 +831,10 @@ public class ArrowController : MonoBehaviour
 						{
 							bomb.gameObject.SetActive(false);
 						}
-						GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/bombbom");
-						objectByName.transform.parent = transform;
-						objectByName.transform.localPosition = Vector3.zero;
-						objectByName.transform.localScale = Vector3.one;
+						GameObject bombEffect = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/bombbom");
+						bombEffect.transform.parent = transform;
+						bombEffect.transform.localPosition = Vector3.zero;
+						bombEffect.transform.localScale = Vector3.one;
 						AutoDestroy autoDestroy = gameObject.AddComponent<AutoDestroy>();
 						autoDestroy.destroyTime = 1.3f;
 					}
@@ -952,29 +952,29 @@ public class ArrowController : MonoBehaviour
 
 	private void createCrossStay()
 	{
-		GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("prefab/arrowImage/arrow_cross");
-		objectByName.transform.position = transform.position;
-		objectByName.transform.localScale = scaleInit / arrowScale;
-		objectByName.transform.localRotation = transform.localRotation;
-		objectByName.transform.name = "cross_stay";
-		ArrowController component = objectByName.transform.GetComponent<ArrowController>();
+		GameObject cross = Singleton<ObjectPool>.Instance.GetObjectByName("prefab/arrowImage/arrow_cross");
+		cross.transform.position = transform.position;
+		cross.transform.localScale = scaleInit / arrowScale;
+		cross.transform.localRotation = transform.localRotation;
+		cross.transform.name = "cross_stay";
+		ArrowController crossArrow = cross.transform.GetComponent<ArrowController>();
 		if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Stay_Cross))
 		{
-			component.hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Stay_Cross].value3;
+			crossArrow.hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Stay_Cross].value3;
 		}
 		else
 		{
-			component.hit = 10f;
+			crossArrow.hit = 10f;
 		}
-		component.distance = distance;
-		component.currentDistance = currentDistance;
-		component.crossStay = true;
-		component.setForce(force);
-		component.setPlayer(parentPlayer);
-		objectByName.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
-		component.setArrowType(ESkillType.Change_Cross);
-		component.setTrajectory(ESkillType.TYPE_END);
-		component.setState(EArrowControl.Move);
+		crossArrow.distance = distance;
+		crossArrow.currentDistance = currentDistance;
+		crossArrow.crossStay = true;
+		crossArrow.setForce(force);
+		crossArrow.setPlayer(parentPlayer);
+		cross.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
+		crossArrow.setArrowType(ESkillType.Change_Cross);
+		crossArrow.setTrajectory(ESkillType.TYPE_END);
+		crossArrow.setState(EArrowControl.Move);
 	}
 
 	public void setState(EArrowControl _state)
@@ -1035,16 +1035,16 @@ public class ArrowController : MonoBehaviour
 	{
 		if (arrowType == ESkillType.Change_Shuriken || arrowType == ESkillType.Change_Sickle || arrowType == ESkillType.Change_Cross || arrowType == ESkillType.Change_Dumbbell)
 		{
-			Animation componentInChildren = GetComponentInChildren<Animation>();
-			if (componentInChildren)
+			Animation anim = GetComponentInChildren<Animation>();
+			if (anim)
 			{
 				if (_state)
 				{
-					componentInChildren.Play();
+					anim.Play();
 				}
 				else
 				{
-					componentInChildren.Stop();
+					anim.Stop();
 				}
 			}
 		}
