@@ -352,7 +352,7 @@ public class ArrowController : MonoBehaviour
 						{
 							Singleton<ConditionManager>.Instance.offNSBeatNum++;
 						}
-						Singleton<LevelManager>.Instance.addExp(10f * (float)other.transform.GetComponent<SkillController>().level);
+						Singleton<LevelManager>.Instance.addExp(10f * other.transform.GetComponent<SkillController>().level);
 					}
 					else if (other.transform.gameObject != Singleton<GameValues>.Instance.player)
 					{
@@ -762,7 +762,7 @@ public class ArrowController : MonoBehaviour
 				index++;
 				if (boxCollider != null)
 				{
-					boxCollider.size = new Vector3(boxSize.x, boxSize.y * (float)index / 16f, boxSize.z);
+					boxCollider.size = new Vector3(boxSize.x, boxSize.y * index / 16f, boxSize.z);
 					boxCollider.center = new Vector3(0f, boxCollider.size.y / 2f, 0f);
 				}
 				if (index == 10)
