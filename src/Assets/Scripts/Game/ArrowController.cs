@@ -123,7 +123,7 @@ public class ArrowController : MonoBehaviour
 			}
 			if (getCanDistroy())
 			{
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 			}
 			return;
 		}
@@ -148,7 +148,7 @@ public class ArrowController : MonoBehaviour
 			handleTrigger(other);
 			if (getCanDistroy())
 			{
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 			}
 		}
 		else if (other.transform.tag == "Wall" || other.transform.tag == "Walls")
@@ -183,7 +183,7 @@ public class ArrowController : MonoBehaviour
 				{
 					return;
 				}
-				base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.localEulerAngles.x, base.transform.localEulerAngles.y - 180f, base.transform.localEulerAngles.z));
+				transform.localRotation = Quaternion.Euler(new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y - 180f, transform.localEulerAngles.z));
 				BRState = EBoomerangState.Backward;
 				return;
 			}
@@ -194,9 +194,9 @@ public class ArrowController : MonoBehaviour
 			}
 			if (getCanRebound())
 			{
-				float y = base.transform.localEulerAngles.y;
+				float y = transform.localEulerAngles.y;
 				float z = other.transform.localEulerAngles.z;
-				base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.eulerAngles.x, 360f - (y - 2f * z), base.transform.eulerAngles.z));
+				transform.localRotation = Quaternion.Euler(new Vector3(transform.eulerAngles.x, 360f - (y - 2f * z), transform.eulerAngles.z));
 				distance *= parentPlayer.GetComponent<SkillController>().m_currentSkillList[(int)ESkillType.Rebound].value1;
 				currentDistance = 0f;
 				reboundCount--;
@@ -208,15 +208,15 @@ public class ArrowController : MonoBehaviour
 				return;
 			}
 			state = EArrowControl.Stand;
-			base.transform.Translate(new Vector3(0f, 1f, 0f) * 0.2f);
-			Singleton<AudioManager>.Instance.playSound("arrowwall", base.transform, 0.5f);
+			transform.Translate(new Vector3(0f, 1f, 0f) * 0.2f);
+			Singleton<AudioManager>.Instance.playSound("arrowwall", transform, 0.5f);
 			arrowNormalChange();
 			rotateState(false);
-			if ((bool)GetComponent<BoxCollider>())
+			if (GetComponent<BoxCollider>())
 			{
 				GetComponent<BoxCollider>().enabled = false;
 			}
-			if ((bool)GetComponent<SphereCollider>())
+			if (GetComponent<SphereCollider>())
 			{
 				GetComponent<SphereCollider>().enabled = false;
 			}
@@ -259,12 +259,12 @@ public class ArrowController : MonoBehaviour
 	{
 		if (arrowType == ESkillType.TYPE_END || arrowType == ESkillType.Change_Sniper || arrowType == ESkillType.Change_Track)
 		{
-			Transform transform = base.transform.FindChild("arrow");
-			Transform transform2 = base.transform.FindChild("arrow1");
-			if (transform != null && transform2 != null)
+			Transform arrow = transform.FindChild("arrow");
+			Transform arrow1 = transform.FindChild("arrow1");
+			if (arrow != null && arrow1 != null)
 			{
-				transform.gameObject.SetActive(true);
-				transform2.gameObject.SetActive(false);
+				arrow.gameObject.SetActive(true);
+				arrow1.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -272,24 +272,24 @@ public class ArrowController : MonoBehaviour
 	private void handleTrigger(Collider other)
 	{
 		Singleton<PlayerEffect>.Instance.Hitted(other.transform);
-		float num = 0f;
-		if ((bool)parentPlayer)
+		float repel = 0f;
+		if (parentPlayer)
 		{
-			num = parentPlayer.GetComponent<PlayerEvent>().repel;
+			repel = parentPlayer.GetComponent<PlayerEvent>().repel;
 		}
 		if (arrowType == ESkillType.Change_Radial)
 		{
-			num = 0f;
+			repel = 0f;
 		}
 		if (arrowType == ESkillType.TYPE_END && arrowImageType == ESkillType.Change_Cross)
 		{
-			num = 0f;
+			repel = 0f;
 		}
 		if (arrowType == ESkillType.Change_Boomerang)
 		{
-			num = 0f;
+			repel = 0f;
 		}
-		other.transform.GetComponent<PlayerEvent>().Hitted(base.transform.eulerAngles, num);
+		other.transform.GetComponent<PlayerEvent>().Hitted(transform.eulerAngles, repel);
 		if (Singleton<UserDataManager>.Instance.getIsFirstGame())
 		{
 			other.transform.GetComponent<PlayerEvent>().playFellGround();
@@ -297,50 +297,49 @@ public class ArrowController : MonoBehaviour
 			return;
 		}
 		float defence = other.transform.GetComponent<PlayerEvent>().defence;
-		float num2 = hit - defence;
-		num2 *= other.transform.GetComponent<PlayerEvent>().hitted;
-		if (num2 < 5f)
+		float damage = hit - defence;
+		damage *= other.transform.GetComponent<PlayerEvent>().hitted;
+		if (damage < 5f)
 		{
-			num2 = 5f;
+			damage = 5f;
 		}
-		else if (num2 > 50f)
+		else if (damage > 50f)
 		{
-			num2 = 50f;
+			damage = 50f;
 		}
 		if (arrowType == ESkillType.Change_Radial)
 		{
-			num2 *= other.transform.GetComponent<PlayerEvent>().nailRatio;
+			damage *= other.transform.GetComponent<PlayerEvent>().nailRatio;
 		}
 		if (m_skillCtrl.level < other.GetComponent<SkillController>().level)
 		{
-			num2 *= m_playerEvent.chanllengeRatio;
+			damage *= m_playerEvent.chanllengeRatio;
 		}
-		other.transform.GetComponent<PlayerEvent>().setLastHitAngle(base.transform.eulerAngles);
+		other.transform.GetComponent<PlayerEvent>().setLastHitAngle(transform.eulerAngles);
 		if (!Singleton<GameValues>.Instance.OnNet)
 		{
 			if (!other.transform.GetComponent<PlayerEvent>().getIsWudi())
 			{
-				bool flag = other.transform.GetComponent<HPController>().reduceHP(num2);
+				bool killed = other.transform.GetComponent<HPController>().reduceHP(damage);
 				if (m_playerEvent.playerType == EPlayerType.ePlayer)
 				{
-					MonsterController component = other.GetComponent<MonsterController>();
-					if (component != null)
+					MonsterController monster = other.GetComponent<MonsterController>();
+					if (monster != null)
 					{
-						component.setAttacked();
-						if (flag && !Singleton<GameValues>.Instance.OnNet)
+						monster.setAttacked();
+						if (killed && !Singleton<GameValues>.Instance.OnNet)
 						{
-							Singleton<LevelManager>.Instance.addExp(component.getExp());
+							Singleton<LevelManager>.Instance.addExp(monster.getExp());
 						}
 					}
 				}
-				if (flag)
+				if (killed)
 				{
-					bool flag2 = other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster;
-					if (flag2)
+					if (other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster)
 					{
 						Singleton<MonsterManager>.Instance.createNewMonster(other.GetComponent<MonsterController>().getStrength());
 					}
-					if ((bool)parentPlayer && (bool)m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer)
+					if (parentPlayer && m_playerEvent && m_playerEvent.playerType == EPlayerType.ePlayer)
 					{
 						Singleton<ConditionManager>.Instance.offLineBeatNum++;
 						Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killoffline++;
@@ -353,24 +352,24 @@ public class ArrowController : MonoBehaviour
 						{
 							Singleton<ConditionManager>.Instance.offNSBeatNum++;
 						}
-						Singleton<LevelManager>.Instance.addExp(10f * (float)other.transform.GetComponent<SkillController>().level);
+						Singleton<LevelManager>.Instance.addExp(10f * other.transform.GetComponent<SkillController>().level);
 					}
 					else if (other.transform.gameObject != Singleton<GameValues>.Instance.player)
 					{
 						int level = other.transform.GetComponent<SkillController>().level;
-						if ((bool)parentPlayer)
+						if (parentPlayer)
 						{
 							parentPlayer.GetComponent<SkillController>().totalCount += level * 100;
 						}
 					}
 				}
-				if ((bool)parentPlayer)
+				if (parentPlayer)
 				{
-					parentPlayer.GetComponent<HPController>().addHP(num2 * vampireRatio);
+					parentPlayer.GetComponent<HPController>().addHP(damage * vampireRatio);
 				}
-				if ((bool)parentPlayer)
+				if (parentPlayer)
 				{
-					parentPlayer.GetComponent<HPController>().reduceHP(num2 * other.transform.GetComponent<PlayerEvent>().reboundHitRatio);
+					parentPlayer.GetComponent<HPController>().reduceHP(damage * other.transform.GetComponent<PlayerEvent>().reboundHitRatio);
 				}
 			}
 		}
@@ -378,48 +377,47 @@ public class ArrowController : MonoBehaviour
 		{
 			if (m_playerEvent.playerType == EPlayerType.eMonster && other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
 			{
-				Singleton<TempNetData>.Instance.myHurt = 0f - num2;
+				Singleton<TempNetData>.Instance.myHurt = -damage;
 			}
 			if (parentPlayer == null && other.GetComponent<PlayerEvent>().playerType == EPlayerType.ePlayer)
 			{
 				if (!other.GetComponent<PlayerEvent>().getIsWudi())
 				{
-					Singleton<TempNetData>.Instance.myHurt = 0f - num2;
+					Singleton<TempNetData>.Instance.myHurt = -damage;
 				}
 			}
 			else if (m_playerEvent.playerType == EPlayerType.ePlayer && !other.GetComponent<PlayerEvent>().getIsWudi())
 			{
 				if (other.GetComponent<PlayerEvent>().playerType == EPlayerType.eMonster)
 				{
-					bool num3 = other.transform.GetComponent<HPController>().reduceHP(num2);
-					MonsterController component2 = other.GetComponent<MonsterController>();
-					if (component2 != null)
+					bool killed = other.transform.GetComponent<HPController>().reduceHP(damage);
+					MonsterController monster = other.GetComponent<MonsterController>();
+					if (monster != null)
 					{
-						component2.setAttacked();
-						if (num3 && !Singleton<GameValues>.Instance.OnNet)
+						monster.setAttacked();
+						if (killed && !Singleton<GameValues>.Instance.OnNet)
 						{
-							Singleton<LevelManager>.Instance.addExp(component2.getExp());
+							Singleton<LevelManager>.Instance.addExp(monster.getExp());
 						}
 					}
 				}
 				else
 				{
-					Singleton<TempNetData>.Instance.myHurt += (0f - num2) * other.transform.GetComponent<PlayerEvent>().reboundHitRatio + num2 * vampireRatio;
-					float num4 = 0f - num2;
-					Singleton<TempNetData>.Instance.enemyHurt += num4;
+					Singleton<TempNetData>.Instance.myHurt += -damage * other.transform.GetComponent<PlayerEvent>().reboundHitRatio + damage * vampireRatio;
+					Singleton<TempNetData>.Instance.enemyHurt -= damage;
 					Singleton<TempNetData>.Instance.enemyId = other.transform.GetComponent<EnemyMove>().entityId;
 				}
 			}
 		}
 		Singleton<UserDataManager>.Instance.SaveArenaData();
-		int num5 = UnityEngine.Random.Range(1, 4);
+		int soundIndex = UnityEngine.Random.Range(1, 4);
 		if (m_playerEvent.playerType == EPlayerType.ePlayer)
 		{
-			Singleton<AudioManager>.Instance.playSound("hitother" + num5, other.transform, 5f);
+			Singleton<AudioManager>.Instance.playSound("hitother" + soundIndex, other.transform, 5f);
 		}
 		else
 		{
-			Singleton<AudioManager>.Instance.playSound("hitother" + num5, other.transform, 1f);
+			Singleton<AudioManager>.Instance.playSound("hitother" + soundIndex, other.transform, 1f);
 		}
 		if (isCrit)
 		{
@@ -543,19 +541,19 @@ public class ArrowController : MonoBehaviour
 		state = EArrowControl.Stand;
 		if (ESkillType.Trajectory_Around == trajectory)
 		{
-			base.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
+			transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
 		}
-		Singleton<AudioManager>.Instance.playSound("arrowground", base.transform, 0.5f);
+		Singleton<AudioManager>.Instance.playSound("arrowground", transform, 0.5f);
 		arrowNormalChange();
-		Animation componentInChildren = GetComponentInChildren<Animation>();
-		if ((bool)componentInChildren)
+		Animation anim = GetComponentInChildren<Animation>();
+		if (anim)
 		{
-			componentInChildren.enabled = true;
-			componentInChildren.Play();
-			Transform transform = componentInChildren.transform.Find("dilie");
-			if ((bool)transform)
+			anim.enabled = true;
+			anim.Play();
+			Transform dilie = anim.transform.Find("dilie");
+			if (dilie)
 			{
-				transform.gameObject.SetActive(true);
+				dilie.gameObject.SetActive(true);
 			}
 			StartCoroutine("arrowFellGround");
 		}
@@ -564,11 +562,11 @@ public class ArrowController : MonoBehaviour
 
 	private IEnumerator arrowFellGround()
 	{
-		float y = base.transform.position.y - 0.3f;
+		float y = transform.position.y - 0.3f;
 		for (int i = 0; i < 3; i++)
 		{
-			base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * 1f);
-			base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y - y / 3f, base.transform.position.z);
+			transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * 1f);
+			transform.position = new Vector3(transform.position.x, transform.position.y - y / 3f, transform.position.z);
 			yield return new WaitForSeconds(Time.deltaTime);
 		}
 	}
@@ -601,43 +599,43 @@ public class ArrowController : MonoBehaviour
 	{
 		if (arrowType == ESkillType.Change_FireBall && state == EArrowControl.Move)
 		{
-			GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/firebomb");
-			objectByName.transform.position = new Vector3(base.transform.position.x, 1f, base.transform.position.z);
-			ArrowController component = objectByName.GetComponent<ArrowController>();
-			component.hit = hit * 0.38f;
-			component.m_destroy = false;
-			component.setPlayer(parentPlayer);
-			objectByName.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
-			component.setState(EArrowControl.Stand);
-			UnityEngine.Object.Destroy(base.gameObject);
+			GameObject fireBomb = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/firebomb");
+			fireBomb.transform.position = new Vector3(transform.position.x, 1f, transform.position.z);
+			ArrowController bombArrow = fireBomb.GetComponent<ArrowController>();
+			bombArrow.hit = hit * 0.38f;
+			bombArrow.m_destroy = false;
+			bombArrow.setPlayer(parentPlayer);
+			fireBomb.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
+			bombArrow.setState(EArrowControl.Stand);
+			Destroy(gameObject);
 		}
 	}
 
 	private TweenAlpha getTweenAlpha()
 	{
 		TweenAlpha tweenAlpha;
-		if (base.transform.Find("arrow") == null)
+		if (transform.Find("arrow") == null)
 		{
-			tweenAlpha = base.gameObject.AddComponent<TweenAlpha>();
+			tweenAlpha = gameObject.AddComponent<TweenAlpha>();
 		}
 		else
 		{
-			tweenAlpha = base.transform.Find("arrow").gameObject.AddComponent<TweenAlpha>();
+			tweenAlpha = transform.Find("arrow").gameObject.AddComponent<TweenAlpha>();
 		}
 		return tweenAlpha;
 	}
 
 	private void onFinish()
 	{
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	private void disable()
 	{
-		BoxCollider component = GetComponent<BoxCollider>();
-		if ((bool)component)
+		BoxCollider box = GetComponent<BoxCollider>();
+		if (box)
 		{
-			component.enabled = false;
+			box.enabled = false;
 		}
 		BoxCollider[] componentsInChildren = GetComponentsInChildren<BoxCollider>();
 		foreach (BoxCollider boxCollider in componentsInChildren)
@@ -653,7 +651,7 @@ public class ArrowController : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = true;
+		bool advanceDistance = true;
 		if (state != EArrowControl.Move)
 		{
 			return;
@@ -663,11 +661,11 @@ public class ArrowController : MonoBehaviour
 			index++;
 			if (index < 10)
 			{
-				base.transform.RotateAround(parentPlayer.position, Vector3.up, 18f);
+				transform.RotateAround(parentPlayer.position, Vector3.up, 18f);
 			}
 			else if (index == 10)
 			{
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 				playDisable = true;
 			}
 			return;
@@ -684,45 +682,45 @@ public class ArrowController : MonoBehaviour
 		case ESkillType.Change_Dumbbell:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			break;
 		case ESkillType.Change_BigArrow:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			if (index == 0)
 			{
-				scaleInit = base.transform.localScale;
+				scaleInit = transform.localScale;
 			}
 			index++;
-			base.transform.localScale *= 1.05f;
-			float num2 = 2f;
-			if (base.transform.localScale.x / scaleInit.x > num2)
+			transform.localScale *= 1.05f;
+			float maxScale = 2f;
+			if (transform.localScale.x / scaleInit.x > maxScale)
 			{
-				base.transform.localScale = scaleInit * num2;
+				transform.localScale = scaleInit * maxScale;
 			}
 			break;
 		case ESkillType.Change_RotateBall:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
-			float num = 6f;
+			float angleStep = 6f;
 			if (index < 5)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 15)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + num, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 20)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -737,34 +735,34 @@ public class ArrowController : MonoBehaviour
 			{
 				currentDistance = distance;
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		case ESkillType.Change_Track:
 			findAI();
 			if (target != null && Singleton<AIManager>.Instance.isInAllList(target.gameObject))
 			{
-				if (trackState == ETrackState.Yes && Mathf.Abs(base.transform.eulerAngles.y - angleFirst) < trackMaxAngle)
+				if (trackState == ETrackState.Yes && Mathf.Abs(transform.eulerAngles.y - angleFirst) < trackMaxAngle)
 				{
-					float angle = getAngle(target.position.x - base.transform.position.x, target.position.z - base.transform.position.z);
+					float angle = getAngle(target.position.x - transform.position.x, target.position.z - transform.position.z);
 					Vector3 to = new Vector3(90f, angle, 0f);
-					base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.Euler(to), 5f * Time.deltaTime);
+					transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(to), 5f * Time.deltaTime);
 				}
 			}
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			break;
 		case ESkillType.Change_LaserCannon:
 		case ESkillType.Change_BigLascon:
-			flag = false;
+			advanceDistance = false;
 			index++;
 			if (trajectory == ESkillType.Trajectory_CurveSmall || trajectory == ESkillType.Trajectory_Fold)
 			{
 				index++;
 				if (boxCollider != null)
 				{
-					boxCollider.size = new Vector3(boxSize.x, boxSize.y * (float)index / 16f, boxSize.z);
+					boxCollider.size = new Vector3(boxSize.x, boxSize.y * index / 16f, boxSize.z);
 					boxCollider.center = new Vector3(0f, boxCollider.size.y / 2f, 0f);
 				}
 				if (index == 10)
@@ -775,7 +773,7 @@ public class ArrowController : MonoBehaviour
 			}
 			else if (trajectory == ESkillType.Trajectory_Around)
 			{
-				flag = true;
+				advanceDistance = true;
 			}
 			else if (index == 10)
 			{
@@ -786,14 +784,14 @@ public class ArrowController : MonoBehaviour
 		case ESkillType.Change_Boomerang:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			if (BRState == EBoomerangState.Forward)
 			{
 				currentDistance += Time.deltaTime * force;
 				if (currentDistance >= distance)
 				{
-					base.transform.localRotation = Quaternion.Euler(new Vector3(base.transform.localEulerAngles.x, base.transform.localEulerAngles.y - 180f, base.transform.localEulerAngles.z));
+					transform.localRotation = Quaternion.Euler(new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y - 180f, transform.localEulerAngles.z));
 					BRState = EBoomerangState.Backward;
 				}
 			}
@@ -806,18 +804,18 @@ public class ArrowController : MonoBehaviour
 					{
 						parentPlayer.GetComponent<ArrowEvent>().enable();
 					}
-					UnityEngine.Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				}
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		case ESkillType.Change_BombCircle:
 			if (currentDistance == 0f)
 			{
-				Transform transform2 = base.transform.Find("bomb");
-				if ((bool)transform2)
+				Transform bomb = transform.Find("bomb");
+				if (bomb)
 				{
-					transform2.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
+					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, transform.eulerAngles.y));
 				}
 			}
 			if (currentDistance >= distance)
@@ -828,65 +826,64 @@ public class ArrowController : MonoBehaviour
 					if (!playDisable)
 					{
 						playDisable = true;
-						Transform transform4 = base.transform.Find("bomb");
-						if (transform4 != null)
+						Transform bomb = transform.Find("bomb");
+						if (bomb != null)
 						{
-							transform4.gameObject.SetActive(false);
+							bomb.gameObject.SetActive(false);
 						}
-						GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/bombbom");
-						objectByName.transform.parent = base.transform;
-						objectByName.transform.localPosition = Vector3.zero;
-						objectByName.transform.localScale = Vector3.one;
-						AutoDestroy autoDestroy2 = base.gameObject.AddComponent<AutoDestroy>();
-						autoDestroy2.destroyTime = 1.3f;
+						GameObject bombEffect = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/bombbom");
+						bombEffect.transform.parent = transform;
+						bombEffect.transform.localPosition = Vector3.zero;
+						bombEffect.transform.localScale = Vector3.one;
+						AutoDestroy autoDestroy = gameObject.AddComponent<AutoDestroy>();
+						autoDestroy.destroyTime = 1.3f;
 					}
 				}
 			}
 			else
 			{
 				createTime = Time.time;
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 				currentDistance += Time.deltaTime * force;
-				Transform transform3 = base.transform.Find("bomb");
-				if ((bool)transform3)
+				Transform bomb = transform.Find("bomb");
+				if (bomb)
 				{
-					transform3.Rotate(23f, 0f, 0f);
+					bomb.Rotate(23f, 0f, 0f);
 				}
-				base.transform.position = new Vector3(base.transform.position.x, Mathf.Max(base.transform.position.y + bombSpeedY, 1f), base.transform.position.z);
+				transform.position = new Vector3(transform.position.x, Mathf.Max(transform.position.y + bombSpeedY, 1f), transform.position.z);
 				bombSpeedY -= Time.deltaTime * force / distance * 2.13f;
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		case ESkillType.Change_Bomb8:
 			break;
 		case ESkillType.Change_BombCross:
 			if (currentDistance == 0f)
 			{
-				Transform transform = base.transform.Find("bomb");
-				if ((bool)transform)
+				Transform bomb = transform.Find("bomb");
+				if (bomb)
 				{
-					transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, base.transform.eulerAngles.y));
+					bomb.localRotation = Quaternion.Euler(new Vector3(0f, 0f, transform.eulerAngles.y));
 				}
 			}
 			if (currentDistance >= distance)
 			{
-				bool flag3 = Time.time - createTime > Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_BombCross].value1;
-				if (flag3)
+				if (Time.time - createTime > Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Change_BombCross].value1)
 				{
 					if (!playDisable)
 					{
 						playDisable = true;
-						GameObject gameObject = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/crossbomb");
-						gameObject.transform.parent = base.transform;
-						gameObject.transform.localPosition = Vector3.zero;
-						gameObject.transform.localScale = Vector3.one * 1f;
-						gameObject.transform.name = "bomb_cross";
-						AutoDestroy autoDestroy = base.gameObject.AddComponent<AutoDestroy>();
+						GameObject crossBomb = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/crossbomb");
+						crossBomb.transform.parent = transform;
+						crossBomb.transform.localPosition = Vector3.zero;
+						crossBomb.transform.localScale = Vector3.one * 1f;
+						crossBomb.transform.name = "bomb_cross";
+						AutoDestroy autoDestroy = gameObject.AddComponent<AutoDestroy>();
 						autoDestroy.destroyTime = 1.3f;
-						Transform transform2 = base.transform.Find("bomb");
-						if ((bool)transform2)
+						Transform bomb = transform.Find("bomb");
+						if (bomb)
 						{
-							transform2.gameObject.SetActive(false);
+							bomb.gameObject.SetActive(false);
 						}
 					}
 				}
@@ -894,10 +891,10 @@ public class ArrowController : MonoBehaviour
 			else
 			{
 				createTime = Time.time;
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 				currentDistance += Time.deltaTime * force;
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		case ESkillType.Change_Cross:
 			if (crossStay)
@@ -921,28 +918,28 @@ public class ArrowController : MonoBehaviour
 			{
 				if (trajectory != ESkillType.Trajectory_Around)
 				{
-					base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+					transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 				}
 				currentDistance += Time.deltaTime * force;
 				currentTime = Time.time;
 				if (currentDistance >= distance / 2f)
 				{
 					createCrossStay();
-					UnityEngine.Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				}
 			}
-			flag = false;
+			advanceDistance = false;
 			break;
 		default:
 			if (trajectory != ESkillType.Trajectory_Around)
 			{
-				base.transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
+				transform.Translate(new Vector3(0f, 1f, 0f) * Time.deltaTime * force);
 			}
 			break;
 		}
 		updateTrajectory();
 		updateScale();
-		if (flag)
+		if (advanceDistance)
 		{
 			currentDistance += Time.deltaTime * force;
 			if (currentDistance >= distance && !playDisable)
@@ -955,35 +952,35 @@ public class ArrowController : MonoBehaviour
 
 	private void createCrossStay()
 	{
-		GameObject objectByName = Singleton<ObjectPool>.Instance.GetObjectByName("prefab/arrowImage/arrow_cross");
-		objectByName.transform.position = base.transform.position;
-		objectByName.transform.localScale = scaleInit / arrowScale;
-		objectByName.transform.localRotation = base.transform.localRotation;
-		objectByName.transform.name = "cross_stay";
-		ArrowController component = objectByName.transform.GetComponent<ArrowController>();
+		GameObject cross = Singleton<ObjectPool>.Instance.GetObjectByName("prefab/arrowImage/arrow_cross");
+		cross.transform.position = transform.position;
+		cross.transform.localScale = scaleInit / arrowScale;
+		cross.transform.localRotation = transform.localRotation;
+		cross.transform.name = "cross_stay";
+		ArrowController crossArrow = cross.transform.GetComponent<ArrowController>();
 		if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Stay_Cross))
 		{
-			component.hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Stay_Cross].value3;
+			crossArrow.hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Stay_Cross].value3;
 		}
 		else
 		{
-			component.hit = 10f;
+			crossArrow.hit = 10f;
 		}
-		component.distance = distance;
-		component.currentDistance = currentDistance;
-		component.crossStay = true;
-		component.setForce(force);
-		component.setPlayer(parentPlayer);
-		objectByName.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
-		component.setArrowType(ESkillType.Change_Cross);
-		component.setTrajectory(ESkillType.TYPE_END);
-		component.setState(EArrowControl.Move);
+		crossArrow.distance = distance;
+		crossArrow.currentDistance = currentDistance;
+		crossArrow.crossStay = true;
+		crossArrow.setForce(force);
+		crossArrow.setPlayer(parentPlayer);
+		cross.transform.parent = Singleton<GameValues>.Instance.ArrowObjects.transform;
+		crossArrow.setArrowType(ESkillType.Change_Cross);
+		crossArrow.setTrajectory(ESkillType.TYPE_END);
+		crossArrow.setState(EArrowControl.Move);
 	}
 
 	public void setState(EArrowControl _state)
 	{
 		state = _state;
-		angleFirst = base.transform.eulerAngles.y;
+		angleFirst = transform.eulerAngles.y;
 	}
 
 	public void setForce(float _force)
@@ -1007,7 +1004,7 @@ public class ArrowController : MonoBehaviour
 		m_arrowEvent = parentPlayer.GetComponent<ArrowEvent>();
 		m_skillCtrl = parentPlayer.GetComponent<SkillController>();
 		isBaby = _isBaby;
-		scaleInit = base.transform.localScale;
+		scaleInit = transform.localScale;
 		if (!isBaby)
 		{
 			scaleType = m_arrowEvent.scaleType;
@@ -1023,13 +1020,13 @@ public class ArrowController : MonoBehaviour
 				updateTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Stay_Cross].value2;
 			}
 		}
-		angleYInit = base.transform.eulerAngles.y;
+		angleYInit = transform.eulerAngles.y;
 		throughWall = m_playerEvent.arrowThroughWall;
 		reboundCount = m_playerEvent.reboundCount;
 		critRate = m_playerEvent.critRate;
 		vampireRatio = m_playerEvent.vampireRatio;
 		arrowScale = m_playerEvent.arrowScale;
-		base.transform.localScale *= arrowScale;
+		transform.localScale *= arrowScale;
 		scaleInit *= arrowScale;
 		index = 0;
 	}
@@ -1038,16 +1035,16 @@ public class ArrowController : MonoBehaviour
 	{
 		if (arrowType == ESkillType.Change_Shuriken || arrowType == ESkillType.Change_Sickle || arrowType == ESkillType.Change_Cross || arrowType == ESkillType.Change_Dumbbell)
 		{
-			Animation componentInChildren = GetComponentInChildren<Animation>();
-			if ((bool)componentInChildren)
+			Animation anim = GetComponentInChildren<Animation>();
+			if (anim)
 			{
 				if (_state)
 				{
-					componentInChildren.Play();
+					anim.Play();
 				}
 				else
 				{
-					componentInChildren.Stop();
+					anim.Stop();
 				}
 			}
 		}
@@ -1082,13 +1079,13 @@ public class ArrowController : MonoBehaviour
 		tempTrajectory = trajectory;
 		if (trajectory == ESkillType.Trajectory_Random)
 		{
-			tempTrajectory = (ESkillType)UnityEngine.Random.Range(59, 64);
+			tempTrajectory = (ESkillType)UnityEngine.Random.Range((int)ESkillType.Trajectory_CurveSmall, (int)ESkillType.Trajectory_Random);
 		}
 		if (tempTrajectory == ESkillType.Trajectory_Around)
 		{
-			base.transform.parent = parentPlayer;
-			base.transform.Translate(new Vector3(0f, 1f, 0f) * 1.1f);
-			base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + 90f, base.transform.eulerAngles.z);
+			transform.parent = parentPlayer;
+			transform.Translate(new Vector3(0f, 1f, 0f) * 1.1f);
+			transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + 90f, transform.eulerAngles.z);
 		}
 	}
 
@@ -1118,20 +1115,20 @@ public class ArrowController : MonoBehaviour
 		{
 		case ESkillType.Trajectory_CurveSmall:
 		{
-			float num3 = 6f;
+			float angleStep = 6f;
 			if (index < 5)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num3, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 15)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + num3, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 20)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num3, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1142,20 +1139,20 @@ public class ArrowController : MonoBehaviour
 		}
 		case ESkillType.Trajectory_CurveBig:
 		{
-			float num2 = 6f;
+			float angleStep = 6f;
 			if (index < 10)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num2, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 30)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y + num2, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else if (index < 40)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, base.transform.eulerAngles.y - num2, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y - angleStep, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1166,20 +1163,20 @@ public class ArrowController : MonoBehaviour
 		}
 		case ESkillType.Trajectory_Fold:
 		{
-			int num4 = 2;
-			if (index < num4 * 1)
+			int frames = 2;
+			if (index < frames * 1)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit - 45f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit - 45f, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num4 * 3)
+			else if (index < frames * 3)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit + 45f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit + 45f, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num4 * 4)
+			else if (index < frames * 4)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit - 45f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit - 45f, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1190,40 +1187,40 @@ public class ArrowController : MonoBehaviour
 		}
 		case ESkillType.Trajectory_Around:
 		{
-			float num = force;
+			float speed = force;
 			if (arrowType == ESkillType.Change_Boomerang && BRState == EBoomerangState.Backward)
 			{
-				num = 0f - num;
+				speed = -speed;
 			}
-			base.transform.RotateAround(parentPlayer.position, Vector3.up, num * Time.deltaTime * 30f);
+			transform.RotateAround(parentPlayer.position, Vector3.up, speed * Time.deltaTime * 30f);
 			break;
 		}
 		case ESkillType.Trajectory_RightAngle:
 		{
-			int num = 3;
-			if (index < num * 1)
+			int frames = 3;
+			if (index < frames * 1)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit + 90f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit + 90f, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num * 2)
+			else if (index < frames * 2)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num * 4)
+			else if (index < frames * 4)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit - 90f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit - 90f, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num * 5)
+			else if (index < frames * 5)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit, transform.eulerAngles.z);
 				index++;
 			}
-			else if (index < num * 6)
+			else if (index < frames * 6)
 			{
-				base.transform.localRotation = Quaternion.Euler(base.transform.eulerAngles.x, angleYInit + 90f, base.transform.eulerAngles.z);
+				transform.localRotation = Quaternion.Euler(transform.eulerAngles.x, angleYInit + 90f, transform.eulerAngles.z);
 				index++;
 			}
 			else
@@ -1243,33 +1240,33 @@ public class ArrowController : MonoBehaviour
 		{
 		case ESkillType.Scale_Big2Small:
 		{
-			float num3 = Mathf.Cos(currentDistance / distance * (float)Math.PI / 2f);
-			float num4 = Mathf.Max(3f * num3, 1f);
-			base.transform.localScale = scaleInit * num4;
+			float ratio = Mathf.Cos(currentDistance / distance * (float)Math.PI / 2f);
+			float scale = Mathf.Max(3f * ratio, 1f);
+			transform.localScale = scaleInit * scale;
 			break;
 		}
 		case ESkillType.Scale_Small2Big:
 		{
-			float num2 = Mathf.Sin(currentDistance / distance * (float)Math.PI / 2f);
-			float num5 = Mathf.Max(2f * num2, 1f);
-			base.transform.localScale = scaleInit * num5;
+			float ratio = Mathf.Sin(currentDistance / distance * (float)Math.PI / 2f);
+			float scale = Mathf.Max(2f * ratio, 1f);
+			transform.localScale = scaleInit * scale;
 			break;
 		}
 		case ESkillType.Scale_Random:
 			if (currentDistance < distance / 3f)
 			{
-				float num6 = Mathf.Max(3f * (distance / 3f - currentDistance) / (distance / 3f), 1f);
-				base.transform.localScale = scaleInit * num6;
+				float scale = Mathf.Max(3f * (distance / 3f - currentDistance) / (distance / 3f), 1f);
+				transform.localScale = scaleInit * scale;
 			}
 			else if (currentDistance < distance * 2f / 3f)
 			{
-				float num7 = Mathf.Max(2f * (currentDistance - distance / 3f) / (distance / 3f)) + 1f;
-				base.transform.localScale = scaleInit * num7;
+				float scale = Mathf.Max(2f * (currentDistance - distance / 3f) / (distance / 3f)) + 1f;
+				transform.localScale = scaleInit * scale;
 			}
 			else if (currentDistance <= distance)
 			{
-				float num8 = Mathf.Max(3f * (distance - currentDistance) / (distance / 3f), 1f);
-				base.transform.localScale = scaleInit * num8;
+				float scale = Mathf.Max(3f * (distance - currentDistance) / (distance / 3f), 1f);
+				transform.localScale = scaleInit * scale;
 			}
 			break;
 		}
@@ -1280,10 +1277,9 @@ public class ArrowController : MonoBehaviour
 		arrowType = _type;
 		if (arrowType == ESkillType.Change_LaserCannon || arrowType == ESkillType.Change_BigLascon)
 		{
-			base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y * distance / 6f, base.transform.localScale.z);
+			transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y * distance / 6f, transform.localScale.z);
 		}
-		float num = UnityEngine.Random.Range(0f, 1f);
-		if (num < critRate)
+		if (UnityEngine.Random.Range(0f, 1f) < critRate)
 		{
 			isCrit = true;
 			if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.BeiBao))
@@ -1293,72 +1289,72 @@ public class ArrowController : MonoBehaviour
 		}
 		if (arrowType == ESkillType.Change_LaserCannon || arrowType == ESkillType.Change_BigLascon)
 		{
-			boxCollider = base.transform.GetComponent<BoxCollider>();
+			boxCollider = transform.GetComponent<BoxCollider>();
 			if (ESkillType.Trajectory_Default == trajectory)
 			{
-				if ((bool)base.transform.Find("arrow").GetComponent<Animator>())
+				if (transform.Find("arrow").GetComponent<Animator>())
 				{
-					base.transform.Find("arrow").GetComponent<Animator>().Play("jiguang_putong");
+					transform.Find("arrow").GetComponent<Animator>().Play("jiguang_putong");
 				}
 			}
 			else if (trajectory == ESkillType.Trajectory_Fold)
 			{
-				if ((bool)base.transform.Find("arrow").GetComponent<Animator>())
+				if (transform.Find("arrow").GetComponent<Animator>())
 				{
-					base.transform.Find("arrow").GetComponent<Animator>().Play("jiguang_fold");
-					if ((bool)boxCollider)
+					transform.Find("arrow").GetComponent<Animator>().Play("jiguang_fold");
+					if (boxCollider)
 					{
 						Vector3 size = boxCollider.size;
 						boxCollider.size = new Vector3(0.6f, size.y, size.z);
-						base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y, base.transform.localScale.z);
+						transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z);
 						boxSize = boxCollider.size;
 					}
 				}
 			}
 			else if (trajectory == ESkillType.Trajectory_CurveSmall)
 			{
-				if ((bool)base.transform.Find("arrow").GetComponent<Animator>())
+				if (transform.Find("arrow").GetComponent<Animator>())
 				{
-					base.transform.Find("arrow").GetComponent<Animator>().Play("jiguang_curvesmall");
-					if ((bool)boxCollider)
+					transform.Find("arrow").GetComponent<Animator>().Play("jiguang_curvesmall");
+					if (boxCollider)
 					{
 						Vector3 size2 = boxCollider.size;
 						boxCollider.size = new Vector3(0.7f, size2.y, size2.z);
-						base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y, base.transform.localScale.z);
+						transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, transform.localScale.z);
 						boxSize = boxCollider.size;
 					}
 				}
 			}
 			else if (trajectory == ESkillType.Trajectory_Around)
 			{
-				Vector3 localScale = base.transform.Find("arrow").localScale;
-				base.transform.Find("arrow").localScale = new Vector3(localScale.x, localScale.y * 1.5f, localScale.z);
-				Animator component = base.transform.Find("arrow").GetComponent<Animator>();
-				if ((bool)component)
+				Vector3 localScale = transform.Find("arrow").localScale;
+				transform.Find("arrow").localScale = new Vector3(localScale.x, localScale.y * 1.5f, localScale.z);
+				Animator animator = transform.Find("arrow").GetComponent<Animator>();
+				if (animator)
 				{
-					component.enabled = false;
+					animator.enabled = false;
 				}
-				base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y * 0.4f, base.transform.localScale.z);
-				BoxCollider component2 = base.transform.GetComponent<BoxCollider>();
-				if ((bool)component2)
+				transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y * 0.4f, transform.localScale.z);
+				BoxCollider box = transform.GetComponent<BoxCollider>();
+				if (box)
 				{
 					float y = 1.5f;
 					if (arrowType == ESkillType.Change_BigLascon)
 					{
 						y = 3f;
 					}
-					component2.size = new Vector3(component2.size.x, y, component2.size.z);
-					component2.center = new Vector3(component2.center.x, 0f, component2.center.z);
+					box.size = new Vector3(box.size.x, y, box.size.z);
+					box.center = new Vector3(box.center.x, 0f, box.center.z);
 				}
-				SpriteRenderer component3 = base.transform.Find("arrow").GetComponent<SpriteRenderer>();
-				if ((bool)component3)
+				SpriteRenderer spriteRenderer = transform.Find("arrow").GetComponent<SpriteRenderer>();
+				if (spriteRenderer)
 				{
 					if (aroundSprite == null)
 					{
 						Texture2D texture2D = (Texture2D)Resources.Load("player/gong/jiguang_around");
 						aroundSprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 					}
-					component3.sprite = aroundSprite;
+					spriteRenderer.sprite = aroundSprite;
 				}
 			}
 		}
@@ -1388,29 +1384,29 @@ public class ArrowController : MonoBehaviour
 			return;
 		}
 		target = null;
-		float num = 8f;
+		float trackRange = 8f;
 		trackState = ETrackState.No;
 		List<GameObject> allObjs = Singleton<AIManager>.Instance.getAllObjs();
 		for (int i = 0; i < allObjs.Count; i++)
 		{
-			GameObject gameObject = allObjs[i];
-			if (!gameObject || !parentPlayer || gameObject.transform == parentPlayer)
+			GameObject obj = allObjs[i];
+			if (!obj || !parentPlayer || obj.transform == parentPlayer)
 			{
 				continue;
 			}
-			Vector3 position = gameObject.transform.position;
-			float num2 = Vector3.Distance(base.transform.position, position);
-			if (!(num2 < num))
+			Vector3 position = obj.transform.position;
+			float targetDistance = Vector3.Distance(transform.position, position);
+			if (!(targetDistance < trackRange))
 			{
 				continue;
 			}
-			float angle = getAngle(gameObject.transform.position.x - base.transform.position.x, gameObject.transform.position.z - base.transform.position.z);
-			if (!(Mathf.Abs(base.transform.eulerAngles.y - angle) < trackMaxAngle))
+			float angle = getAngle(obj.transform.position.x - transform.position.x, obj.transform.position.z - transform.position.z);
+			if (!(Mathf.Abs(transform.eulerAngles.y - angle) < trackMaxAngle))
 			{
 				continue;
 			}
-			target = gameObject.transform;
-			angleFirst = base.transform.eulerAngles.y;
+			target = obj.transform;
+			angleFirst = transform.eulerAngles.y;
 			trackState = ETrackState.Yes;
 			break;
 		}
@@ -1418,9 +1414,9 @@ public class ArrowController : MonoBehaviour
 
 	private float getAngle(float x, float y)
 	{
-		float num = Mathf.Atan2(y, x) * 57.29578f;
-		num = ((!(num > 90f) || !(num < 180f)) ? (90f - num) : (450f - num));
-		return num;
+		float angle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
+		angle = ((!(angle > 90f) || !(angle < 180f)) ? (90f - angle) : (450f - angle));
+		return angle;
 	}
 
 	private Vector3 getTargetPosition()
@@ -1429,26 +1425,26 @@ public class ArrowController : MonoBehaviour
 		{
 			return Vector3.zero;
 		}
-		return new Vector3(target.transform.position.x, base.transform.position.y, target.transform.position.y);
+		return new Vector3(target.transform.position.x, transform.position.y, target.transform.position.y);
 	}
 
 	public void onBombCallBack()
 	{
-		Transform transform = base.transform.Find("bomb");
-		if ((bool)transform && (bool)transform.GetComponent<Animator>())
+		Transform bomb = transform.Find("bomb");
+		if (bomb && bomb.GetComponent<Animator>())
 		{
-			transform.GetComponent<Animator>().speed += 0.5f;
+			bomb.GetComponent<Animator>().speed += 0.5f;
 		}
 	}
 
 	public void onBombCircleCallBack()
 	{
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	public void onBombCrossCallBack()
 	{
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	private ESkillType getBombType()
