@@ -420,16 +420,16 @@ public class PlayerEvent : MonoBehaviour
     {
         hp = _hp;
 
-        ((HPController)GetComponent<HPController>()).MaxHP = hp;
-        ((HPController)GetComponent<HPController>()).setHP(hp);
+        GetComponent<HPController>().MaxHP = hp;
+        GetComponent<HPController>().setHP(hp);
     }
 
     public void initHP(float _hp, float _hpMax)
     {
         hp = _hp;
 
-        ((HPController)GetComponent<HPController>()).MaxHP = _hpMax;
-        ((HPController)GetComponent<HPController>()).setHP(hp);
+        GetComponent<HPController>().MaxHP = _hpMax;
+        GetComponent<HPController>().setHP(hp);
     }
 
     public void setIsMoving(bool _ismove)
