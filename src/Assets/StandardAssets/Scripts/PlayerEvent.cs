@@ -351,13 +351,13 @@ public class PlayerEvent : MonoBehaviour
             m_arrowEvent = GetComponent<ArrowEvent>();
         }
 
-        if (m_skillController.m_currentSkillList.ContainsKey(602))
+        if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.ArenaHeigh_MagicMushroom))
         {
-            scale = scale * m_skillController.m_currentSkillList[602].value1;
+            scale = scale * m_skillController.m_currentSkillList[(int)ESkillType.ArenaHeigh_MagicMushroom].value1;
         }
-        if (m_skillController.m_currentSkillList.ContainsKey(603))
+        if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.ArenaHeigh_SmallMushroom))
         {
-            scale = scale * m_skillController.m_currentSkillList[603].value1;
+            scale = scale * m_skillController.m_currentSkillList[(int)ESkillType.ArenaHeigh_SmallMushroom].value1;
         }
 
         if (scale > 1.7f)
@@ -438,10 +438,10 @@ public class PlayerEvent : MonoBehaviour
             return;
         if (_ismove == false)
         {
-            if (m_skillController.m_currentSkillList.ContainsKey(24))
+            if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Special_StaticDefenceUp))
             {
                 m_skillController.updateBaseAttributes();
-                hitted *= m_skillController.m_currentSkillList[24].value1;
+                hitted *= m_skillController.m_currentSkillList[(int)ESkillType.Special_StaticDefenceUp].value1;
                 staticdunshow = true;
                 staticdun.SetActive(true);
             }
@@ -449,7 +449,7 @@ public class PlayerEvent : MonoBehaviour
         }
         else
         {
-            if (m_skillController.m_currentSkillList.ContainsKey(24))
+            if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Special_StaticDefenceUp))
             {
                 m_skillController.updateBaseAttributes();
                 staticdunshow = false;
@@ -736,9 +736,9 @@ public class PlayerEvent : MonoBehaviour
         RadialDestroy rd = obj.GetComponent<RadialDestroy>();
         if (rd) Destroy(rd);
         rd = obj.AddComponent<RadialDestroy>();
-        if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey(71))
+        if (Singleton<SkillManager>.Instance.m_SkillList.ContainsKey((int)ESkillType.Special_Nail))
         {
-            rd.destroyTime = Singleton<SkillManager>.Instance.m_SkillList[71].value1;
+            rd.destroyTime = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Special_Nail].value1;
         }
         else
         {
@@ -757,7 +757,7 @@ public class PlayerEvent : MonoBehaviour
         ac.setTrajectory( ESkillType.TYPE_END);
         ac.setState(EArrowControl.Stand);
 
-        ac.hit = Singleton<SkillManager>.Instance.m_SkillList[71].value2;
+        ac.hit = Singleton<SkillManager>.Instance.m_SkillList[(int)ESkillType.Special_Nail].value2;
     }
 
 
@@ -1288,11 +1288,11 @@ public class PlayerEvent : MonoBehaviour
         if (shieldCount >= 2)
             return;
         int num = 0;
-        if (m_skillController.m_currentSkillList.ContainsKey(33))
+        if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Shield))
         {
             num++;
         }
-        if (m_skillController.m_currentSkillList.ContainsKey(118))
+        if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Shield1))
         {
             num++;
         }
@@ -1335,15 +1335,15 @@ public class PlayerEvent : MonoBehaviour
         if (shurikenStartTime == 0 && startTime != 0)
             shurikenStartTime = startTime;
         int num = 0; 
-        if (m_skillController.m_currentSkillList.ContainsKey(34))
+        if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Bodyguard))
         {
             num++;
         }
-        if (m_skillController.m_currentSkillList.ContainsKey(119))
+        if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Bodyguard1))
         {
             num++;
         }
-        if (m_skillController.m_currentSkillList.ContainsKey(132))
+        if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Bodyguard33))
         {
             num+= 3;
         }
@@ -1370,7 +1370,7 @@ public class PlayerEvent : MonoBehaviour
     {
         if (isDead)
             return;
-        if (playerType == EPlayerType.eSelf && m_skillController && m_skillController.m_currentSkillList.ContainsKey(68) && !isMoving)
+        if (playerType == EPlayerType.eSelf && m_skillController && m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Special_ADHD) && !isMoving)
         {
             transform.Translate(new Vector3(lastX, 0, lastY) * Time.deltaTime * moveSpeed);
             modifyPosition();
