@@ -560,13 +560,13 @@ public class PlayerEvent : MonoBehaviour
         if (canPlayRunSound)
         {
             canPlayRunSound = false;
-            int num = Random.Range(1, 5);
+            int index = Random.Range(1, 5);
             float volumn = 0.5f;
             if (playerType != EPlayerType.eSelf)
             {
                 volumn = 0.3f;
             }
-            Singleton<AudioManager>.Instance.playSound("run" + num.ToString(), transform, volumn);
+            Singleton<AudioManager>.Instance.playSound("run" + index.ToString(), transform, volumn);
             Invoke("playRunSoundOver", 0.3f);
         }
     }
@@ -1287,16 +1287,16 @@ public class PlayerEvent : MonoBehaviour
 
         if (shieldCount >= 2)
             return;
-        int num = 0;
+        int maxShields = 0;
         if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Shield))
         {
-            num++;
+            maxShields++;
         }
         if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Shield1))
         {
-            num++;
+            maxShields++;
         }
-        if (shieldCount >= num)
+        if (shieldCount >= maxShields)
             return;
 
 
@@ -1334,21 +1334,21 @@ public class PlayerEvent : MonoBehaviour
     {
         if (shurikenStartTime == 0 && startTime != 0)
             shurikenStartTime = startTime;
-        int num = 0; 
+        int maxShurikens = 0; 
         if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Bodyguard))
         {
-            num++;
+            maxShurikens++;
         }
         if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Bodyguard1))
         {
-            num++;
+            maxShurikens++;
         }
         if (m_skillController.m_currentSkillList.ContainsKey((int)ESkillType.Get_Bodyguard33))
         {
-            num+= 3;
+            maxShurikens+= 3;
         }
        
-        while (m_shuriken.Count < num)
+        while (m_shuriken.Count < maxShurikens)
         {
             GameObject obj = Singleton<ObjectPool>.Instance.GetObjectByName("player/weapon/biao");
             obj.transform.parent = rotateSh;
