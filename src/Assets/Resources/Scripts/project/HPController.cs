@@ -111,7 +111,7 @@ public class HPController : MonoBehaviour {
     }
 	public void UpdateHP () {
 	
-		float per = (float)HP/MaxHP;
+		float per = HP/MaxHP;
 		if (Forward) {
 			Forward.localPosition = new Vector3( -(1 - per)*currentScale/2 , Forward.localPosition.y, Forward.localPosition.z);
 			Forward.localScale = new Vector3 (currentScale * per, Forward.localScale.y, Forward.localScale.z);
