@@ -193,12 +193,12 @@ public class HPController : MonoBehaviour {
         while (transform && HP < MaxHP)
         {
             yield return new WaitForSeconds(0.4f);
-            replayHP1();
+            replyHPStep();
         }
         isReplyHP = false;
         yield return null;
     }
-    void replayHP1()
+    void replyHPStep()
     {
         float addHP = MaxHP - HP;
         if (addHP > replyperHP)
