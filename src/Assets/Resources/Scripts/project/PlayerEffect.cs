@@ -8,9 +8,7 @@ public class PlayerEffect : Singleton<PlayerEffect>
 
     public void EffectInit()
     {
-        GameObject tempObj = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/shengji");
-        
-        levelupObj = tempObj;
+        levelupObj = Singleton<ObjectPool>.Instance.GetObjectByName("Effect/shengji");
         levelupObj.SetActive(false);
         DontDestroyOnLoad(levelupObj);
     }
