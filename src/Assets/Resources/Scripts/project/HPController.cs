@@ -111,7 +111,7 @@ public class HPController : MonoBehaviour {
     }
 	public void UpdateHP () {
 	
-		float per = (float)HP/MaxHP;
+		float per = HP/MaxHP;
 		if (Forward) {
 			Forward.localPosition = new Vector3( -(1 - per)*currentScale/2 , Forward.localPosition.y, Forward.localPosition.z);
 			Forward.localScale = new Vector3 (currentScale * per, Forward.localScale.y, Forward.localScale.z);
@@ -193,12 +193,12 @@ public class HPController : MonoBehaviour {
         while (transform && HP < MaxHP)
         {
             yield return new WaitForSeconds(0.4f);
-            replayHP1();
+            replyHPStep();
         }
         isReplyHP = false;
         yield return null;
     }
-    void replayHP1()
+    void replyHPStep()
     {
         float addHP = MaxHP - HP;
         if (addHP > replyperHP)
