@@ -21,11 +21,11 @@ public class UIFreeAdPanel : MonoBehaviour {
         titleLabel.text = Singleton<LanguageManager>.Instance.getLanguageByTID("ads_free_goldencoins_title");
 
         desLabel.text = Singleton<LanguageManager>.Instance.getLanguageByTID("ads_free_goldencoins_desc1");
-        goldLabel.text = "x" + 400.ToString();
+        goldLabel.text = "x" + AdsManager.VIDEO_REWARD.ToString();
         btnLabel.text = Singleton<LanguageManager>.Instance.getLanguageByTID("ads_free_goldencoins_watch_button");
 
         UILabel jindouLabel = actWidget.transform.FindChild("Number").GetComponent<UILabel>();
-        jindouLabel.text = 400.ToString();
+        jindouLabel.text = AdsManager.VIDEO_REWARD.ToString();
 
         refreshUI();
     }
