@@ -109,7 +109,7 @@ public class UIFreeAdPanel : MonoBehaviour {
     {
         actWidget.gameObject.SetActive(true);
         TweenPosition pos = actWidget.GetComponent<TweenPosition>();
-        TweenAlpha tf = actWidget.GetComponent<TweenAlpha>();
+        TweenAlpha alpha = actWidget.GetComponent<TweenAlpha>();
         if(pos)
         {
             pos.ResetToBeginning();
@@ -121,10 +121,10 @@ public class UIFreeAdPanel : MonoBehaviour {
             };
             EventDelegate.Add(pos.onFinished, callback);
         }
-        if(tf)
+        if(alpha)
         {
-            tf.ResetToBeginning();
-            tf.PlayForward();
+            alpha.ResetToBeginning();
+            alpha.PlayForward();
         }
     }
 }
