@@ -5,10 +5,10 @@ public class UIStartTitleScaler : MonoBehaviour
 
 	void Start ()
 	{
-		float ratioHeight =1;
-		float ratioWidth= Screen.height / 720f;
+		float maxRatio =1;
+		float ratioHeight= Screen.height / 720f;
 
-		float ratio = Mathf.Min(ratioWidth ,ratioHeight);
+		float ratio = Mathf.Min(ratioHeight ,maxRatio);
 
 		transform.localScale = Vector3.one * ratio;
 
