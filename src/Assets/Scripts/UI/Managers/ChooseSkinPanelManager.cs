@@ -24,7 +24,7 @@ public class ChooseSkinPanelManager : MonoBehaviour {
 			for(int i=0;i<this.skinListCoinfigData.Count;i++)
 			{
 				SkinItemConfig skinConfig=this.skinListCoinfigData[i];
-				GameObject item =(GameObject)NGUITools.AddChild(grid.gameObject,Resources.Load("prefab/Skins/item_skin")as GameObject);
+				GameObject item =NGUITools.AddChild(grid.gameObject,Resources.Load("prefab/Skins/item_skin")as GameObject);
 				item.name=string.Empty+skinConfig.id;
 				UILabel skinName=item.transform.FindChild("name").gameObject.GetComponent<UILabel>();
 				if(skinName)
