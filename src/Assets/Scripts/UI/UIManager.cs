@@ -204,9 +204,9 @@ public class UIManager: MonoBehaviour
         arr = tempStack.ToArray();
 
         m_stack.Clear();
-        foreach (UIClass sss in arr)
+        foreach (UIClass uic in arr)
         {
-            m_stack.Push(sss);
+            m_stack.Push(uic);
         }
 
 
