@@ -140,23 +140,23 @@ public class GameOverpanelManager : MonoBehaviour {
 
 		string beat = "1%";
 
-		List<BeatData> temp = Singleton<GameValues>.Instance.m_beatList;
+		List<BeatData> beatList = Singleton<GameValues>.Instance.m_beatList;
 
-		for (int i = 0; i < temp.Count; i++)
+		for (int i = 0; i < beatList.Count; i++)
 		{
-			if (i == temp.Count - 1) {
+			if (i == beatList.Count - 1) {
 
-				if (beatscore >= temp[i].score)
+				if (beatscore >= beatList[i].score)
 				{
-					beat = temp[i].ratio;
+					beat = beatList[i].ratio;
 					break;
 				}
 			}
 			else {
 
-				if (beatscore >= temp[i].score&&beatscore <= temp[i+1].score)
+				if (beatscore >= beatList[i].score&&beatscore <= beatList[i+1].score)
 				{
-					beat = temp[i].ratio;
+					beat = beatList[i].ratio;
 					break;
 				}
 			}
