@@ -263,11 +263,11 @@ public class LoginPanelManager : MonoBehaviour {
 		Vector3 setting_localPosition = settingButton.transform.parent.localPosition;
 		Vector3 rate_localPosition = rateButton.transform.parent.localPosition;
 
-	    var fw = Screen.width / 1280.0f;
-	    var fh = Screen.height / 720.0f;
-	    var ff = Mathf.Min(fw, fh);
+	    var scaleX = Screen.width / 1280.0f;
+	    var scaleY = Screen.height / 720.0f;
+	    var scale = Mathf.Min(scaleX, scaleY);
         rateButton.transform.parent.localPosition =
-            new Vector3(setting_localPosition.x + ff * 90, 
+            new Vector3(setting_localPosition.x + scale * 90, 
                         setting_localPosition.y, 
                         setting_localPosition.z);
 
