@@ -45,17 +45,17 @@ public class TipsController : MonoBehaviour {
         label.text = Singleton<LanguageManager>.Instance.getLanguageByTID("skill_content_title_" + ContentID) + ":" + content;
         if (label.width > Screen.width * 0.6f)
         {
-            float temp = (label.width / (Screen.width * 0.6f));
-            int index = (int)(label.text.Length / temp) - (label.text.Length - content.Length);
+            float widthRatio = (label.width / (Screen.width * 0.6f));
+            int index = (int)(label.text.Length / widthRatio) - (label.text.Length - content.Length);
 
             label1 = transform.Find("Label").GetComponent<UILabel>();
             label1.gameObject.SetActive(true);
 
-            string text = content.Substring(0, index);
-            string text1 = content.Substring(index);
+            string firstLine = content.Substring(0, index);
+            string secondLine = content.Substring(index);
 
-             label.text = "[1abcf1]" + Singleton<LanguageManager>.Instance.getLanguageByTID("skill_content_title_" + ContentID) + "[-]" + ":" + text;
-             label1.text = text1;
+             label.text = "[1abcf1]" + Singleton<LanguageManager>.Instance.getLanguageByTID("skill_content_title_" + ContentID) + "[-]" + ":" + firstLine;
+             label1.text = secondLine;
 
             sprite.width = label.width + addwidth;
             sprite.height = 59;
