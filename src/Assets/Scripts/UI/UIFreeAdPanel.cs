@@ -21,11 +21,11 @@ public class UIFreeAdPanel : MonoBehaviour {
         titleLabel.text = Singleton<LanguageManager>.Instance.getLanguageByTID("ads_free_goldencoins_title");
 
         desLabel.text = Singleton<LanguageManager>.Instance.getLanguageByTID("ads_free_goldencoins_desc1");
-        goldLabel.text = "x" + 400.ToString();
+        goldLabel.text = "x" + AdsManager.VIDEO_REWARD.ToString();
         btnLabel.text = Singleton<LanguageManager>.Instance.getLanguageByTID("ads_free_goldencoins_watch_button");
 
         UILabel jindouLabel = actWidget.transform.FindChild("Number").GetComponent<UILabel>();
-        jindouLabel.text = 400.ToString();
+        jindouLabel.text = AdsManager.VIDEO_REWARD.ToString();
 
         refreshUI();
     }
@@ -109,7 +109,7 @@ public class UIFreeAdPanel : MonoBehaviour {
     {
         actWidget.gameObject.SetActive(true);
         TweenPosition pos = actWidget.GetComponent<TweenPosition>();
-        TweenAlpha tf = actWidget.GetComponent<TweenAlpha>();
+        TweenAlpha alpha = actWidget.GetComponent<TweenAlpha>();
         if(pos)
         {
             pos.ResetToBeginning();
@@ -121,10 +121,10 @@ public class UIFreeAdPanel : MonoBehaviour {
             };
             EventDelegate.Add(pos.onFinished, callback);
         }
-        if(tf)
+        if(alpha)
         {
-            tf.ResetToBeginning();
-            tf.PlayForward();
+            alpha.ResetToBeginning();
+            alpha.PlayForward();
         }
     }
 }
