@@ -4,9 +4,7 @@ public class DeviceHelper
 {
     public static int getNetWorkState()
     {
-        int state = 0;
-        state = Singleton<AndroidNativeUtils>.Instance.getNetWorkState();
-        return state;
+        return Singleton<AndroidNativeUtils>.Instance.getNetWorkState();
     }
 
     //调用android上报信息接口
@@ -46,7 +44,7 @@ public class DeviceHelper
     public static bool innerpushAdsCanShow(AdsManager.AD_SENCE sceneType)
     {
         bool result = false;
-        switch ((AdsManager.AD_SENCE)sceneType)
+        switch (sceneType)
         {
             case AdsManager.AD_SENCE.SENCE_IMAGE:
                 {
