@@ -310,8 +310,8 @@ public class UserDataManager : Singleton<UserDataManager>
 
     public UserArenaData GetArenaData()
     {
-        string log = PlayerPrefs.GetString(ConstData.ARENADATA, string.Empty);
-        if (log == string.Empty)
+        string json = PlayerPrefs.GetString(ConstData.ARENADATA, string.Empty);
+        if (json == string.Empty)
         {
             UserArenaData data = new UserArenaData();
             data.arenaList = new UserArenaOne[ConstData.MAXARENANUMBER];
@@ -327,8 +327,7 @@ public class UserDataManager : Singleton<UserDataManager>
             SaveArenaData();
             return data;
         }
-        UserArenaData userLogin = LitJson.JsonMapper.ToObject<UserArenaData>(log);
-        return userLogin;
+        return LitJson.JsonMapper.ToObject<UserArenaData>(json);
     }
 
     public void SaveArenaData()
@@ -337,8 +336,8 @@ public class UserDataManager : Singleton<UserDataManager>
         {
             return;
         }
-       string log = LitJson.JsonMapper.ToJson(arenaData);
-        PlayerPrefs.SetString(ConstData.ARENADATA, log);
+       string json = LitJson.JsonMapper.ToJson(arenaData);
+        PlayerPrefs.SetString(ConstData.ARENADATA, json);
     }
 
     public void SetLanguage(SystemLanguage type)
