@@ -71,8 +71,8 @@ public class JsonObject
         {
             if (item != null )
             {
-                string strTye = item.GetType().FullName;
-                Debug.Log(strTye);
+                string typeName = item.GetType().FullName;
+                Debug.Log(typeName);
                 writeToAry(writer, item);
             }
         }
