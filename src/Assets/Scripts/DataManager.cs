@@ -102,8 +102,8 @@ public class DataManager : MonoBehaviour
         Singleton<LanguageManager>.Instance.OnStart();
 
         //头顶tips偏移地址
-        Vector3 temp = new Vector3(0, 50 * Screen.height / 640, 0);
-        Singleton<TipsManager>.Instance.tipPosition = UIRoot.transform.Find("exp").localPosition - temp;
+        Vector3 tipOffset = new Vector3(0, 50 * Screen.height / 640, 0);
+        Singleton<TipsManager>.Instance.tipPosition = UIRoot.transform.Find("exp").localPosition - tipOffset;
 
         Singleton<TipsManager>.Instance.OnStart();
         Singleton<GameValues>.Instance.onStart();
