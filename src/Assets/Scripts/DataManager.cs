@@ -136,7 +136,7 @@ public class DataManager : MonoBehaviour
 		fistActiveGame();
 
         // 切换场景时不删除的物体
-        DontDestroyOnLoad(this.gameObject);
+        DontDestroyOnLoad(gameObject);
 
         DontDestroyOnLoad(Singleton<GameValues>.Instance.ArrowObjects);
         DontDestroyOnLoad(Singleton<GameValues>.Instance.GameUI);
