@@ -23,20 +23,20 @@ public class AdManager : Singleton<AdManager>
 
     private void checkCanShowAd()
     {
-        int randValue = m_nPlayCount % 3;
-        if (randValue == 1)
+        int remainder = m_nPlayCount % 3;
+        if (remainder == 1)
         {
             preLoadAd(AD_TYPE.AD_TYPE_TABLE_PLAAUE);
         }
-        else if (randValue == 0)
+        else if (remainder == 0)
         {
             playAd(AD_TYPE.AD_TYPE_TABLE_PLAAUE);
             preLoadAd(AD_TYPE.AD_TYPE_VIDEO);
         }
         else
         {
-            randValue = m_nPlayCount % 5;
-            if (randValue == 0)
+            remainder = m_nPlayCount % 5;
+            if (remainder == 0)
             {
                 playAd(AD_TYPE.AD_TYPE_VIDEO);
             }
