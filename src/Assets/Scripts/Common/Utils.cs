@@ -117,7 +117,7 @@ public class Utils
         return id.ToString() + " " + entityId.ToString();
     }
 
-    public static int getBabyId2(string id)
+    public static int getIdFromBabyId(string id)
     {
         string[] list = id.Split(' ');
         return int.Parse(list[0]);
