@@ -124,7 +124,7 @@ public class SkillController : MonoBehaviour {
 		if (!SkillManager.Instance.m_SkillList.ContainsKey (index)) {
 			return;
 		}
-		if (m_playerEvent.playerType == PlayerType.eHero && getCanUpLoad ((ESkillType)index)) {
+		if (m_playerEvent.playerType == EPlayerType.ePlayer && getCanUpLoad ((ESkillType)index)) {
 			JsonData jd =SkillManager.Instance.m_mySkill;
 			if (jd.IsArray && (int)jd [0] == -1) {
 				SkillManager.Instance.m_mySkill.Clear ();
@@ -329,7 +329,7 @@ public class SkillController : MonoBehaviour {
 			break;
 		case ESkillType.Ability_Speed:
 		case ESkillType.Ability_Speed2:
-			if (m_playerEvent.playerType == PlayerType.eHero) {
+			if (m_playerEvent.playerType == EPlayerType.ePlayer) {
 				m_playerEvent.moveSpeedBase += m_currentSkillList[index].value1;
 			}
 			break;
@@ -418,7 +418,7 @@ public class SkillController : MonoBehaviour {
 			break;
 		case ESkillType.Special_Hawkeye1:
 		case ESkillType.Special_Hawkeye2:
-			if (m_playerEvent.playerType == PlayerType.eHero) {
+			if (m_playerEvent.playerType == EPlayerType.ePlayer) {
 				Singleton<GameValues>.Instance.camera.transform.parent.GetComponent<CameraManager>().setSniper();
 			}
 			break;
@@ -443,7 +443,7 @@ public class SkillController : MonoBehaviour {
 			m_playerEvent.setPlayerScale(m_playerEvent.playerCurrentScale);
 			break;
 		case ESkillType.Ability_CoinAdd:
-			if (m_playerEvent.playerType == PlayerType.eHero) {
+			if (m_playerEvent.playerType == EPlayerType.ePlayer) {
 				Singleton<GameValues>.Instance.coinRatio = m_currentSkillList[index].value1;
 			}
 			break;
@@ -885,7 +885,7 @@ public class SkillController : MonoBehaviour {
 			m_playerEvent.hitted *= 0.65f;
 		}
 		m_arrowEvent.updateTime = m_arrowEvent.updateTimeInit;
-		if (m_playerEvent.playerType == PlayerType.eHero) {
+		if (m_playerEvent.playerType == EPlayerType.ePlayer) {
 			m_playerEvent.updateSpeed();
 		}
 		foreach (KeyValuePair<int,SkillData> item in m_currentSkillList) {
@@ -915,7 +915,7 @@ public class SkillController : MonoBehaviour {
 		if (m_playerEvent.moveSpeed > 7.5f) {
 			m_playerEvent.moveSpeed = 7.5f;
 		}
-		if (m_playerEvent.playerType == PlayerType.eHero) {
+		if (m_playerEvent.playerType == EPlayerType.ePlayer) {
 			Singleton<GameValues>.Instance.moveJoy.GetComponent<EasyJoystick>().speed = Vector2.one * m_playerEvent.moveSpeed;
 		}
 	}

@@ -158,7 +158,6 @@ public enum EPlayerType
     eMonster,			//怪物
     eSelf = ePlayer, Player = ePlayer, eMain = ePlayer,
 }
-public static class PlayerType { public const EPlayerType eHero = EPlayerType.ePlayer; }
 
 enum EQuanTaoState
 {
