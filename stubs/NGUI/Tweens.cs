@@ -7,7 +7,6 @@ public abstract class UITweener : MonoBehaviour
 {
     public enum Style { Once, Loop, PingPong }
 
-    public static UITweener current;
     public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
     public Style style = Style.Once;
     public float delay;
@@ -41,9 +40,7 @@ public abstract class UITweener : MonoBehaviour
         if (done)
         {
             enabled = false;
-            current = this;
             EventDelegate.Execute(onFinished);
-            current = null;
         }
     }
 
