@@ -1,4 +1,4 @@
-// Stand-in for the game server: register, check time, pair, rank and the battle WebSocket (shared/notes/net.md §A, §B),
+// Stand-in for the game server: register, check time, pair, rank and the battle WebSocket,
 // players and rooms kept in memory. It keeps each hero's last state, hp, exp and level and the room's foods, and sends
 // every room's heroes and foods 30 times a second in the binary layout NetByteClassData reads; no other game logic.
 // Start: dotnet run --project stubs/GameServer -- --urls http://127.0.0.1:PORT
@@ -241,7 +241,7 @@ static class Server
         }
     }
 
-    /// <summary>The pair reply (net.md §A3): the room, its heroes and foods, and where its battle socket is.</summary>
+    /// <summary>The pair reply: the room, its heroes and foods, and where its battle socket is.</summary>
     public static object PairData(Room room, string websocketUrl)
     {
         return new { code = 0, message = "", data = RoomData(room, websocketUrl) };
@@ -314,7 +314,7 @@ static class Server
         }
     }
 
-    /// <summary>One upstream frame (net.md §A5) applied to the room.</summary>
+    /// <summary>One upstream frame applied to the room.</summary>
     static void Update(Room room, Hero hero, JsonElement j)
     {
         JsonElement a = j.GetProperty("args"), e;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: starts a run of the engine on a data folder, builds the first scene, and
-// takes the typed commands (README: "Start"), printing what the screen would show.
+// takes the typed commands the README lists, printing what the screen would show.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

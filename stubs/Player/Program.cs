@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's start: `dotnet run --project stubs/Player [--data DIR] [--server URL]`,
-// then one command a line on standard input (README: "Start").
+// then one command a line on standard input, as the README lists them.
 using System;
 using System.IO;
 
