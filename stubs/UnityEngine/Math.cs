@@ -66,7 +66,7 @@ namespace UnityEngine
                 float ex = (float)Math.Asin(sx), ey, ez;
                 if (Math.Abs(sx) > 0.99999f)
                 {   // gimbal lock: x is a quarter turn, and no z turn
-                    ex = Math.Sign(sx) * PI2;
+                    ex = Math.Sign(sx) * HalfPI;
                     ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
                     ez = 0f;
                 }
@@ -78,7 +78,7 @@ namespace UnityEngine
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
         }
-        const float PI2 = (float)(Math.PI / 2);
+        const float HalfPI = (float)(Math.PI / 2);
         static float Wrap(float a) { a %= 360f; if (a < 0) a += 360f; if (a >= 359.9999f) a = 0; return a; }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
