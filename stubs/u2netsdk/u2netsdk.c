@@ -23,15 +23,15 @@ typedef struct Loop {
 } Loop;
 
 static Loop *loops; /* loops of a destroyed session are unlinked, never freed: their threads end by themselves */
-static pthread_mutex_t g = PTHREAD_MUTEX_INITIALIZER;
+static pthread_mutex_t loopsMu = PTHREAD_MUTEX_INITIALIZER;
 static int serial;
 static const char *DATA = "OT_WsRecvRST";
 
 static Loop *find(const char *name) {
-    pthread_mutex_lock(&g);
+    pthread_mutex_lock(&loopsMu);
     Loop *l = loops;
     while (l && strcmp(l->name, name)) l = l->next;
-    pthread_mutex_unlock(&g);
+    pthread_mutex_unlock(&loopsMu);
     return l;
 }
 
@@ -273,10 +273,10 @@ static void stop(Loop *l) {
 int u2_init(const char *gameName) { return 0; }
 
 int u2_destroy(void) {
-    pthread_mutex_lock(&g);
+    pthread_mutex_lock(&loopsMu);
     for (Loop *l = loops; l; l = l->next) { pthread_mutex_lock(&l->mu); stop(l); pthread_mutex_unlock(&l->mu); }
     loops = NULL;
-    pthread_mutex_unlock(&g);
+    pthread_mutex_unlock(&loopsMu);
     return 0;
 }
 
@@ -291,9 +291,9 @@ int u2_createTaskLoop(const char *type, const char *name) {
     l->ws = !strcmp(type, "OT_BridgeWsTaskLoop");
     pthread_mutex_init(&l->mu, NULL);
     pthread_cond_init(&l->cv, NULL);
-    pthread_mutex_lock(&g);
+    pthread_mutex_lock(&loopsMu);
     l->next = loops; loops = l;
-    pthread_mutex_unlock(&g);
+    pthread_mutex_unlock(&loopsMu);
     return 0;
 }
 
