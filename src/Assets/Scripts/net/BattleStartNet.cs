@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using LitJson;
 using System.Text;
 using System;
-using System;
 using System.Web;
 
 /// <summary>
