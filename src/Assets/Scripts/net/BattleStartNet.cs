@@ -30,7 +30,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 	/// <summary>
 	/// 构造匹配连接
 	/// </summary>
-	string PairUrk = NetConfig.HttpUrl + "/arrow/operation?content=%7BuserId:{0},w:{1},h:{2},roomType:{7},skinId:{8}%7d&key={3}&protocolVer={4}&user={5}&checkout={6}&lang={9}";
+	string PairUrl = NetConfig.HttpUrl + "/arrow/operation?content=%7BuserId:{0},w:{1},h:{2},roomType:{7},skinId:{8}%7d&key={3}&protocolVer={4}&user={5}&checkout={6}&lang={9}";
 	string checkTimeUrl = NetConfig.HttpUrl + "/arrow/operation?key={0}&protocolVer={1}&checkout={2}";
 	StringBuilder _netDataBuilder;
 
@@ -187,7 +187,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 		pairObj [7] = (int)Singleton<AgeManager> .Instance.arenaType;
 		pairObj [8] = Singleton<UserDataManager>.Instance.getSkinId ();
 		pairObj [9] = Singleton<UserDataManager>.Instance.GetLanguage ();
-		_PairUrl = string.Format(PairUrk, pairObj);
+		_PairUrl = string.Format(PairUrl, pairObj);
 		Debugger.Log ("开始匹配  url =="+_PairUrl);
 		Singleton<NetManager>.Instance.postHttpTask(_PairUrl , nullStr, responsePair);
 		delayTime = NetUtil.GetTimeStamp ();
