@@ -150,11 +150,11 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 		//判断是否成功
 		if (((IDictionary)okJD).Contains ("data"))
         {
-			int rCode = (int)okJD["data"];
-			Singleton<TempNetData>.Instance.userId = rCode;
-			Singleton<UserDataManager>.Instance.setUserId (rCode);
+			int userId = (int)okJD["data"];
+			Singleton<TempNetData>.Instance.userId = userId;
+			Singleton<UserDataManager>.Instance.setUserId (userId);
 			Debugger.Log ("注册回调数据 ==="+netData._data.ToString ());
-			startPair(rCode);
+			startPair(userId);
 
 			//更新昵称信息
 			Singleton<UserDataManager>.Instance.setNickName (Singleton<TempNetData>.Instance.nickName);
