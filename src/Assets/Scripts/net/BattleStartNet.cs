@@ -106,13 +106,13 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 		}
 		_RegisterUrl = string.Format(RegisterUrl , registerObj);
 		Debugger.Log ("requestRegister --url=="+_RegisterUrl);
-		JsonObject jOjb = new JsonObject ();
-		jOjb.encode ("hardid", SystemInfo.deviceUniqueIdentifier);
+		JsonObject param = new JsonObject ();
+		param.encode ("hardid", SystemInfo.deviceUniqueIdentifier);
 		nickName = HttpUtility.UrlEncode (nickName);
-		jOjb.encode ("nickName", nickName);
-		jOjb.encode ("icon", 1);
+		param.encode ("nickName", nickName);
+		param.encode ("icon", 1);
 
-		Singleton<NetManager>.Instance.call (NetConfig.HttpTaskType.HttpTaskType_REGISTER, jOjb, string.Empty, responseRegister);
+		Singleton<NetManager>.Instance.call (NetConfig.HttpTaskType.HttpTaskType_REGISTER, param, string.Empty, responseRegister);
 
 
 
