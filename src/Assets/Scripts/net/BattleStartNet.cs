@@ -136,9 +136,9 @@ public class BattleStartNet :Singleton<BattleStartNet> {
             }
 			UmengUtils.m_builder.SendMessageByID (GAEventType.ERROENET,"http_" + 101 + "errorcode= " + netData._errorCode + "msg: " + netData._data.ToString () +"url: "+_RegisterUrl);
 
-			GameObject _stratUI = UIManager.GetUI(UIType.UI_Start);
+			GameObject startUI = UIManager.GetUI(UIType.UI_Start);
 
-			if (_stratUI == null)
+			if (startUI == null)
 			{
 				UIManager.CreateUI(UIType.UI_Start);
 			}
@@ -164,9 +164,9 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 
 			UmengUtils.m_builder.SendMessageByID (GAEventType.ERROENET,"http_" + 102 + " msg:" + okJD.ToJson () + "errorcode= " + netData._errorCode);
             connectionFailed();
-			GameObject _stratUI = UIManager.GetUI(UIType.UI_Start);
+			GameObject startUI = UIManager.GetUI(UIType.UI_Start);
 			
-			if (_stratUI == null)
+			if (startUI == null)
 			{
 				UIManager.CreateUI(UIType.UI_Start);
 			}
@@ -214,9 +214,9 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 			}
 			UmengUtils.m_builder.SendMessageByID (GAEventType.ERROENET,"http_" + 103 + "errorcode= " + netData._errorCode + "msg: " + netData._data.ToString ()+"url: "+_PairUrl);
 			Singleton<TestManager>.Instance.showNetLog (Singleton<LanguageManager>.Instance.getLanguageByTID("server_tips_signal_weak"));
-			GameObject _stratUI = UIManager.GetUI(UIType.UI_Start);
+			GameObject startUI = UIManager.GetUI(UIType.UI_Start);
 			
-			if (_stratUI == null)
+			if (startUI == null)
 			{
 				UIManager.CreateUI(UIType.UI_Start);
 			}
