@@ -319,37 +319,37 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 	/// <summary>
 	/// 发送db延迟信息
 	/// </summary>
-	private void sendDelay(string key, long dealyTime){
+	private void sendDelay(string key, long sendTime){
 		 _netDataBuilder = new StringBuilder ();
-		long temp = NetUtil.GetTimeStamp()- dealyTime;
-		if (temp < 100) {
+		long elapsed = NetUtil.GetTimeStamp()- sendTime;
+		if (elapsed < 100) {
 			_netDataBuilder.Append("小于100 ");
-		}else if(temp < 150){
+		}else if(elapsed < 150){
 			_netDataBuilder.Append("100 - 150 ");
-		}else if(temp < 200){
+		}else if(elapsed < 200){
 			_netDataBuilder.Append("150 - 200 ");
-		}else if(temp < 250){
+		}else if(elapsed < 250){
 			_netDataBuilder.Append("200 - 250 ");
-		}else if(temp < 300){
+		}else if(elapsed < 300){
 			_netDataBuilder.Append("250 - 300 ");
-		}else if(temp < 350){
+		}else if(elapsed < 350){
 			_netDataBuilder.Append("300 - 350 ");
-		}else if(temp < 400){
+		}else if(elapsed < 400){
 			_netDataBuilder.Append("350 - 400 ");
-		}else if(temp < 600){
+		}else if(elapsed < 600){
 			_netDataBuilder.Append("400 - 600 ");
-		}else if(temp < 1000){
+		}else if(elapsed < 1000){
 			_netDataBuilder.Append("600 - 1000 ");
 		}else {
 			_netDataBuilder.Append("大于1000 ");
 		}
 
-		NetworkReachability tempN = Application.internetReachability;
-		if (tempN == NetworkReachability.NotReachable) {
+		NetworkReachability reachability = Application.internetReachability;
+		if (reachability == NetworkReachability.NotReachable) {
 			_netDataBuilder.Append("没有网络");
-		}else if(tempN == NetworkReachability.ReachableViaCarrierDataNetwork){
+		}else if(reachability == NetworkReachability.ReachableViaCarrierDataNetwork){
 			_netDataBuilder.Append("数据网络");
-		}else if(tempN == NetworkReachability.ReachableViaLocalAreaNetwork){
+		}else if(reachability == NetworkReachability.ReachableViaLocalAreaNetwork){
 			_netDataBuilder.Append("Wifi");
 		}
 		Debugger.Log (_netDataBuilder.ToString ());

@@ -165,43 +165,43 @@ public class TeamRegisterNet
 	public delegate void EventHandler();
 
 
-	private void sendDelay(string key,long dealyTime)
+	private void sendDelay(string key,long sendTime)
 	{
 		_netDataBuilder = new StringBuilder ();
-        long go = NetUtil.GetTimeStamp ()-dealyTime;
-        if (go < 100)
+        long elapsed = NetUtil.GetTimeStamp ()-sendTime;
+        if (elapsed < 100)
         {
             _netDataBuilder.Append ("小于100 ");
         }
-        else if(go < 150)
+        else if(elapsed < 150)
         {
 			_netDataBuilder.Append ("100 - 150 ");
         }
-        else if(go < 200)
+        else if(elapsed < 200)
         {
 			_netDataBuilder.Append ("150 - 200 ");
         }
-        else if(go < 250)
+        else if(elapsed < 250)
         {
 			_netDataBuilder.Append ("200 - 250 ");
         }
-        else if(go < 300)
+        else if(elapsed < 300)
         {
 			_netDataBuilder.Append ("250 - 300 ");
         }
-        else if(go < 350)
+        else if(elapsed < 350)
         {
 			_netDataBuilder.Append ("300 - 350 ");
         }
-        else if(go < 400)
+        else if(elapsed < 400)
         {
 			_netDataBuilder.Append ("300 - 400 ");
         }
-        else if(go < 600)
+        else if(elapsed < 600)
         {
 			_netDataBuilder.Append ("400 - 600 ");
         }
-        else if(go < 1000)
+        else if(elapsed < 1000)
         {
 			_netDataBuilder.Append ("600 - 1000 ");
         }
