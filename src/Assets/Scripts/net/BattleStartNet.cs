@@ -72,8 +72,8 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 
 		//判断是否是测试玩家
 		if (Singleton<GameValues>.Instance.isTestPlayer) {
-			long tempTime = NetUtil.GetTimeStamp();
-			registerObj[0] = tempTime.ToString();
+			long timestamp = NetUtil.GetTimeStamp();
+			registerObj[0] = timestamp.ToString();
 		}
 
 	}
