@@ -115,7 +115,7 @@ public class TeamRegisterNet
             {
                 _PairUrl = string.Empty;
             }
-            UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + ((int)101) + "errorcode= " + netData._errorCode+ "url: "+ _RegisterUrl);
+            UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + 101 + "errorcode= " + netData._errorCode+ "url: "+ _RegisterUrl);
             return;
 		}
 		Debugger.Log("== register json ==="+netData._data.ToString());
@@ -137,7 +137,7 @@ public class TeamRegisterNet
         else
 		{
             Debugger.Log("responseRegister 连接失败 2 code=="+netData._data);
-            UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + ((int)102) + " msg:" + dataJson.ToJson()+"errorcode= "+netData._errorCode);
+            UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + 102 + " msg:" + dataJson.ToJson()+"errorcode= "+netData._errorCode);
             connectionFailed();
         }
         
