@@ -162,7 +162,7 @@ public class BattleManager : Singleton<BattleManager>
     private void onUpdateHerosNew(List<SocketHeroData> nowHerosList)
     {
         int nowLen = nowHerosList.Count;
-        bool isDeadPlayer = false;
+        bool isPlayerFound = false;
         for (int i = 0; i < nowLen; i++)
         {
             SocketHeroData nowHeroData = nowHerosList[i];
@@ -170,7 +170,7 @@ public class BattleManager : Singleton<BattleManager>
             if (Singleton<TempNetData>.Instance.entityId == entityId)
             {
                 Singleton<EnemyManager>.Instance.onPlayerUpdate(nowHeroData);
-                isDeadPlayer = true;
+                isPlayerFound = true;
                 Singleton<TempNetData>.Instance.myHero = nowHeroData;
                 //记录当前
                 if (Singleton<TempNetData>.Instance.topFightStartNum == -1)
@@ -203,7 +203,7 @@ public class BattleManager : Singleton<BattleManager>
                 break;
             }
         }
-        if (!isDeadPlayer) {
+        if (!isPlayerFound) {
             Singleton<EnemyManager>.Instance.playPlayerDead();
         }
         if (!Singleton<EnemyManager>.Instance.isShowingMachine) {
