@@ -181,10 +181,10 @@ public class BattleManager : Singleton<BattleManager>
                 }
                 else if (Singleton<TempNetData>.Instance.topFightNum > Singleton<TempNetData>.Instance.topFightStartNum)
                 {
-                    int imin = Singleton<TempNetData>.Instance.topFightNum - Singleton<TempNetData>.Instance.topFightStartNum;
-                    Debugger.Log("&&&&test%%%%   online kill top add kill add ~~~ " + Singleton<TempNetData>.Instance.topFightNum + " - " + Singleton<TempNetData>.Instance.topFightStartNum + " = " + imin);
-                    Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killonlineover = Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killonlineover + imin;
-                    Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killonline = Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killonline + imin;
+                    int addedKills = Singleton<TempNetData>.Instance.topFightNum - Singleton<TempNetData>.Instance.topFightStartNum;
+                    Debugger.Log("&&&&test%%%%   online kill top add kill add ~~~ " + Singleton<TempNetData>.Instance.topFightNum + " - " + Singleton<TempNetData>.Instance.topFightStartNum + " = " + addedKills);
+                    Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killonlineover = Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killonlineover + addedKills;
+                    Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killonline = Singleton<UserDataManager>.Instance.arenaData.arenaList[(int)Singleton<AgeManager>.Instance.arenaType].killonline + addedKills;
                     Singleton<UserDataManager>.Instance.SaveArenaData();
                     Singleton<TempNetData>.Instance.topFightNum = Singleton<TempNetData>.Instance.topFightStartNum;
                 }
