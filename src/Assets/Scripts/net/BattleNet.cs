@@ -85,7 +85,7 @@ public class BattleNet : Singleton<BattleNet> {
 			return;
 		} 
 		lastSendTime = tempTime;
-		string data = getUpDdata (entityId, x, y);
+		string data = getUpData (entityId, x, y);
 		Singleton<TempNetData>.Instance.flow += data.Length;
 		Singleton<NetManager>.Instance.postWsTask (data,false); /// 连接WebSocket的方法
 
@@ -117,11 +117,11 @@ public class BattleNet : Singleton<BattleNet> {
 	/// <summary>
 	/// 获取上行数据
 	/// </summary>
-	/// <returns>The up ddata.</returns>
+	/// <returns>The up data.</returns>
 	/// <param name="entityId">Entity identifier.</param>
 	/// <param name="x">The x coordinate.</param>
 	/// <param name="y">The y coordinate.</param>
-	private string getUpDdata(long entityId, float x, float y){
+	private string getUpData(long entityId, float x, float y){
 		checkRegister ();
 		checkDataJD (2);
 		dataJD ["roomId"] = _roomId;
