@@ -31,7 +31,7 @@ public class BattleNet : Singleton<BattleNet> {
 	/// <summary>
 	/// 设置是否出现 刷新评分榜
 	/// </summary>
-	bool isCanSendRanding = true;
+	bool isCanSendRanking = true;
 
 	public BattleNet()
 	{
@@ -231,8 +231,8 @@ public class BattleNet : Singleton<BattleNet> {
 	/// 连接请求排行榜
 	/// </summary>
 	private void onpullRankingList(){
-		if (Singleton<BattleManager>.Instance.isSendSocketData () && isCanSendRanding) {
-			isCanSendRanding = false;
+		if (Singleton<BattleManager>.Instance.isSendSocketData () && isCanSendRanking) {
+			isCanSendRanking = false;
 			Singleton<NetManager> .Instance.postHttpTask (RankingUrl, nullStr, responseRanking);
 		}
 	}
@@ -247,7 +247,7 @@ public class BattleNet : Singleton<BattleNet> {
 	}
 
 	private void responseRanking(NetData netData){
-		isCanSendRanding = true;
+		isCanSendRanking = true;
 		//返回失败
 		if (!netData._isSuccess) {
 			UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + 105 + " msg:" + netData._data.ToString ());
