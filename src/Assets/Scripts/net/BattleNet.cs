@@ -77,14 +77,14 @@ public class BattleNet : Singleton<BattleNet> {
 	/// <param name="x">x</param>
 	/// <param name="y">y</param>
 	public void requestUpMove(long entityId, float x, float y){
-		long tempTime = NetUtil.GetTimeStamp();
+		long now = NetUtil.GetTimeStamp();
 		if (Singleton<TempNetData>.Instance.gameState != GameState.E_Game_In_Game) {
 			return;
 		}
-		if (tempTime - lastSendTime < (Singleton<TempNetData>.Instance.framePerMilliseconds) && !checkMustSend()) {
+		if (now - lastSendTime < (Singleton<TempNetData>.Instance.framePerMilliseconds) && !checkMustSend()) {
 			return;
 		} 
-		lastSendTime = tempTime;
+		lastSendTime = now;
 		string data = getUpData (entityId, x, y);
 		Singleton<TempNetData>.Instance.flow += data.Length;
 		Singleton<NetManager>.Instance.postWsTask (data,false); /// 连接WebSocket的方法
@@ -92,14 +92,14 @@ public class BattleNet : Singleton<BattleNet> {
 		#region 对时的部分
 		if (Debugger.ifShowGUI) {
 			if(Singleton<TempNetData>.Instance.isCanSendTime){
-				Singleton<TempNetData>.Instance.sendTime = tempTime;
+				Singleton<TempNetData>.Instance.sendTime = now;
 				Singleton<TempNetData>.Instance.isCanSendTime = false;
 			}
-			Singleton<TempNetData>.Instance.uploadTime = NetUtil.GetTimeStamp() - tempTime;
-			tempIndex ++;
-			if(tempTime - tempTemp > 1000){
-				tempIndex = 0;
-				tempTemp = tempTime;
+			Singleton<TempNetData>.Instance.uploadTime = NetUtil.GetTimeStamp() - now;
+			sendCount ++;
+			if(now - countStartTime > 1000){
+				sendCount = 0;
+				countStartTime = now;
 			}
 
 		}
@@ -108,8 +108,8 @@ public class BattleNet : Singleton<BattleNet> {
 
 	}
 
-	long tempTemp = 0;
-	int tempIndex = 0;
+	long countStartTime = 0;
+	int sendCount = 0;
 
 	long lastSendTime = 0;
 
