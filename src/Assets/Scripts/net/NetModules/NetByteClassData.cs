@@ -235,12 +235,12 @@ public class NetByteClassData {
 
 		if ((char)buffer [length] == 's' && (char)buffer [length+1] == 's') {
 			length = length + 2;
-			byte fls = buffer [length];
+			byte skillCount = buffer [length];
 			length = length + 1;
 			heroData.skillList = new List<int> ();
-			for (byte i = 0; i < fls; i++) {
-				int did = BitConverter.ToInt16 (buffer, length);
-				heroData.skillList.Add (did);
+			for (byte i = 0; i < skillCount; i++) {
+				int skillId = BitConverter.ToInt16 (buffer, length);
+				heroData.skillList.Add (skillId);
 				length = length + 2;
 			}
 			
