@@ -175,7 +175,7 @@ public class NetByteClassData {
 		length = length + 2;
 		heroData.point = point;
 		
-		heroData.hp = (float)BitConverter.ToSingle(buffer,length) ;
+		heroData.hp = BitConverter.ToSingle(buffer,length) ;
 		length = length + 4;
 		heroData.userId = BitConverter.ToInt32(buffer,length);
 		length = length + 4;
@@ -199,7 +199,7 @@ public class NetByteClassData {
 		length = length + 1;
 		heroData.exp = BitConverter.ToInt32(buffer,length);
 		length = length + 4;
-		heroData.hpMax = (float)BitConverter.ToInt16(buffer,length) ;
+		heroData.hpMax = BitConverter.ToInt16(buffer,length) ;
 		length = length + 2;
 		heroData.moving = buffer[length] ;
 		length = length + 1;
