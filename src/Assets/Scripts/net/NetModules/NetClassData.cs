@@ -147,8 +147,8 @@ public class NetClassData
 	public static List<Baby> getBabys(JsonData babysJD, long parentId){
 		List<Baby> babies = new List<Baby>();
 		if(babysJD.IsArray){
-			int babylong = babysJD.Count;
-			for(int i= 0;i<babylong;i++){
+			int babyCount = babysJD.Count;
+			for(int i= 0;i<babyCount;i++){
 				Baby baby = new Baby();
 				JsonData babyJD = babysJD[i];
 				Atk atk = new Atk();
@@ -187,8 +187,8 @@ public class NetClassData
 	public static List<Buff> getBuffs(JsonData buffsJD){
 		List<Buff> buffs = new List<Buff>();
 		if(buffsJD.IsArray){
-			int buffslong = buffsJD.Count;
-			for(int i= 0;i<buffslong;i++){
+			int buffCount = buffsJD.Count;
+			for(int i= 0;i<buffCount;i++){
 				Buff buff= new Buff();
 				JsonData buffJD = buffsJD[i];
 				buff.skillId = (int)buffJD["sid"];
