@@ -373,10 +373,10 @@ public class NetManager : Singleton<NetManager>, SocketListener
 
     public void startConnectNet()
     {
-        createTaskLoop(NetConfig.HttpTastType, NetConfig.HttpName);
+        createTaskLoop(NetConfig.HttpTaskLoopType, NetConfig.HttpName);
         runTaskLoop(NetConfig.HttpName);
 
-        createTaskLoop(NetConfig.SocketTastType, NetConfig.SocketName);
+        createTaskLoop(NetConfig.SocketTaskLoopType, NetConfig.SocketName);
         setWsCallBackListener(NetConfig.SocketName, this);
 		bInit = true;
     }

@@ -10,8 +10,8 @@ public class NetConfig
 	public static string HttpUrl = "http://game-server.example";
 	public static string SocketUrl = "ws://game-server.example:9000";
 	
-	public static string HttpTastType = "OT_ActiveHttpTaskLoop";
-	public static string SocketTastType = "OT_BridgeWsTaskLoop";
+	public static string HttpTaskLoopType = "OT_ActiveHttpTaskLoop";
+	public static string SocketTaskLoopType = "OT_BridgeWsTaskLoop";
 	
 	public static string HttpName = "Arrow_Http";
 	public static string SocketName = "Arrow_Ws";
