@@ -506,9 +506,9 @@ public class NetManager : Singleton<NetManager>, SocketListener
             }
             m_listWsSendContent.Clear();
 
-            foreach (var Bnr in m_listIsBinary)
+            foreach (var binary in m_listIsBinary)
             {
-                listIsBinary.Add(Bnr);
+                listIsBinary.Add(binary);
             }
             m_listIsBinary.Clear();
         }
