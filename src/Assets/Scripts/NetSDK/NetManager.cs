@@ -373,10 +373,10 @@ public class NetManager : Singleton<NetManager>, SocketListener
 
     public void startConnectNet()
     {
-        createTaskLoop(NetConfig.HttpTastType, NetConfig.HttpName);
+        createTaskLoop(NetConfig.HttpTaskLoopType, NetConfig.HttpName);
         runTaskLoop(NetConfig.HttpName);
 
-        createTaskLoop(NetConfig.SocketTastType, NetConfig.SocketName);
+        createTaskLoop(NetConfig.SocketTaskLoopType, NetConfig.SocketName);
         setWsCallBackListener(NetConfig.SocketName, this);
 		bInit = true;
     }
@@ -506,9 +506,9 @@ public class NetManager : Singleton<NetManager>, SocketListener
             }
             m_listWsSendContent.Clear();
 
-            foreach (var Bnr in m_listIsBinary)
+            foreach (var binary in m_listIsBinary)
             {
-                listIsBinary.Add(Bnr);
+                listIsBinary.Add(binary);
             }
             m_listIsBinary.Clear();
         }

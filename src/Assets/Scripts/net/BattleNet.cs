@@ -31,7 +31,7 @@ public class BattleNet : Singleton<BattleNet> {
 	/// <summary>
 	/// 设置是否出现 刷新评分榜
 	/// </summary>
-	bool isCanSendRanding = true;
+	bool isCanSendRanking = true;
 
 	public BattleNet()
 	{
@@ -77,29 +77,29 @@ public class BattleNet : Singleton<BattleNet> {
 	/// <param name="x">x</param>
 	/// <param name="y">y</param>
 	public void requestUpMove(long entityId, float x, float y){
-		long tempTime = NetUtil.GetTimeStamp();
+		long now = NetUtil.GetTimeStamp();
 		if (Singleton<TempNetData>.Instance.gameState != GameState.E_Game_In_Game) {
 			return;
 		}
-		if (tempTime - lastSendTime < (Singleton<TempNetData>.Instance.framePerMilliseconds) && !checkMustSend()) {
+		if (now - lastSendTime < (Singleton<TempNetData>.Instance.framePerMilliseconds) && !checkMustSend()) {
 			return;
 		} 
-		lastSendTime = tempTime;
-		string data = getUpDdata (entityId, x, y);
+		lastSendTime = now;
+		string data = getUpData (entityId, x, y);
 		Singleton<TempNetData>.Instance.flow += data.Length;
 		Singleton<NetManager>.Instance.postWsTask (data,false); /// 连接WebSocket的方法
 
 		#region 对时的部分
 		if (Debugger.ifShowGUI) {
 			if(Singleton<TempNetData>.Instance.isCanSendTime){
-				Singleton<TempNetData>.Instance.sendTime = tempTime;
+				Singleton<TempNetData>.Instance.sendTime = now;
 				Singleton<TempNetData>.Instance.isCanSendTime = false;
 			}
-			Singleton<TempNetData>.Instance.uploadTime = NetUtil.GetTimeStamp() - tempTime;
-			tempIndex ++;
-			if(tempTime - tempTemp > 1000){
-				tempIndex = 0;
-				tempTemp = tempTime;
+			Singleton<TempNetData>.Instance.uploadTime = NetUtil.GetTimeStamp() - now;
+			sendCount ++;
+			if(now - countStartTime > 1000){
+				sendCount = 0;
+				countStartTime = now;
 			}
 
 		}
@@ -108,8 +108,8 @@ public class BattleNet : Singleton<BattleNet> {
 
 	}
 
-	long tempTemp = 0;
-	int tempIndex = 0;
+	long countStartTime = 0;
+	int sendCount = 0;
 
 	long lastSendTime = 0;
 
@@ -117,11 +117,11 @@ public class BattleNet : Singleton<BattleNet> {
 	/// <summary>
 	/// 获取上行数据
 	/// </summary>
-	/// <returns>The up ddata.</returns>
+	/// <returns>The up data.</returns>
 	/// <param name="entityId">Entity identifier.</param>
 	/// <param name="x">The x coordinate.</param>
 	/// <param name="y">The y coordinate.</param>
-	private string getUpDdata(long entityId, float x, float y){
+	private string getUpData(long entityId, float x, float y){
 		checkRegister ();
 		checkDataJD (2);
 		dataJD ["roomId"] = _roomId;
@@ -231,8 +231,8 @@ public class BattleNet : Singleton<BattleNet> {
 	/// 连接请求排行榜
 	/// </summary>
 	private void onpullRankingList(){
-		if (Singleton<BattleManager>.Instance.isSendSocketData () && isCanSendRanding) {
-			isCanSendRanding = false;
+		if (Singleton<BattleManager>.Instance.isSendSocketData () && isCanSendRanking) {
+			isCanSendRanking = false;
 			Singleton<NetManager> .Instance.postHttpTask (RankingUrl, nullStr, responseRanking);
 		}
 	}
@@ -247,7 +247,7 @@ public class BattleNet : Singleton<BattleNet> {
 	}
 
 	private void responseRanking(NetData netData){
-		isCanSendRanding = true;
+		isCanSendRanking = true;
 		//返回失败
 		if (!netData._isSuccess) {
 			UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + 105 + " msg:" + netData._data.ToString ());

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using LitJson;
 using System.Text;
 using System;
-using System;
 using System.Web;
 
 /// <summary>
@@ -31,7 +30,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 	/// <summary>
 	/// 构造匹配连接
 	/// </summary>
-	string PairUrk = NetConfig.HttpUrl + "/arrow/operation?content=%7BuserId:{0},w:{1},h:{2},roomType:{7},skinId:{8}%7d&key={3}&protocolVer={4}&user={5}&checkout={6}&lang={9}";
+	string PairUrl = NetConfig.HttpUrl + "/arrow/operation?content=%7BuserId:{0},w:{1},h:{2},roomType:{7},skinId:{8}%7d&key={3}&protocolVer={4}&user={5}&checkout={6}&lang={9}";
 	string checkTimeUrl = NetConfig.HttpUrl + "/arrow/operation?key={0}&protocolVer={1}&checkout={2}";
 	StringBuilder _netDataBuilder;
 
@@ -73,8 +72,8 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 
 		//判断是否是测试玩家
 		if (Singleton<GameValues>.Instance.isTestPlayer) {
-			long tempTime = NetUtil.GetTimeStamp();
-			registerObj[0] = tempTime.ToString();
+			long timestamp = NetUtil.GetTimeStamp();
+			registerObj[0] = timestamp.ToString();
 		}
 
 	}
@@ -107,13 +106,13 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 		}
 		_RegisterUrl = string.Format(RegisterUrl , registerObj);
 		Debugger.Log ("requestRegister --url=="+_RegisterUrl);
-		JsonObject jOjb = new JsonObject ();
-		jOjb.encode ("hardid", SystemInfo.deviceUniqueIdentifier);
+		JsonObject param = new JsonObject ();
+		param.encode ("hardid", SystemInfo.deviceUniqueIdentifier);
 		nickName = HttpUtility.UrlEncode (nickName);
-		jOjb.encode ("nickName", nickName);
-		jOjb.encode ("icon", 1);
+		param.encode ("nickName", nickName);
+		param.encode ("icon", 1);
 
-		Singleton<NetManager>.Instance.call (NetConfig.HttpTaskType.HttpTaskType_REGISTER, jOjb, string.Empty, responseRegister);
+		Singleton<NetManager>.Instance.call (NetConfig.HttpTaskType.HttpTaskType_REGISTER, param, string.Empty, responseRegister);
 
 
 
@@ -137,9 +136,9 @@ public class BattleStartNet :Singleton<BattleStartNet> {
             }
 			UmengUtils.m_builder.SendMessageByID (GAEventType.ERROENET,"http_" + 101 + "errorcode= " + netData._errorCode + "msg: " + netData._data.ToString () +"url: "+_RegisterUrl);
 
-			GameObject _stratUI = UIManager.GetUI(UIType.UI_Start);
+			GameObject startUI = UIManager.GetUI(UIType.UI_Start);
 
-			if (_stratUI == null)
+			if (startUI == null)
 			{
 				UIManager.CreateUI(UIType.UI_Start);
 			}
@@ -151,11 +150,11 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 		//判断是否成功
 		if (((IDictionary)okJD).Contains ("data"))
         {
-			int rCode = (int)okJD["data"];
-			Singleton<TempNetData>.Instance.userId = rCode;
-			Singleton<UserDataManager>.Instance.setUserId (rCode);
+			int userId = (int)okJD["data"];
+			Singleton<TempNetData>.Instance.userId = userId;
+			Singleton<UserDataManager>.Instance.setUserId (userId);
 			Debugger.Log ("注册回调数据 ==="+netData._data.ToString ());
-			startPair(rCode);
+			startPair(userId);
 
 			//更新昵称信息
 			Singleton<UserDataManager>.Instance.setNickName (Singleton<TempNetData>.Instance.nickName);
@@ -165,9 +164,9 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 
 			UmengUtils.m_builder.SendMessageByID (GAEventType.ERROENET,"http_" + 102 + " msg:" + okJD.ToJson () + "errorcode= " + netData._errorCode);
             connectionFailed();
-			GameObject _stratUI = UIManager.GetUI(UIType.UI_Start);
+			GameObject startUI = UIManager.GetUI(UIType.UI_Start);
 			
-			if (_stratUI == null)
+			if (startUI == null)
 			{
 				UIManager.CreateUI(UIType.UI_Start);
 			}
@@ -188,7 +187,7 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 		pairObj [7] = (int)Singleton<AgeManager> .Instance.arenaType;
 		pairObj [8] = Singleton<UserDataManager>.Instance.getSkinId ();
 		pairObj [9] = Singleton<UserDataManager>.Instance.GetLanguage ();
-		_PairUrl = string.Format(PairUrk, pairObj);
+		_PairUrl = string.Format(PairUrl, pairObj);
 		Debugger.Log ("开始匹配  url =="+_PairUrl);
 		Singleton<NetManager>.Instance.postHttpTask(_PairUrl , nullStr, responsePair);
 		delayTime = NetUtil.GetTimeStamp ();
@@ -215,9 +214,9 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 			}
 			UmengUtils.m_builder.SendMessageByID (GAEventType.ERROENET,"http_" + 103 + "errorcode= " + netData._errorCode + "msg: " + netData._data.ToString ()+"url: "+_PairUrl);
 			Singleton<TestManager>.Instance.showNetLog (Singleton<LanguageManager>.Instance.getLanguageByTID("server_tips_signal_weak"));
-			GameObject _stratUI = UIManager.GetUI(UIType.UI_Start);
+			GameObject startUI = UIManager.GetUI(UIType.UI_Start);
 			
-			if (_stratUI == null)
+			if (startUI == null)
 			{
 				UIManager.CreateUI(UIType.UI_Start);
 			}
@@ -320,37 +319,37 @@ public class BattleStartNet :Singleton<BattleStartNet> {
 	/// <summary>
 	/// 发送db延迟信息
 	/// </summary>
-	private void sendDelay(string key, long dealyTime){
+	private void sendDelay(string key, long sendTime){
 		 _netDataBuilder = new StringBuilder ();
-		long temp = NetUtil.GetTimeStamp()- dealyTime;
-		if (temp < 100) {
+		long elapsed = NetUtil.GetTimeStamp()- sendTime;
+		if (elapsed < 100) {
 			_netDataBuilder.Append("小于100 ");
-		}else if(temp < 150){
+		}else if(elapsed < 150){
 			_netDataBuilder.Append("100 - 150 ");
-		}else if(temp < 200){
+		}else if(elapsed < 200){
 			_netDataBuilder.Append("150 - 200 ");
-		}else if(temp < 250){
+		}else if(elapsed < 250){
 			_netDataBuilder.Append("200 - 250 ");
-		}else if(temp < 300){
+		}else if(elapsed < 300){
 			_netDataBuilder.Append("250 - 300 ");
-		}else if(temp < 350){
+		}else if(elapsed < 350){
 			_netDataBuilder.Append("300 - 350 ");
-		}else if(temp < 400){
+		}else if(elapsed < 400){
 			_netDataBuilder.Append("350 - 400 ");
-		}else if(temp < 600){
+		}else if(elapsed < 600){
 			_netDataBuilder.Append("400 - 600 ");
-		}else if(temp < 1000){
+		}else if(elapsed < 1000){
 			_netDataBuilder.Append("600 - 1000 ");
 		}else {
 			_netDataBuilder.Append("大于1000 ");
 		}
 
-		NetworkReachability tempN = Application.internetReachability;
-		if (tempN == NetworkReachability.NotReachable) {
+		NetworkReachability reachability = Application.internetReachability;
+		if (reachability == NetworkReachability.NotReachable) {
 			_netDataBuilder.Append("没有网络");
-		}else if(tempN == NetworkReachability.ReachableViaCarrierDataNetwork){
+		}else if(reachability == NetworkReachability.ReachableViaCarrierDataNetwork){
 			_netDataBuilder.Append("数据网络");
-		}else if(tempN == NetworkReachability.ReachableViaLocalAreaNetwork){
+		}else if(reachability == NetworkReachability.ReachableViaLocalAreaNetwork){
 			_netDataBuilder.Append("Wifi");
 		}
 		Debugger.Log (_netDataBuilder.ToString ());

@@ -15,7 +15,7 @@ public class TeamRegisterNet
 
 	private object[] registerObj;
 
-	private string PairUrk = NetConfig.HttpUrl + "/arrow/operation?content=%7BuserId:{0},w:{1},h:{2},roomType:{7},skinId:{8}%7d&key={3}&protocolVer={4}&user={5}&checkout={6}&lang={9}";
+	private string PairUrl = NetConfig.HttpUrl + "/arrow/operation?content=%7BuserId:{0},w:{1},h:{2},roomType:{7},skinId:{8}%7d&key={3}&protocolVer={4}&user={5}&checkout={6}&lang={9}";
 
 	private object[] pairObj;
 
@@ -115,7 +115,7 @@ public class TeamRegisterNet
             {
                 _PairUrl = string.Empty;
             }
-            UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + ((int)101) + "errorcode= " + netData._errorCode+ "url: "+ _RegisterUrl);
+            UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + 101 + "errorcode= " + netData._errorCode+ "url: "+ _RegisterUrl);
             return;
 		}
 		Debugger.Log("== register json ==="+netData._data.ToString());
@@ -137,7 +137,7 @@ public class TeamRegisterNet
         else
 		{
             Debugger.Log("responseRegister 连接失败 2 code=="+netData._data);
-            UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + ((int)102) + " msg:" + dataJson.ToJson()+"errorcode= "+netData._errorCode);
+            UmengUtils.m_builder.SendMessageByID(GAEventType.ERROENET, "http_" + 102 + " msg:" + dataJson.ToJson()+"errorcode= "+netData._errorCode);
             connectionFailed();
         }
         
@@ -165,43 +165,43 @@ public class TeamRegisterNet
 	public delegate void EventHandler();
 
 
-	private void sendDelay(string key,long dealyTime)
+	private void sendDelay(string key,long sendTime)
 	{
 		_netDataBuilder = new StringBuilder ();
-        long go = NetUtil.GetTimeStamp ()-dealyTime;
-        if (go < 100)
+        long elapsed = NetUtil.GetTimeStamp ()-sendTime;
+        if (elapsed < 100)
         {
             _netDataBuilder.Append ("小于100 ");
         }
-        else if(go < 150)
+        else if(elapsed < 150)
         {
 			_netDataBuilder.Append ("100 - 150 ");
         }
-        else if(go < 200)
+        else if(elapsed < 200)
         {
 			_netDataBuilder.Append ("150 - 200 ");
         }
-        else if(go < 250)
+        else if(elapsed < 250)
         {
 			_netDataBuilder.Append ("200 - 250 ");
         }
-        else if(go < 300)
+        else if(elapsed < 300)
         {
 			_netDataBuilder.Append ("250 - 300 ");
         }
-        else if(go < 350)
+        else if(elapsed < 350)
         {
 			_netDataBuilder.Append ("300 - 350 ");
         }
-        else if(go < 400)
+        else if(elapsed < 400)
         {
 			_netDataBuilder.Append ("300 - 400 ");
         }
-        else if(go < 600)
+        else if(elapsed < 600)
         {
 			_netDataBuilder.Append ("400 - 600 ");
         }
-        else if(go < 1000)
+        else if(elapsed < 1000)
         {
 			_netDataBuilder.Append ("600 - 1000 ");
         }
