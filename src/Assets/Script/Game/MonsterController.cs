@@ -424,8 +424,9 @@ public class MonsterController : MonoBehaviour
         if (Vector3.Distance(transform.position, startPosition) > range)
         {
             Vector3 back = new Vector3(startPosition.x - transform.position.x, 0, startPosition.z - transform.position.z);
-            random_movex = back.x / back.magnitude;
-            random_movez = back.z / back.magnitude;
+            float backLength = back.magnitude;
+            random_movex = back.x / backLength;
+            random_movez = back.z / backLength;
         }
         float maxRange = Singleton<MapRandomer>.Instance.mapSize / 2 - (0.5f * pp.transform.localScale.x / 2);
         //--防止出界
